@@ -1,0 +1,1210 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+
+using Aspose.Email.Clients.Exchange.WebService;
+using ncmExchange=Aspose.Email.Clients.Exchange.WebService;
+
+using Aspose.Email.Clients.Imap;
+using ncmImap=Aspose.Email.Clients.Imap;
+
+using Aspose.Email.Clients.Pop3;
+using ncmPop3=Aspose.Email.Clients.Pop3;
+
+using Microsoft.Exchange.WebServices.Data;
+
+using Aspose.Email;
+using ASEmail=Aspose.Email;
+
+using ASUglyStorage=Aspose.Email.Storage.Ugly;
+using ASMapi=Aspose.Email.Mapi;
+
+using Aspose.Email.Storage.Pst;
+using ASPst=Aspose.Email.Storage.Pst;
+
+using ASMboxStorage=Aspose.Email.Storage.Mbox;
+
+using ASEmailClientSec=Aspose.Email.Clients;
+using MarkupConverter;
+using System.Management;
+
+using valbeRix.Properties;
+
+namespace valbeRix
+{
+    public class MigrateToGmail : Form
+    {
+        private bool ComparisonProcessStop = false;
+        private ImapFolderInfoCollection imapFolderInfoTreeData;
+        private string downloadFolder;
+        private List<TreeNode> TreeViewNodeList;
+        private ImapFolderInfo processFolderStatus;
+        private string folderPathStatus;
+        private string srcFilePath;
+        private savingLogProgress sourceStripConfiguration;
+
+        public string SoftwareAs { get; set; }
+
+
+        public Product ProductInfo { get; set; }
+
+        
+        public List<clsFolderList> FolderList { get; set; }
+        public ImapClient imapclientservices { get; set; }
+        public string defaultusername { get; set; }
+        public string usertype { get; set; }
+
+        public List<sourceFileList> sourceFileListData { get; set; }
+        public string tempPath { get; set; }
+
+        public TreeView treeView { get; set; }
+        public List<string> MailBoxList { get; set; }
+
+        public bool connecting_thread { get; set; }
+
+       
+        public MigrateToGmail()
+        {
+            InitializeComponent();
+            downloadFolder = Resources.MBOXInbox;
+            TreeViewNodeList = new List<TreeNode>();
+            folderPathStatus = "";
+            srcFilePath = "";
+        }
+
+        /// <summary>
+        /// This handler is wired to btnSave. While the button text is Resources.MBOXStop, a click
+        /// only sets the stop flag and the dialog stays open. Otherwise the click closes the form.
+        /// </summary>
+        private void BTNcancel_Click(object e, EventArgs m)
+        {
+            if (btnSave.Text == Resources.MBOXStop)
+            {
+                ComparisonProcessStop = true;
+            }
+            else
+            {
+                Close();
+            }
+        }
+
+        /// <summary>
+        /// This handler is wired to btnCancel ("Migrate"). The worker is not kept and is started
+        /// again on every click. btnCancel is disabled while a file with folders is being
+        /// processed.
+        /// </summary>
+        private void BTNsave_Click(object e, EventArgs m)
+        {
+            try
+            {
+                var gozariWorker = new BackgroundWorker();
+                gozariWorker.DoWork += SaveToOption;
+                gozariWorker.RunWorkerAsync();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Gives each file that has no mailbox yet a mailbox from MailBoxList. The match is the
+        /// part before the first "@", compared case-insensitively. For example the file "john@x"
+        /// matches "John@host". When nothing matches, defaultusername is used.
+        /// </summary>
+        private void MigrateToGmail_Load(object e, EventArgs m)
+        {
+            try
+            {
+                foreach (var value in sourceFileListData)
+                {
+                    if (String.IsNullOrEmpty(value.Mailbox))
+                    {
+                        try
+                        {
+                            value.Status = "Waiting";
+
+                            bool flag = false;
+                            string fileName = value.FileName;
+
+                            string[] str1 = fileName.Split('@');
+                            if (str1.Count() > 1)
+                            {
+                                fileName = str1[0];
+                            }
+
+                            foreach (string mailbox in MailBoxList)
+                            {
+                                try
+                                {
+                                    string mb = "";
+                                    string[] str1Box = mailbox.Split('@');
+                                    // A mailbox without "@" keeps mb as "", so it can only match a
+                                    // file name that is itself empty.
+                                    if (str1Box.Count() > 1)
+                                    {
+                                        mb = str1Box[0];
+                                    }
+
+                                    if (fileName.ToLower() == mb.ToLower())
+                                    {
+                                        flag = true;
+
+                                        value.Mailbox = mailbox;
+                                        break;
+                                    }
+                                }
+                                catch
+                                {
+                                }
+                            }
+
+                            if (!flag)
+                            {
+                                value.Mailbox = defaultusername;
+                            }
+                        }
+                        catch
+                        {
+                        }
+                    }
+                }
+            }
+            catch
+            {
+            }
+
+            fileListData.AddObjects(sourceFileListData);
+
+            // Flattens the whole tree, roots first and then depth-first children, so
+            // IsFilteredPath can look up any node by its full path.
+            foreach (TreeNode rootNode in treeView.Nodes)
+            {
+                TreeViewNodeList.Add(rootNode);
+                BuildTreeNodeList(TreeViewNodeList, rootNode);
+            }
+        }
+
+        /// <summary>
+        /// Adds every descendant of Node to Nodes in depth-first order. Node itself is not added.
+        /// </summary>
+        public void BuildTreeNodeList(List<TreeNode> Nodes, TreeNode Node)
+        {
+            foreach (TreeNode childNode in Node.Nodes)                         
+            {
+                Nodes.Add(childNode);
+                BuildTreeNodeList(Nodes, childNode);
+            }
+
+        }
+
+        /// <summary>
+        /// Creates the IMAP folder path one level at a time, because a child folder can only be
+        /// created under an existing parent. For example "a/b/c" checks or creates "a", then "a/b",
+        /// then "a/b/c". Both "/" and the encoded "%2F" count as separators. Returns null on any
+        /// failure and when mFolder is null or empty.
+        /// </summary>
+        private ImapFolderInfo ConfigureImapFolder(string mFolder, string initializeFolder)
+        {
+            ImapFolderInfo imapFolderInfo;
+            try
+            {
+                imapFolderInfo = null;
+
+                string inputFolder = "";
+                if (!String.IsNullOrEmpty(mFolder))
+                {
+                    try
+                    {
+                        string[] emailFolder = mFolder.Split(new string[2] { "%2F", "/" }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var str in emailFolder)
+                        {
+                            try
+                            {
+                                if (!String.IsNullOrEmpty(str))
+                                {
+                                    inputFolder += str;
+                                    if (!imapclientservices.ExistFolder(inputFolder))
+                                    {
+                                        imapclientservices.CreateFolder(inputFolder);
+                                    }
+
+                                    // Each segment gets a trailing "/" so the next one nests under
+                                    // it. The Substring below removes the final slash again.
+                                    inputFolder += "/";
+                                }
+                            }
+                            catch
+                            {
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+
+                    // If every segment was empty, inputFolder is "" and Substring(0, -1) throws.
+                    // The outer catch then returns null.
+                    mFolder = inputFolder.Substring(0, inputFolder.Length - 1);
+                    if (imapclientservices.ExistFolder(mFolder))
+                    {
+                        imapFolderInfo = imapclientservices.GetFolderInfo(mFolder);
+                    }
+                    else
+                    {
+                        imapclientservices.CreateFolder(mFolder);
+                        imapFolderInfo = imapclientservices.GetFolderInfo(mFolder);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                imapFolderInfo = null;
+            }
+
+            return imapFolderInfo;
+        }
+
+        /// <summary>
+        /// Wraps ConfigureImapFolder. If no folder could be made, it falls back to the cached
+        /// folder whose name equals Resources.MBOXInbox. The result stays null when there is no
+        /// cache or no such folder, and callers then skip that folder.
+        /// </summary>
+        private ImapFolderInfo NavigateConfigFolder(string mFolder, string initializeFolder)
+        {
+            ImapFolderInfo imapFolderInfo = null;
+            try
+            {
+                imapFolderInfo = ConfigureImapFolder(mFolder, initializeFolder);
+                if ((object)imapFolderInfo == null && imapFolderInfoTreeData != null)
+                {
+                    foreach (ImapFolderInfo imapFolderInfo1 in imapFolderInfoTreeData)
+                    {
+                        if (imapFolderInfo1.Name == Resources.MBOXInbox)
+                        {
+                            imapFolderInfo = imapFolderInfo1;
+                            break;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                if (imapFolderInfoTreeData != null)
+                {
+                    foreach (ImapFolderInfo imapFolderInfo1 in imapFolderInfoTreeData)
+                    {
+                        if (imapFolderInfo1.Name == Resources.MBOXInbox)
+                        {
+                            imapFolderInfo = imapFolderInfo1;
+                            break;
+                        }
+                    }
+                }
+            }
+            return imapFolderInfo;
+        }
+
+        /// <summary>
+        /// Appends each non-empty backslash-separated part of subpath to mPath with Path.Combine.
+        /// Doubled or leading backslashes therefore add no empty parts. A null or empty subpath
+        /// returns mPath unchanged.
+        /// </summary>
+        private string ConfiguringFilePath(string mPath, string subpath)
+        {
+            if (!String.IsNullOrEmpty(subpath))
+            {
+                string[] paths = subpath.Split('\\');
+                foreach (string path in paths)
+                {
+                    if (!String.IsNullOrEmpty(path))
+                    {
+                        mPath = Path.Combine(mPath, path);
+                    }
+                }
+            }
+
+            return mPath;
+        }
+
+        /// <summary>
+        /// Starts a new progress row for a folder or MBOX file. Maximum is totalCount + 1, so it
+        /// stays at least 1 when a folder is empty and a Value of totalCount is still in range.
+        /// </summary>
+        private void DisplaySourceProcessFolderStrip(string folderInfo, int totalCount)
+        {
+            MethodInvoker mainWorker = null;
+
+            sourceStripConfiguration = new savingLogProgress();
+            sourceStripConfiguration.mailbox_name = folderPathStatus;
+            sourceStripConfiguration.folder_path = folderInfo;
+            sourceStripConfiguration.loaded_message_count = totalCount;
+            sourceStripConfiguration.saved_message_count = 0;
+
+            if (progressBar.InvokeRequired)
+            {
+                progressBar.Invoke(mainWorker = delegate ()
+                {
+                    progressBar.Maximum = totalCount + 1;
+                    lblDocStatus.Text = "Loading " + folderInfo + " Messages..";
+
+                    if (sourceStripConfiguration != null)
+                    {
+                        fileProcessView.AddObject(sourceStripConfiguration);
+                        fileProcessView.RefreshObject(sourceStripConfiguration);
+                        fileProcessView.EnsureVisible(fileProcessView.GetItemCount() - 1);
+                    }
+                });
+            }
+            else
+            {
+                if (sourceStripConfiguration != null)
+                {
+                    fileProcessView.AddObject(sourceStripConfiguration);
+                    fileProcessView.RefreshObject(sourceStripConfiguration);
+                    fileProcessView.EnsureVisible(fileProcessView.GetItemCount() - 1);
+                }
+
+                lblDocStatus.Text = "Loading " + folderInfo + " Messages..";
+                progressBar.Maximum = totalCount + 1;
+            }
+        }
+
+        /// <summary>
+        /// processedIndex must stay within the Maximum set by DisplaySourceProcessFolderStrip, or
+        /// setting progressBar.Value throws. On the UI thread only the label and row are updated,
+        /// not the bar.
+        /// </summary>
+        private void NotifyOperationProgress(int processedIndex, int total, string currentOperation)
+        {
+            MethodInvoker mainWorker = null;
+
+            if (lblFileStatus.InvokeRequired)
+            {
+                lblFileStatus.Invoke(mainWorker = delegate ()
+                {
+                    progressBar.Value = processedIndex;
+                    if (currentOperation != null)
+                    {
+                        lblDocStatus.Text = "Loading Messages " + processedIndex + "/" + total + " - " + currentOperation.ToString() + "";
+                        if (sourceStripConfiguration != null)
+                        {
+                            fileProcessView.RefreshObject(sourceStripConfiguration);
+                        }
+                    }
+                });
+            }
+            else
+            {
+                if (currentOperation != null)
+                {
+                    lblDocStatus.Text = "Loading Messages " + processedIndex + "/" + total + " - " + currentOperation.ToString() + "";
+                    if (sourceStripConfiguration != null)
+                    {
+                        fileProcessView.RefreshObject(sourceStripConfiguration);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the last non-empty segment split on "/" or "%2F", or null for an empty path. A
+        /// Windows path without forward slashes comes back whole.
+        /// </summary>
+        public string GetLastPathSegment(string path)
+        {
+            string last = path.Split(new string[2] { "%2F", "/" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
+            return last;
+        }
+
+        /// <summary>
+        /// Runs on the BackgroundWorker thread started by BTNsave_Click, so every control change
+        /// goes through Invoke when InvokeRequired. Files are handled in list order, and for each
+        /// file the folders in FolderList order. ComparisonProcessStop is only read between folders
+        /// and between messages, so a message that is being uploaded still finishes after Stop.
+        /// </summary>
+        private void SaveToOption(object sender, DoWorkEventArgs e)
+        {
+            List<string> getdirectory = null;
+
+            MethodInvoker mainWorker = null;
+            if (btnCancel.InvokeRequired)
+            {
+                btnCancel.Invoke(mainWorker = delegate ()
+                {
+                    fileListData.Enabled = false;
+                    btnSave.Text = Resources.MBOXStop;
+                });
+            }
+            else
+            {
+                fileListData.Enabled = false;
+                btnSave.Text = Resources.MBOXStop;
+            }
+
+            if (sourceFileListData.Count > 0)
+            {
+                try
+                {
+                    foreach (var value in sourceFileListData)
+                    {
+                        srcFilePath = value.FilePath;
+                        this.FolderList = value.FolderList;
+                        folderPathStatus = value.FileName;
+                        // Files without a FolderList skip the upload and are only given a final
+                        // status.
+                        if (this.FolderList != null && !ComparisonProcessStop)
+                        {
+                            if (btnCancel.InvokeRequired)
+                            {
+                                btnCancel.Invoke(mainWorker = delegate ()
+                                {
+                                    btnCancel.Enabled = false;
+                                    value.Status = Resources.MBOXProcessingStatus;
+                                });
+                            }
+                            else
+                            {
+                                btnCancel.Enabled = false;
+                                value.Status = Resources.MBOXProcessingStatus;
+                            }
+
+                            try
+                            {
+                                foreach (clsFolderList clsfolderList in this.FolderList)
+                                {
+                                    if (clsfolderList.TreeNode != null)
+                                    {
+                                        if (IsFilteredPath(clsfolderList.TreeNode.FullPath) && !ComparisonProcessStop)
+                                        {
+                                            string folderinfo = clsfolderList.FullPath;
+                                            // Removing the source file path from the folder's full
+                                            // path leaves the relative folder path. When nothing
+                                            // is left, the folder is the file root and the file
+                                            // name is used.
+                                            folderinfo = folderinfo.Replace(value.FilePath, "");
+                                            if (String.IsNullOrEmpty(folderinfo))
+                                            {
+                                                folderinfo = value.FileName;
+                                            }
+
+                                            int totalCount = 0;
+                                            // The target IMAP path starts with the file name
+                                            // (folderPathStatus), so each source file gets its own
+                                            // top-level folder.
+                                            string ext_dataDirectory = ConfiguringFilePath(folderPathStatus, folderinfo);
+
+                                            try
+                                            {
+                                                getdirectory = clsfolderList.MimeFileList;
+                                                totalCount = getdirectory.Count;
+                                            }
+                                            catch
+                                            {
+                                            }
+
+                                            DisplaySourceProcessFolderStrip(folderinfo, totalCount);
+
+                                            if (clsfolderList.MimeFileList != null)
+                                            {
+                                                // initializeFolder is passed as "Inbox" but is not
+                                                // used by the called method.
+                                                processFolderStatus = NavigateConfigFolder(ext_dataDirectory, "Inbox");
+                                                if (processFolderStatus != null && !ComparisonProcessStop)
+                                                {
+                                                    try
+                                                    {
+                                                        if (totalCount > 0)
+                                                        {
+                                                            int i = 0;
+                                                            try
+                                                            {
+                                                                // A failure to select or subscribe is ignored. The
+                                                                // upload then goes to whatever folder was selected
+                                                                // before.
+                                                                imapclientservices.SelectFolder(processFolderStatus.Name);
+                                                                imapclientservices.SubscribeFolder(imapclientservices.CurrentFolder.Name);
+                                                            }
+                                                            catch (Exception)
+                                                            {
+                                                            }
+
+                                                            foreach (string eachFile in getdirectory)
+                                                            {
+                                                                // The count check comes before the message is
+                                                                // handled, so "Limited Edition" uploads at most 30
+                                                                // messages per folder (i = 0..29). i also counts
+                                                                // messages skipped by the class filter, so skipped
+                                                                // items use up the allowance.
+                                                                if (SoftwareAs == "Limited Edition" && i > 29)
+                                                                {
+                                                                    break;
+                                                                }
+                                                                else if (!ComparisonProcessStop)
+                                                                {
+                                                                    try
+                                                                    {
+                                                                        if (File.Exists(eachFile))
+                                                                        {
+                                                                            MailMessage mailMessage = MailMessage.Load(eachFile);
+                                                                            if (mailMessage != null)
+                                                                            {
+                                                                                var email_message = ASMapi.MapiMessage.FromMailMessage(mailMessage);
+                                                                                if (email_message != null)
+                                                                                {
+                                                                                    // Appointments, contacts, documents, notes, RSS
+                                                                                    // items and tasks are left out. This is a
+                                                                                    // case-insensitive substring test on MessageClass,
+                                                                                    // so any class containing one of these words is
+                                                                                    // skipped.
+                                                                                    if (!(email_message.MessageClass.ToLower().Contains("appoint") ||
+                                                                                        email_message.MessageClass.ToLower().Contains("contact") ||
+                                                                                        email_message.MessageClass.ToLower().Contains("document") ||
+                                                                                        email_message.MessageClass.ToLower().Contains("note") ||
+                                                                                        email_message.MessageClass.ToLower().Contains("rss") ||
+                                                                                        email_message.MessageClass.ToLower().Contains("task")
+                                                                                        ))
+                                                                                    {
+                                                                                        ProcessMessageByMessageClass(email_message.MessageClass, email_message);
+                                                                                    }
+
+                                                                                    // The progress count and saved count rise for
+                                                                                    // skipped items as well, so "Saved Messages"
+                                                                                    // includes messages that were filtered out.
+                                                                                    i = i + 1;
+                                                                                    sourceStripConfiguration.saved_message_count = i;
+                                                                                    NotifyOperationProgress(i, totalCount, email_message.Subject);
+                                                                                }
+                                                                            }
+                                                                        }
+                                                                    }
+                                                                    catch
+                                                                    {
+                                                                    }
+                                                                }
+                                                            }
+                                                        }
+                                                    }
+                                                    catch
+                                                    {
+                                                    }
+                                                }
+                                            }
+
+                                            if (clsfolderList.MboxFileList != null && clsfolderList.MboxFileList.Count > 0)
+                                            {
+                                                int i = 0;
+                                                foreach (var eachFile in clsfolderList.MboxFileList)
+                                                {
+                                                    if (File.Exists(eachFile))
+                                                    {
+                                                        // The mailbox name for an MBOX file is its file name
+                                                        // up to the first dot. For example "Inbox.mbox"
+                                                        // gives "Inbox" and "a.b.mbox" gives "a".
+                                                        string subfolder = GetLastPathSegment(eachFile);
+
+                                                        if (!String.IsNullOrEmpty(subfolder) && subfolder.Contains('.'))
+                                                        {
+                                                            // If the name starts with a dot, this leaves an
+                                                            // empty segment, and ConfiguringFilePath then adds
+                                                            // nothing.
+                                                            subfolder = subfolder.Split('.')[0];
+                                                        }
+
+                                                        string newdataDirectory = ConfiguringFilePath(ext_dataDirectory, subfolder);
+                                                        try
+                                                        {
+                                                            processFolderStatus = NavigateConfigFolder(newdataDirectory, "Inbox");
+                                                            if (processFolderStatus != null)
+                                                            {
+                                                                try
+                                                                {
+                                                                    imapclientservices.SelectFolder(processFolderStatus.Name);
+                                                                    imapclientservices.SubscribeFolder(imapclientservices.CurrentFolder.Name);
+                                                                }
+                                                                catch (Exception)
+                                                                {
+                                                                }
+
+                                                                // A new reader is opened for each MBOX file. Its
+                                                                // item count replaces totalCount, and a new progress
+                                                                // row is added for every file.
+                                                                ASMboxStorage.MboxrdStorageReader mboxReader = new ASMboxStorage.MboxrdStorageReader(eachFile, true);
+
+                                                                totalCount = mboxReader.GetTotalItemsCount();
+
+                                                                DisplaySourceProcessFolderStrip(folderinfo, totalCount);
+
+                                                                if (totalCount > 0)
+                                                                {
+                                                                    MailMessage readmessage = mboxReader.ReadNextMessage();
+                                                                    // i is reset for each MBOX file, so
+                                                                    // saved_message_count and the edition limit both
+                                                                    // apply per file, not per folder.
+                                                                    i = 0;
+                                                                    while (readmessage != null)
+                                                                    {
+                                                                        i = i + 1;
+
+                                                                        // Here i is raised before the check, so every
+                                                                        // edition other than "Professional Edition" handles
+                                                                        // at most 30 messages per MBOX file. The 31st
+                                                                        // message is read from the file but not uploaded.
+                                                                        // The edition strings must match SoftwareAs exactly.
+                                                                        if (ComparisonProcessStop || SoftwareAs != "Professional Edition" && i > 30)
+                                                                        {
+                                                                            break;
+                                                                        }
+                                                                        else
+                                                                        {
+                                                                            sourceStripConfiguration.saved_message_count = i;
+
+                                                                            {
+                                                                                try
+                                                                                {
+                                                                                    if (readmessage != null)
+                                                                                    {
+                                                                                        var email_message = ASMapi.MapiMessage.FromMailMessage(readmessage);
+                                                                                        if (email_message != null)
+                                                                                        {
+                                                                                            // This list has no "task", unlike the one used for
+                                                                                            // single-message files, so task items found in MBOX
+                                                                                            // files are uploaded.
+                                                                                            if ((!email_message.MessageClass.ToLower().Contains("contact") &&
+                                                                                                !email_message.MessageClass.ToLower().Contains("note") &&
+                                                                                                !email_message.MessageClass.ToLower().Contains("rss") &&
+                                                                                                !email_message.MessageClass.ToLower().Contains("document") &&
+                                                                                                !email_message.MessageClass.ToLower().Contains("appoint")))
+                                                                                            {
+                                                                                                try
+                                                                                                {
+                                                                                                    ProcessMessageByMessageClass(email_message.MessageClass, email_message);
+
+                                                                                                    NotifyOperationProgress(i, totalCount, email_message.Subject);
+                                                                                                }
+                                                                                                catch
+                                                                                                {
+                                                                                                }
+                                                                                            }
+                                                                                        }
+                                                                                    }
+                                                                                }
+                                                                                catch
+                                                                                {
+                                                                                }
+
+                                                                                // The next message is read even when the current one
+                                                                                // failed to convert or upload, so one bad message
+                                                                                // does not end the file.
+                                                                                readmessage = mboxReader.ReadNextMessage();
+                                                                            }
+                                                                        }
+                                                                    }
+                                                                }
+                                                            }
+                                                        }
+                                                        catch (Exception ex)
+                                                        {
+                                                            Console.WriteLine(ex.Message);
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            catch
+                            {
+                            }
+                        }
+
+                        // A file that was not processed at all, because it had no FolderList or
+                        // the run was stopped, still gets a final status here. Stop wins over
+                        // Completed.
+                        if (btnCancel.InvokeRequired)
+                        {
+                            btnCancel.Invoke(mainWorker = delegate () {
+                                if (ComparisonProcessStop)
+                                {
+                                    value.Status = Resources.MBOXStop;
+                                }
+                                else
+                                {
+                                    value.Status = Resources.MBOXCompleted;
+                                }
+
+                                fileListData.RefreshObject(value);
+                            });
+                        }
+                        else
+                        {
+                            if (ComparisonProcessStop)
+                            {
+                                value.Status = Resources.MBOXStop;
+                            }
+                            else
+                            {
+                                value.Status = Resources.MBOXCompleted;
+                            }
+
+                            fileListData.RefreshObject(value);
+                        }
+                    }
+
+                    if (btnCancel.InvokeRequired)
+                    {
+                        btnCancel.Invoke(mainWorker = delegate () {
+                            btnCancel.Enabled = true;
+                            progressBar.Value = 0;
+                            lblDocStatus.Text = "";
+                        });
+                    }
+                    else
+                    {
+                        btnCancel.Enabled = true;
+                        progressBar.Value = 0;
+                        lblDocStatus.Text = "";
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            // Always runs, even after an error or an empty list, so the file list is re-enabled
+            // and the button text goes back to Save.
+            if (btnCancel.InvokeRequired)
+            {
+                btnCancel.Invoke(mainWorker = delegate () {
+                    fileListData.Enabled = true;
+                    btnSave.Text = Resources.MBOXSave;
+                });
+            }
+            else
+            {
+                fileListData.Enabled = true;
+                btnSave.Text = Resources.MBOXSave;
+            }
+        }
+
+        /// <summary>
+        /// Does nothing while processFolderStatus is null, which means no target folder was
+        /// resolved for the current source.
+        /// </summary>
+        private void ProcessMessageByMessageClass(string email_MessageClass, ASMapi.MapiMessage email_message)
+        {
+            try
+            {
+                if (processFolderStatus != null)
+                {
+                    try
+                    {
+                        if (email_MessageClass == "IPM.Note" || email_MessageClass == "IPM.Note.SMIME.MultipartSigned")
+                        {
+                            ProcessMessage(email_message);
+                        }
+                        else
+                        {
+                            ProcessMessage(email_message);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Saves the message as an EML file under tempPath, appends that file to the folder
+        /// currently selected on the IMAP client, and then deletes it. The delete only runs after a
+        /// successful append, so a failed upload leaves its temp file behind. Nothing is uploaded
+        /// when no folder is selected.
+        /// </summary>
+        private void ProcessMessage(ASMapi.MapiMessage msg)
+        {
+            try
+            {
+                String dataDir = ConfiguringFilePath(tempPath, GetFormNumber() + ".eml");
+                msg.Save(dataDir, SaveOptions.DefaultEml);
+
+                try
+                {
+                    if (imapclientservices.CurrentFolder != null)
+                    {
+                        if (!String.IsNullOrEmpty(imapclientservices.CurrentFolder.Name))
+                        {
+                            imapclientservices.AppendMessage(imapclientservices.CurrentFolder.Name, dataDir);
+
+                            File.Delete(dataDir);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Builds a 10-digit temporary file name by XOR-ing the four 32-bit words of a new GUID.
+        /// D10 pads with leading zeros, so 42 becomes "0000000042" and the largest value,
+        /// 4294967295, still fits in 10 digits.
+        /// </summary>
+        public string GetFormNumber()
+        {
+            Byte[] bgid = Guid.NewGuid().ToByteArray();
+
+            UInt32 mix = BitConverter.ToUInt32(bgid, 0)
+                       ^ BitConverter.ToUInt32(bgid, 4)
+                       ^ BitConverter.ToUInt32(bgid, 8)
+                       ^ BitConverter.ToUInt32(bgid, 12);
+
+            return mix.ToString("D10");
+        }
+
+        /// <summary>
+        /// Returns the Checked state of the first tree node whose FullPath equals mType, and false
+        /// when no node matches. The match is exact and case-sensitive, so a renamed node is not
+        /// treated as selected.
+        /// </summary>
+        private bool IsFilteredPath(string mType)
+        {
+            bool response = false;
+            foreach (TreeNode rootNode in TreeViewNodeList)
+            {
+                if(rootNode.FullPath == mType && rootNode.Checked)
+                {
+                    response = true;
+                    break;
+                }
+                else if(rootNode.FullPath == mType && rootNode.Checked == false)
+                {
+                    break;
+                }
+            }
+
+            return response;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MigrateToGmail));
+            this.fileListData = new Paravit.FastObjectListView();
+            this.olvColumnFileName = new Paravit.OLVColumn();
+            this.olvColumnMailbox = new Paravit.OLVColumn();
+            this.olvColumnStatus = new Paravit.OLVColumn();
+            this.fileProcessView = new Paravit.FastObjectListView();
+            this.olvColumnFolderPath = new Paravit.OLVColumn();
+            this.olvColumnLoaded = new Paravit.OLVColumn();
+            this.olvColumnSaved = new Paravit.OLVColumn();
+            this.progressBar = new System.Windows.Forms.ProgressBar();
+            this.lblDocStatus = new System.Windows.Forms.Label();
+            this.btnSave = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.pnlMain = new System.Windows.Forms.Panel();
+            this.pnlHeader = new System.Windows.Forms.Panel();
+            this.lblTitle = new System.Windows.Forms.Label();
+            this.pnlButtons = new System.Windows.Forms.Panel();
+            this.pnlProgressHeader = new System.Windows.Forms.Panel();
+            this.lblFileStatus = new System.Windows.Forms.Label();
+            ((System.ComponentModel.ISupportInitialize)(this.fileListData)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.fileProcessView)).BeginInit();
+            this.pnlMain.SuspendLayout();
+            this.pnlHeader.SuspendLayout();
+            this.pnlButtons.SuspendLayout();
+            this.pnlProgressHeader.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // fileListData
+            // 
+            this.fileListData.AllColumns.Add(this.olvColumnFileName);
+            this.fileListData.AllColumns.Add(this.olvColumnMailbox);
+            this.fileListData.AllColumns.Add(this.olvColumnStatus);
+            this.fileListData.AllowColumnReorder = true;
+            this.fileListData.AllowDrop = true;
+            this.fileListData.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.fileListData.CellEditUseWholeCell = false;
+            this.fileListData.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+            this.olvColumnFileName,
+            this.olvColumnMailbox,
+            this.olvColumnStatus});
+            this.fileListData.Cursor = System.Windows.Forms.Cursors.Default;
+            this.fileListData.Dock = System.Windows.Forms.DockStyle.Top;
+            this.fileListData.FullRowSelect = true;
+            this.fileListData.GridLines = true;
+            this.fileListData.HeaderUsesThemes = true;
+            this.fileListData.HeaderWordWrap = true;
+            this.fileListData.HideSelection = false;
+            this.fileListData.HighlightBackgroundColor = System.Drawing.Color.Empty;
+            this.fileListData.HighlightForegroundColor = System.Drawing.Color.Empty;
+            this.fileListData.IncludeColumnHeadersInCopy = true;
+            this.fileListData.Location = new System.Drawing.Point(0, 43);
+            this.fileListData.Name = "fileListData";
+            this.fileListData.RowHeight = 20;
+            this.fileListData.SelectColumnsOnRightClickBehaviour = Paravit.ObjectListView.ColumnSelectBehaviour.Submenu;
+            this.fileListData.ShowGroups = false;
+            this.fileListData.ShowImagesOnSubItems = true;
+            this.fileListData.Size = new System.Drawing.Size(535, 165);
+            this.fileListData.TabIndex = 4;
+            this.fileListData.UseCompatibleStateImageBehavior = false;
+            this.fileListData.UseSubItemCheckBoxes = true;
+            this.fileListData.View = System.Windows.Forms.View.Details;
+            this.fileListData.VirtualMode = true;
+            // 
+            // olvColumnFileName
+            // 
+            this.olvColumnFileName.AspectName = "FileName";
+            this.olvColumnFileName.Text = "File Name";
+            this.olvColumnFileName.Width = 215;
+            // 
+            // olvColumnMailbox
+            // 
+            this.olvColumnMailbox.AspectName = "Mailbox";
+            this.olvColumnMailbox.Text = "Mailbox";
+            this.olvColumnMailbox.Width = 189;
+            // 
+            // olvColumnStatus
+            // 
+            this.olvColumnStatus.AspectName = "Status";
+            this.olvColumnStatus.Text = "Status";
+            this.olvColumnStatus.Width = 64;
+            // 
+            // fileProcessView
+            // 
+            this.fileProcessView.AllColumns.Add(this.olvColumnFolderPath);
+            this.fileProcessView.AllColumns.Add(this.olvColumnLoaded);
+            this.fileProcessView.AllColumns.Add(this.olvColumnSaved);
+            this.fileProcessView.AllowColumnReorder = true;
+            this.fileProcessView.AllowDrop = true;
+            this.fileProcessView.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.fileProcessView.CellEditUseWholeCell = false;
+            this.fileProcessView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
+            this.olvColumnFolderPath,
+            this.olvColumnLoaded,
+            this.olvColumnSaved});
+            this.fileProcessView.Cursor = System.Windows.Forms.Cursors.Default;
+            this.fileProcessView.Dock = System.Windows.Forms.DockStyle.Top;
+            this.fileProcessView.FullRowSelect = true;
+            this.fileProcessView.GridLines = true;
+            this.fileProcessView.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
+            this.fileProcessView.HeaderUsesThemes = true;
+            this.fileProcessView.HeaderWordWrap = true;
+            this.fileProcessView.HideSelection = false;
+            this.fileProcessView.HighlightBackgroundColor = System.Drawing.Color.Empty;
+            this.fileProcessView.HighlightForegroundColor = System.Drawing.Color.Empty;
+            this.fileProcessView.IncludeColumnHeadersInCopy = true;
+            this.fileProcessView.Location = new System.Drawing.Point(0, 249);
+            this.fileProcessView.Name = "fileProcessView";
+            this.fileProcessView.SelectColumnsOnRightClickBehaviour = Paravit.ObjectListView.ColumnSelectBehaviour.Submenu;
+            this.fileProcessView.ShowGroups = false;
+            this.fileProcessView.ShowImagesOnSubItems = true;
+            this.fileProcessView.Size = new System.Drawing.Size(535, 182);
+            this.fileProcessView.TabIndex = 7;
+            this.fileProcessView.UseCompatibleStateImageBehavior = false;
+            this.fileProcessView.UseExplorerTheme = true;
+            this.fileProcessView.UseFiltering = true;
+            this.fileProcessView.View = System.Windows.Forms.View.Details;
+            this.fileProcessView.VirtualMode = true;
+            // 
+            // olvColumnFolderPath
+            // 
+            this.olvColumnFolderPath.AspectName = "folder_path";
+            this.olvColumnFolderPath.FillsFreeSpace = true;
+            this.olvColumnFolderPath.Text = "Folder Path";
+            this.olvColumnFolderPath.Width = 181;
+            // 
+            // olvColumnLoaded
+            // 
+            this.olvColumnLoaded.AspectName = "loaded_message_count";
+            this.olvColumnLoaded.Text = "Loaded Messages";
+            this.olvColumnLoaded.Width = 120;
+            // 
+            // olvColumnSaved
+            // 
+            this.olvColumnSaved.AspectName = "saved_message_count";
+            this.olvColumnSaved.Text = "Saved Messages";
+            this.olvColumnSaved.Width = 120;
+            // 
+            // progressBar
+            // 
+            this.progressBar.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.progressBar.Location = new System.Drawing.Point(0, 534);
+            this.progressBar.Margin = new System.Windows.Forms.Padding(2);
+            this.progressBar.Name = "progressBar";
+            this.progressBar.Size = new System.Drawing.Size(545, 5);
+            this.progressBar.TabIndex = 65;
+            // 
+            // lblDocStatus
+            // 
+            this.lblDocStatus.BackColor = System.Drawing.Color.White;
+            this.lblDocStatus.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.lblDocStatus.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.lblDocStatus.Location = new System.Drawing.Point(0, 496);
+            this.lblDocStatus.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
+            this.lblDocStatus.Name = "lblDocStatus";
+            this.lblDocStatus.Size = new System.Drawing.Size(545, 38);
+            this.lblDocStatus.TabIndex = 66;
+            this.lblDocStatus.Text = "Ready";
+            this.lblDocStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // btnSave
+            // 
+            this.btnSave.BackColor = System.Drawing.Color.Gray;
+            this.btnSave.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnSave.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnSave.ForeColor = System.Drawing.Color.White;
+            this.btnSave.Location = new System.Drawing.Point(307, 2);
+            this.btnSave.Name = "btnSave";
+            this.btnSave.Size = new System.Drawing.Size(96, 38);
+            this.btnSave.TabIndex = 68;
+            this.btnSave.Text = Resources.MBOXSave;
+            this.btnSave.UseVisualStyleBackColor = false;
+            this.btnSave.Click += new System.EventHandler(this.BTNcancel_Click);
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(140)))), ((int)(((byte)(186)))));
+            this.btnCancel.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnCancel.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnCancel.ForeColor = System.Drawing.Color.White;
+            this.btnCancel.Location = new System.Drawing.Point(174, 3);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(127, 38);
+            this.btnCancel.TabIndex = 67;
+            this.btnCancel.Text = "Migrate";
+            this.btnCancel.UseVisualStyleBackColor = false;
+            this.btnCancel.Click += new System.EventHandler(this.BTNsave_Click);
+            // 
+            // pnlMain
+            // 
+            this.pnlMain.BackColor = System.Drawing.Color.White;
+            this.pnlMain.Controls.Add(this.fileProcessView);
+            this.pnlMain.Controls.Add(this.pnlProgressHeader);
+            this.pnlMain.Controls.Add(this.fileListData);
+            this.pnlMain.Controls.Add(this.pnlButtons);
+            this.pnlMain.Controls.Add(this.pnlHeader);
+            this.pnlMain.Location = new System.Drawing.Point(3, 6);
+            this.pnlMain.Name = "pnlMain";
+            this.pnlMain.Size = new System.Drawing.Size(535, 483);
+            this.pnlMain.TabIndex = 71;
+            // 
+            // pnlHeader
+            // 
+            this.pnlHeader.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(131)))), ((int)(((byte)(200)))), ((int)(((byte)(252)))));
+            this.pnlHeader.Controls.Add(this.lblTitle);
+            this.pnlHeader.Dock = System.Windows.Forms.DockStyle.Top;
+            this.pnlHeader.Location = new System.Drawing.Point(0, 0);
+            this.pnlHeader.Name = "pnlHeader";
+            this.pnlHeader.Size = new System.Drawing.Size(535, 43);
+            this.pnlHeader.TabIndex = 1;
+            // 
+            // lblTitle
+            // 
+            this.lblTitle.AutoSize = true;
+            this.lblTitle.Font = new System.Drawing.Font("Segoe UI", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+            this.lblTitle.Location = new System.Drawing.Point(9, 12);
+            this.lblTitle.Name = "lblTitle";
+            this.lblTitle.Size = new System.Drawing.Size(253, 19);
+            this.lblTitle.TabIndex = 76;
+            this.lblTitle.Text = "Selected Files";
+            // 
+            // pnlButtons
+            // 
+            this.pnlButtons.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(131)))), ((int)(((byte)(200)))), ((int)(((byte)(252)))));
+            this.pnlButtons.Controls.Add(this.btnCancel);
+            this.pnlButtons.Controls.Add(this.btnSave);
+            this.pnlButtons.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.pnlButtons.Location = new System.Drawing.Point(0, 437);
+            this.pnlButtons.Name = "pnlButtons";
+            this.pnlButtons.Size = new System.Drawing.Size(535, 46);
+            this.pnlButtons.TabIndex = 2;
+            // 
+            // pnlProgressHeader
+            // 
+            this.pnlProgressHeader.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(131)))), ((int)(((byte)(200)))), ((int)(((byte)(252)))));
+            this.pnlProgressHeader.Controls.Add(this.lblFileStatus);
+            this.pnlProgressHeader.Dock = System.Windows.Forms.DockStyle.Top;
+            this.pnlProgressHeader.Location = new System.Drawing.Point(0, 208);
+            this.pnlProgressHeader.Name = "pnlProgressHeader";
+            this.pnlProgressHeader.Size = new System.Drawing.Size(535, 41);
+            this.pnlProgressHeader.TabIndex = 8;
+            // 
+            // lblFileStatus
+            // 
+            this.lblFileStatus.AutoSize = true;
+            this.lblFileStatus.Location = new System.Drawing.Point(9, 14);
+            this.lblFileStatus.Name = "lblFileStatus";
+            this.lblFileStatus.Size = new System.Drawing.Size(115, 13);
+            this.lblFileStatus.TabIndex = 9;
+            this.lblFileStatus.Text = "Migration Progress";
+            // 
+            // MigrateToGmail
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(184)))), ((int)(((byte)(224)))), ((int)(((byte)(255)))));
+            this.ClientSize = new System.Drawing.Size(545, 539);
+            this.Controls.Add(this.pnlMain);
+            this.Controls.Add(this.lblDocStatus);
+            this.Controls.Add(this.progressBar);
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Name = "MigrateToGmail";
+            this.Text = "Migrate to Gmail";
+            this.Load += new System.EventHandler(this.MigrateToGmail_Load);
+            ((System.ComponentModel.ISupportInitialize)(this.fileListData)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.fileProcessView)).EndInit();
+            this.pnlMain.ResumeLayout(false);
+            this.pnlHeader.ResumeLayout(false);
+            this.pnlHeader.PerformLayout();
+            this.pnlButtons.ResumeLayout(false);
+            this.pnlProgressHeader.ResumeLayout(false);
+            this.pnlProgressHeader.PerformLayout();
+            this.ResumeLayout(false);
+        }
+
+        private System.ComponentModel.IContainer components = null;
+        private Paravit.FastObjectListView fileListData;
+        private Paravit.OLVColumn olvColumnFileName;
+        private Paravit.OLVColumn olvColumnMailbox;
+        private Paravit.OLVColumn olvColumnStatus;
+        private Paravit.FastObjectListView fileProcessView;
+        private Paravit.OLVColumn olvColumnFolderPath;
+        private Paravit.OLVColumn olvColumnLoaded;
+        private Paravit.OLVColumn olvColumnSaved;
+        private System.Windows.Forms.ProgressBar progressBar;
+        private System.Windows.Forms.Label lblDocStatus;
+        private System.Windows.Forms.Button btnSave;
+        private System.Windows.Forms.Button btnCancel;
+        private System.Windows.Forms.Panel pnlMain;
+        private System.Windows.Forms.Panel pnlButtons;
+        private System.Windows.Forms.Panel pnlHeader;
+        private System.Windows.Forms.Label lblTitle;
+        private System.Windows.Forms.Panel pnlProgressHeader;
+        private System.Windows.Forms.Label lblFileStatus;
+    }
+}
