@@ -14,15 +14,12 @@ using ncmExchange=Aspose.Email.Clients.Exchange.WebService;
 using Aspose.Email.Clients.Imap;
 using ncmImap=Aspose.Email.Clients.Imap;
 
-using Aspose.Email.Clients.Pop3;
-using ncmPop3=Aspose.Email.Clients.Pop3;
 
 using Microsoft.Exchange.WebServices.Data;
 
 using Aspose.Email;
 using ASEmail=Aspose.Email;
 
-using ASUglyStorage=Aspose.Email.Storage.Ugly;
 using ASMapi=Aspose.Email.Mapi;
 
 using Aspose.Email.Storage.Pst;

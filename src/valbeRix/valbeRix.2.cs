@@ -87,7 +87,7 @@ namespace valbeRix
             try
             {
                 DecryptedLisence = licenseKey;
-                DecryptedLisence = xNAx3A7XN6(mLrxwA0NYh(DecryptedLisence));
+                DecryptedLisence = DecompressBase64(DecryptString(DecryptedLisence));
             }
             catch
             {
@@ -368,8 +368,8 @@ namespace valbeRix
             try
             {
 
-                jZNmOtAVKA.Message = "Engine Batching Initializing...";
-                jZNmOtAVKA.ProgressPercent = e.ProgressPercentage.ToString();
+                alertForm.Message = "Engine Batching Initializing...";
+                alertForm.ProgressPercent = e.ProgressPercentage.ToString();
             }
             catch (Exception ex)
             {
@@ -382,7 +382,7 @@ namespace valbeRix
             try
             {
                 this.Cursor = Cursors.Default;
-                jZNmOtAVKA.Close();
+                alertForm.Close();
             }
             catch (Exception ex)
             {
@@ -426,7 +426,7 @@ namespace valbeRix
 
                 try
                 {
-                    FmQxpixSLO();
+                    ApplyLicense();
 
                     folderList = new List<clsFolderList>();
                     clsFolderList clsmain = new clsFolderList();

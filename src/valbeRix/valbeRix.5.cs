@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Management.Automation;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
 
@@ -18,13 +17,13 @@ namespace valbeRix
             smallImages.ImageSize = new System.Drawing.Size(16, 16);
             largeImages.ImageSize = new System.Drawing.Size(16, 16);
             // Both lists need their color depth and size set before the manager receives them.
-            RfomyAUkSf = new IconListManager(smallImages, largeImages);
+            ilmain_list = new IconListManager(smallImages, largeImages);
             iconView.SmallImageList = smallImages;
             iconView.LargeImageList = largeImages;
-            SetupDataGrid();
+            SetColumnImageKeys();
             PopulateSourceList();
             this.MaximizeBox = true;
-            GetSystemInfo();
+            StartLoadingWorker();
         }
 
         private bool SaveBytesToFile(string path, byte[] data)

@@ -6,10 +6,8 @@ using Aspose.Email.Mapi;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using MRG.Controls.UI;
 using System.Drawing.Imaging;
 using Microsoft.Exchange.WebServices.Data;
-using System.Management.Automation;
 using MarkupConverter;
 using System.Security.Cryptography.X509Certificates;
 
@@ -67,11 +65,11 @@ namespace valbeRix
                             }
                             catch { }
 
-                            lblFrom.Text = e.szFrom;
-                            lblSubject.Text = e.szSubject;
-                            lblTo.Text = xTo;
-                            lblCc.Text = xCc;
-                            lblDate.Text = e.szDate;
+                            fromTextBox.Text = e.szFrom;
+                            subjectTextBox.Text = e.szSubject;
+                            toTextBox.Text = xTo;
+                            ccTextBox.Text = xCc;
+                            dateTextBox.Text = e.szDate;
 
                             iconView.Items.Clear();
 
@@ -90,7 +88,7 @@ namespace valbeRix
 
                                         SaveBytesToFile(tmpPath, oA.BinaryData);
 
-                                        iconView.Items.Add(lFname, fileIcons.AddFileIcon(tmpPath));
+                                        iconView.Items.Add(lFname, ilmain_list.AddFileIcon(tmpPath));
                                     }
                                     catch
                                     { }

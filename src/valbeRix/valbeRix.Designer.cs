@@ -37,6 +37,15 @@ namespace valbeRix {
         private void addMailBoxFileBtn_Click(object sender, EventArgs e) {
             OnBrowseButtonClick(null, null);
         }
+        private void PopulateSourceList() {
+            // Nothing is loaded at start: the list fills when the user adds a folder.
+        }
+        private void OnBrowseDialogClosed(object sender, FormClosedEventArgs e) {
+            BrowseLoadDialog bdlg = (BrowseLoadDialog)sender;
+            if (bdlg.DialogResult == DialogResult.OK && !string.IsNullOrEmpty(bdlg.EMLFilePath)) {
+                currentSourceFilePath = bdlg.EMLFilePath;
+            }
+        }
         private void OnPlaceholderClick(object sender, EventArgs e) {
         }
         private void OnBuyClick(object sender, EventArgs e) {
@@ -96,7 +105,7 @@ namespace valbeRix {
                 MigrateToOffice365_fm.tempPath = outputFolder;
                 MigrateToOffice365_fm.sourceFileListData = sourceFiles;
                 MigrateToOffice365_fm.treeView = folderTree;
-                MigrateToOffice365_fm.pd = product;
+                MigrateToOffice365_fm.LicenseProduct = product;
                 MigrateToOffice365_fm.destination_exchange_client_ews = exservices;
                 MigrateToOffice365_fm.destination_exchange_client = exchange_client;
                 MigrateToOffice365_fm.MailBoxList = MailBoxList;
@@ -148,7 +157,7 @@ namespace valbeRix {
                 MigrateToExchange_fm.tempPath = outputFolder;
                 MigrateToExchange_fm.sourceFileListData = sourceFiles;
                 MigrateToExchange_fm.treeView = folderTree;
-                MigrateToExchange_fm.pd = product;
+                MigrateToExchange_fm.ProductInfo = product;
                 MigrateToExchange_fm.imapclientservices = imap_client;
                 MigrateToExchange_fm.MailBoxList = MailBoxList;
                 MigrateToExchange_fm.usertype = usertype;
@@ -160,6 +169,254 @@ namespace valbeRix {
                 MigrateToExchange_fm.FormClosed += new System.Windows.Forms.FormClosedEventHandler(migrateContext.OnGmailDialogClosed);
                 MigrateToExchange_fm.ShowDialog();
             }
+        }
+        private TextBox ccTextBox;
+        private Label ccLabel;
+        private ToolStripMenuItem reviewMenuItem;
+        private ToolStripMenuItem quitMenuItem;
+
+        private void InitializeComponent() {
+            this.components = new System.ComponentModel.Container();
+            this.mainMenu = new MenuStrip();
+            this.fileMenuItem = new ToolStripMenuItem();
+            this.exportMenuItem = new ToolStripMenuItem();
+            this.exitMenuItem = new ToolStripMenuItem();
+            this.editMenuItem = new ToolStripMenuItem();
+            this.viewMenuItem = new ToolStripMenuItem();
+            this.toolsMenuItem = new ToolStripMenuItem();
+            this.settingsMenuItem = new ToolStripMenuItem();
+            this.updateMenuItem = new ToolStripMenuItem();
+            this.reviewMenuItem = new ToolStripMenuItem();
+            this.helpMenuItem = new ToolStripMenuItem();
+            this.registerMenuItem = new ToolStripMenuItem();
+            this.aboutMenuItem = new ToolStripMenuItem();
+            this.quitMenuItem = new ToolStripMenuItem();
+            this.mainToolStrip = new ToolStrip();
+            this.openButton = new ToolStripButton();
+            this.separator1 = new ToolStripSeparator();
+            this.saveButton = new ToolStripButton();
+            this.separator2 = new ToolStripSeparator();
+            this.loginButton = new ToolStripButton();
+            this.separator3 = new ToolStripSeparator();
+            this.exportButton = new ToolStripButton();
+            this.separator4 = new ToolStripSeparator();
+            this.refreshButton = new ToolStripButton();
+            this.separator5 = new ToolStripSeparator();
+            this.exportButton2 = new ToolStripButton();
+            this.separator6 = new ToolStripSeparator();
+            this.helpButton = new ToolStripButton();
+            this.statusStrip = new StatusStrip();
+            this.statusLabel = new ToolStripStatusLabel();
+            this.progressBar = new ToolStripProgressBar();
+            this.mainSplitter = new SplitContainer();
+            this.detailSplitter = new SplitContainer();
+            this.folderTree = new TreeView();
+            this.messageList = new Paravit.FastObjectListView();
+            this.statusColumn = new Paravit.OLVColumn();
+            this.typeColumn = new Paravit.OLVColumn();
+            this.subjectColumn = new Paravit.OLVColumn();
+            this.dateColumn = new Paravit.OLVColumn();
+            this.sizeColumn = new Paravit.OLVColumn();
+            this.fromColumn = new Paravit.OLVColumn();
+            this.headerPanel = new Panel();
+            this.fromLabel = new Label();
+            this.fromTextBox = new TextBox();
+            this.toLabel = new Label();
+            this.toTextBox = new TextBox();
+            this.ccLabel = new Label();
+            this.ccTextBox = new TextBox();
+            this.subjectLabel = new Label();
+            this.subjectTextBox = new TextBox();
+            this.dateLabel = new Label();
+            this.dateTextBox = new TextBox();
+            this.sizeLabel = new Label();
+            this.sizeTextBox = new TextBox();
+            this.iconView = new ListView();
+            this.logoBox = new PictureBox();
+            this.previewPanel = new Panel();
+            this.htmlBrowser = new WebBrowser();
+            this.toolbarImages = new ImageList(this.components);
+            this.treeImages = new ImageList(this.components);
+            ((System.ComponentModel.ISupportInitialize)(this.mainSplitter)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.detailSplitter)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.messageList)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.logoBox)).BeginInit();
+            this.mainSplitter.SuspendLayout();
+            this.detailSplitter.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // mainMenu
+            // 
+            this.fileMenuItem.Text = "&File";
+            this.fileMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.exportMenuItem, this.exitMenuItem });
+            this.exportMenuItem.Text = "&Export...";
+            this.exportMenuItem.Click += new EventHandler(this.OnExportMenuClick);
+            this.exitMenuItem.Text = "E&xit";
+            this.exitMenuItem.Click += new EventHandler(this.OnExitClick);
+            this.editMenuItem.Text = "&Edit";
+            this.editMenuItem.Click += new EventHandler(this.OnPlaceholderClick);
+            this.viewMenuItem.Text = "&View";
+            this.viewMenuItem.Click += new EventHandler(this.OnPlaceholderClick);
+            this.toolsMenuItem.Text = "&Tools";
+            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.settingsMenuItem, this.updateMenuItem, this.reviewMenuItem });
+            this.settingsMenuItem.Text = "Product &Information";
+            this.settingsMenuItem.Click += new EventHandler(this.OnAnalyzeClick);
+            this.updateMenuItem.Text = "&Purchase";
+            this.updateMenuItem.Click += new EventHandler(this.OnPurchaseClick);
+            this.reviewMenuItem.Text = "Write a &Review";
+            this.reviewMenuItem.Click += new EventHandler(this.OnReviewClick);
+            this.helpMenuItem.Text = "&Help";
+            this.helpMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.registerMenuItem, this.aboutMenuItem, this.quitMenuItem });
+            this.registerMenuItem.Text = "&Activate...";
+            this.registerMenuItem.Click += new EventHandler(this.OnActivateMenuClick);
+            this.aboutMenuItem.Text = "A&bout";
+            this.aboutMenuItem.Click += new EventHandler(this.OnAboutClick);
+            this.quitMenuItem.Text = "&Quit";
+            this.quitMenuItem.Click += new EventHandler(this.OnQuitClick);
+            this.mainMenu.Items.AddRange(new ToolStripItem[] { this.fileMenuItem, this.editMenuItem, this.viewMenuItem, this.toolsMenuItem, this.helpMenuItem });
+            this.mainMenu.Dock = DockStyle.Top;
+            // 
+            // mainToolStrip
+            // 
+            this.toolbarImages.ColorDepth = ColorDepth.Depth32Bit;
+            this.toolbarImages.ImageSize = new System.Drawing.Size(16, 16);
+            this.mainToolStrip.ImageList = this.toolbarImages;
+            this.openButton.Text = "Open";
+            this.openButton.Click += new EventHandler(this.addMailBoxFileBtn_Click);
+            this.saveButton.Text = "Save to IMAP";
+            this.saveButton.Click += new EventHandler(this.OnImapMigrateClick);
+            this.loginButton.Text = "Office 365 Login";
+            this.loginButton.Click += new EventHandler(this.OnExchangeMigrateClick);
+            this.exportButton.Text = "Export";
+            this.exportButton.Click += new EventHandler(this.OnExportClick);
+            this.refreshButton.Text = "Activate";
+            this.refreshButton.Click += new EventHandler(this.OnActivateClick);
+            this.exportButton2.Text = "Buy Now";
+            this.exportButton2.Click += new EventHandler(this.OnBuyClick);
+            this.helpButton.Text = "Help";
+            this.helpButton.Click += new EventHandler(this.OnHelpClick);
+            this.mainToolStrip.Items.AddRange(new ToolStripItem[] { this.openButton, this.separator1, this.saveButton, this.separator2, this.loginButton, this.separator3, this.exportButton, this.separator4, this.refreshButton, this.separator5, this.exportButton2, this.separator6, this.helpButton });
+            this.mainToolStrip.Dock = DockStyle.Top;
+            // 
+            // statusStrip
+            // 
+            this.statusLabel.Spring = true;
+            this.statusLabel.Text = "Ready";
+            this.statusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.statusStrip.Items.AddRange(new ToolStripItem[] { this.statusLabel, this.progressBar });
+            // 
+            // folderTree
+            // 
+            this.treeImages.ColorDepth = ColorDepth.Depth32Bit;
+            this.treeImages.ImageSize = new System.Drawing.Size(16, 16);
+            this.folderTree.CheckBoxes = true;
+            this.folderTree.Dock = DockStyle.Fill;
+            this.folderTree.HideSelection = false;
+            this.folderTree.ImageList = this.treeImages;
+            this.folderTree.PathSeparator = System.IO.Path.DirectorySeparatorChar.ToString();
+            this.folderTree.AfterSelect += new TreeViewEventHandler(this.OnFolderTreeAfterSelect);
+            this.folderTree.AfterCheck += new TreeViewEventHandler(this.OnFolderTreeAfterCheck);
+            // 
+            // messageList
+            // 
+            this.statusColumn.AspectName = "szATTSTAT";
+            this.statusColumn.Text = "";
+            this.typeColumn.AspectName = "szTYPE";
+            this.typeColumn.Text = "Type";
+            this.subjectColumn.AspectName = "szSubject";
+            this.subjectColumn.Text = "Subject";
+            this.dateColumn.AspectName = "szDate";
+            this.dateColumn.Text = "Date";
+            this.sizeColumn.AspectName = "szSize";
+            this.sizeColumn.Text = "Size";
+            this.fromColumn.AspectName = "szFrom";
+            this.fromColumn.Text = "From";
+            this.messageList.AllColumns.AddRange(new Paravit.OLVColumn[] { this.statusColumn, this.typeColumn, this.subjectColumn, this.dateColumn, this.sizeColumn, this.fromColumn });
+            this.messageList.Columns.AddRange(new ColumnHeader[] { this.statusColumn, this.typeColumn, this.subjectColumn, this.dateColumn, this.sizeColumn, this.fromColumn });
+            this.messageList.Dock = DockStyle.Fill;
+            this.messageList.FullRowSelect = true;
+            this.messageList.HideSelection = false;
+            this.messageList.MultiSelect = false;
+            this.messageList.SmallImageList = this.smallImages;
+            this.messageList.UseCompatibleStateImageBehavior = false;
+            this.messageList.View = View.Details;
+            this.messageList.VirtualMode = true;
+            this.messageList.SelectedIndexChanged += new EventHandler(this.OnMessageSelected);
+            // 
+            // headerPanel
+            // 
+            this.headerPanel.Dock = DockStyle.Top;
+            this.headerPanel.Height = 150;
+            AddHeaderRow(this.fromLabel, "From:", this.fromTextBox, 6);
+            AddHeaderRow(this.toLabel, "To:", this.toTextBox, 30);
+            AddHeaderRow(this.ccLabel, "Cc:", this.ccTextBox, 54);
+            AddHeaderRow(this.subjectLabel, "Subject:", this.subjectTextBox, 78);
+            AddHeaderRow(this.dateLabel, "Date:", this.dateTextBox, 102);
+            this.sizeLabel.Text = "Size:";
+            this.sizeLabel.Visible = false;
+            this.sizeTextBox.Visible = false;
+            this.iconView.Location = new System.Drawing.Point(70, 126);
+            this.iconView.Size = new System.Drawing.Size(400, 22);
+            this.iconView.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            this.iconView.View = View.List;
+            this.logoBox.Location = new System.Drawing.Point(6, 126);
+            this.logoBox.Size = new System.Drawing.Size(20, 20);
+            this.headerPanel.Controls.AddRange(new Control[] { this.sizeLabel, this.sizeTextBox, this.iconView, this.logoBox });
+            this.headerPanel.Resize += new EventHandler(delegate (object o, EventArgs a) { this.iconView.Width = this.headerPanel.Width - 76; });
+            // 
+            // previewPanel
+            // 
+            this.previewPanel.Dock = DockStyle.Fill;
+            this.htmlBrowser.Dock = DockStyle.Fill;
+            this.previewPanel.Controls.Add(this.htmlBrowser);
+            // 
+            // splitters
+            // 
+            this.detailSplitter.Dock = DockStyle.Fill;
+            this.detailSplitter.Size = new System.Drawing.Size(836, 630);
+            this.detailSplitter.Orientation = Orientation.Horizontal;
+            this.detailSplitter.SplitterDistance = 220;
+            this.detailSplitter.Panel1.Controls.Add(this.messageList);
+            this.detailSplitter.Panel2.Controls.Add(this.previewPanel);
+            this.detailSplitter.Panel2.Controls.Add(this.headerPanel);
+            this.mainSplitter.Dock = DockStyle.Fill;
+            this.mainSplitter.Size = new System.Drawing.Size(1100, 630);
+            this.mainSplitter.SplitterDistance = 260;
+            this.mainSplitter.Panel1.Controls.Add(this.folderTree);
+            this.mainSplitter.Panel2.Controls.Add(this.detailSplitter);
+            // 
+            // valbeRix
+            // 
+            this.ClientSize = new System.Drawing.Size(1100, 700);
+            this.Controls.Add(this.mainSplitter);
+            this.Controls.Add(this.statusStrip);
+            this.Controls.Add(this.mainToolStrip);
+            this.Controls.Add(this.mainMenu);
+            this.MainMenuStrip = this.mainMenu;
+            this.Name = "valbeRix";
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "valbeRix";
+            this.Load += new EventHandler(this.HandleFormLoad);
+            ((System.ComponentModel.ISupportInitialize)(this.mainSplitter)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.detailSplitter)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.messageList)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.logoBox)).EndInit();
+            this.mainSplitter.ResumeLayout(false);
+            this.detailSplitter.ResumeLayout(false);
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        private void AddHeaderRow(Label label, string caption, TextBox box, int top) {
+            label.Text = caption;
+            label.Location = new System.Drawing.Point(6, top + 3);
+            label.Size = new System.Drawing.Size(60, 18);
+            box.Location = new System.Drawing.Point(70, top);
+            box.Size = new System.Drawing.Size(400, 20);
+            box.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            box.ReadOnly = true;
+            this.headerPanel.Controls.Add(label);
+            this.headerPanel.Controls.Add(box);
         }
         protected override void Dispose(bool disposing) {
             if (disposing && components != null) {

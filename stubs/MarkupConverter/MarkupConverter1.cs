@@ -1,0 +1,15 @@
+// Stand-in for the MarkupConverter library (RTF to HTML): the conversion is handed to RtfPipe.
+namespace MarkupConverter
+{
+    public class MarkupConverter1
+    {
+        public string ConvertRtfToHtml(string rtfText)
+        {
+            if (string.IsNullOrEmpty(rtfText))
+            {
+                return "";
+            }
+            return RtfPipe.Rtf.ToHtml(rtfText);
+        }
+    }
+}

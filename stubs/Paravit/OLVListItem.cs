@@ -1,0 +1,16 @@
+// Stand-in for ObjectListView's OLVListItem (the list control the program names Paravit and Welbelix): a WinForms ListViewItem that remembers the model object it shows.
+using System.Windows.Forms;
+
+namespace Paravit
+{
+    public class OLVListItem : ListViewItem
+    {
+        public OLVListItem(object rowObject)
+        {
+            RowObject = rowObject;
+        }
+
+        /// <summary>The model object this row shows.</summary>
+        public object RowObject { get; private set; }
+    }
+}

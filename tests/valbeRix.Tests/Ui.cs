@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace valbeRix.Tests
+{
+    /// <summary>
+    /// Runs a test's window work on a UI thread of its own, and reaches the forms' private
+    /// members the way the program's own handlers do.
+    /// </summary>
+    internal static class Ui
+    {
+        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static void Run(Action body)
+        {
+            Exception failure = null;
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    body();
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+                finally
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        open.Dispose();
+                    }
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            if (!thread.Join(TimeSpan.FromMinutes(3)))
+            {
+                throw new TimeoutException("the UI work did not finish");
+            }
+            if (failure != null)
+            {
+                throw new Exception("UI thread failed", failure);
+            }
+        }
+
+        /// <summary>
+        /// Once a form of type T is shown (a modal dialog, say), hands it to the action on the UI
+        /// thread. The action usually fills the form and presses its buttons.
+        /// </summary>
+        public static void WhenShown<T>(Action<T> action) where T : Form
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                    action(form);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>Waits, pumping messages, until the condition holds or the time runs out.</summary>
+        public static bool WaitFor(Func<bool> condition, int seconds = 30)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        public static T Get<T>(object target, string name)
+        {
+            Type type = target as Type ?? target.GetType();
+            for (; type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, All);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target is Type ? null : target);
+                }
+                PropertyInfo property = type.GetProperty(name, All);
+                if (property != null)
+                {
+                    return (T)property.GetValue(target is Type ? null : target);
+                }
+            }
+            throw new MissingMemberException(target.ToString(), name);
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            Type type = target as Type ?? target.GetType();
+            MethodInfo method = type.GetMethods(All).First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            try
+            {
+                return method.Invoke(target is Type ? null : target, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        public static void Click(Form form, string buttonName)
+        {
+            Button button = (Button)form.Controls.Find(buttonName, true).Single();
+            button.PerformClick();
+        }
+    }
+}
