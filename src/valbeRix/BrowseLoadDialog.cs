@@ -23,7 +23,13 @@ namespace valbeRix
 
         public string EMLFilePath
         {
-            get { return txtPath.Text; }
+            get
+            {
+                // A typed path may end with a separator (path completion leaves one); the tree's
+                // node paths are joined to the folder's without it.
+                string path = txtPath.Text.TrimEnd('\\', '/');
+                return path.Length == 0 || path.EndsWith(":") ? txtPath.Text : path;
+            }
             set { txtPath.Text = value; }
         }
 
@@ -38,16 +44,20 @@ namespace valbeRix
             this.lblPath.Location = new Point(12, 15);
             this.lblPath.Size = new Size(120, 18);
             this.lblPath.Text = "Mailbox folder:";
+            this.txtPath.Name = "txtPath";
             this.txtPath.Location = new Point(12, 36);
             this.txtPath.Size = new Size(380, 20);
+            this.btnBrowse.Name = "btnBrowse";
             this.btnBrowse.Location = new Point(398, 34);
             this.btnBrowse.Size = new Size(75, 24);
             this.btnBrowse.Text = "Browse...";
             this.btnBrowse.Click += new EventHandler(OnBrowseClick);
+            this.btnOK.Name = "btnOK";
             this.btnOK.Location = new Point(317, 72);
             this.btnOK.Size = new Size(75, 24);
             this.btnOK.Text = "OK";
             this.btnOK.DialogResult = DialogResult.OK;
+            this.btnCancel.Name = "btnCancel";
             this.btnCancel.Location = new Point(398, 72);
             this.btnCancel.Size = new Size(75, 24);
             this.btnCancel.Text = "Cancel";

@@ -934,7 +934,7 @@ namespace valbeRix
                 // With auto-split on, the name gains "_Part" and the counter. iSplitCounter is a
                 // field that is never reset here, so numbering keeps rising across source files
                 // and across runs of the form.
-                NewPSTFilename = NewPSTFilename + "_Part" + iSplitCounter.ToString() + ".pst";
+                NewPSTFilename = NewPSTFilename + "_Part" + iSplitCounter.ToString();
                 iSplitCounter = iSplitCounter + 1;
             }
             else
@@ -942,8 +942,6 @@ namespace valbeRix
                 NewPSTFilename = DestinationStoreName;
             }
 
-            // ".pst" is added again here. With auto-split the result ends in ".pst.pst", for
-            // example "Name_Part0.pst.pst".
             string pstpath = ExportFolder + @"\" + NewPSTFilename + ".pst";
 
             // If the name is taken, the current local time is appended with spaces and the
@@ -1268,7 +1266,7 @@ namespace valbeRix
 
                             if (selectedSize == "50 MB")
                             {
-                                vsizelimit = 104857600;
+                                vsizelimit = 52428800;
                             }
                             else if (selectedSize == "200 MB")
                             {
@@ -1708,11 +1706,11 @@ namespace valbeRix
                                                                                 {
                                                                                     try
                                                                                     {
-                                                                                        // Calendar, contact, note and task items are not
-                                                                                        // written as HTML. MessageClass is matched by
-                                                                                        // substring, so "IPM.Note" mail also contains
-                                                                                        // "note".
-                                                                                        if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("task"))
+                                                                                        // Calendar, contact, sticky note and task items are
+                                                                                        // not written as HTML. MessageClass is matched by
+                                                                                        // substring; notes are "IPM.StickyNote", so ordinary
+                                                                                        // "IPM.Note" mail is written.
+                                                                                        if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("task"))
                                                                                         {
                                                                                             LogProgress.saved_message_count = iItemCount;
                                                                                             message.Save(FileName, Aspose.Email.SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.HtmlFormat));
@@ -1907,7 +1905,7 @@ namespace valbeRix
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("task"))
+                                                                                    if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("task"))
                                                                                     {
                                                                                         LogProgress.saved_message_count = iItemCount;
                                                                                         message.Save(FileName, Aspose.Email.SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.HtmlFormat));
@@ -2086,9 +2084,9 @@ namespace valbeRix
                                                                             var message = Aspose.Email.Mapi.MapiMessage.FromMailMessage(outlookmessage);
 
                                                                             // Only mail-like items are written to mbox.
-                                                                            // Calendar, note, report, task and contact classes
-                                                                            // are matched by lower-case substring.
-                                                                            if (message != null && !message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
+                                                                            // Calendar, sticky note, report, task and contact
+                                                                            // classes are matched by lower-case substring.
+                                                                            if (message != null && !message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
                                                                             {
                                                                                 try
                                                                                 {
@@ -2182,7 +2180,7 @@ namespace valbeRix
                                                                             {
                                                                                 var message = Aspose.Email.Mapi.MapiMessage.FromMailMessage(eml);
 
-                                                                                if (message != null && !message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
+                                                                                if (message != null && !message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
                                                                                 {
                                                                                     try
                                                                                     {
@@ -2321,7 +2319,7 @@ namespace valbeRix
                                                                                 // Non-mail classes are not staged, but ExportStatus
                                                                                 // below still counts them, so progress moves for
                                                                                 // every item.
-                                                                                if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
+                                                                                if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
                                                                                 {
                                                                                     string subject;
 
@@ -2436,7 +2434,7 @@ namespace valbeRix
                                                                             var message = Aspose.Email.Mapi.MapiMessage.FromMailMessage(eml);
                                                                             if (message != null)
                                                                             {
-                                                                                if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
+                                                                                if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("report") && !message.MessageClass.ToLower().Contains("task") && !message.MessageClass.ToLower().Contains("contact"))
                                                                                 {
                                                                                     string subject;
 
@@ -2629,7 +2627,9 @@ namespace valbeRix
                         btnExport.Enabled = true;
                         lstExportOptions.Enabled = true;
 
-                        Process.Start(ExportFolder);
+                        // Mono 6.8 cannot shell-open a folder (its xdg-open fallback reports failure
+                        // and Process.Start throws); the export is done, so that must not stop the end.
+                        try { Process.Start(ExportFolder); } catch (Win32Exception) { }
                         lblStatus.Text = "Export Finished, Click Cancel to exit";
                     };
 
@@ -2643,7 +2643,9 @@ namespace valbeRix
                     pnlTitle.Enabled = true;
                     btnExport.Enabled = true;
                     lstExportOptions.Enabled = true;
-                    Process.Start(ExportFolder);
+                    // Mono 6.8 cannot shell-open a folder (its xdg-open fallback reports failure
+                    // and Process.Start throws); the export is done, so that must not stop the end.
+                    try { Process.Start(ExportFolder); } catch (Win32Exception) { }
                     lblStatus.Text = "Export Finished, Click Cancel to exit";
                 }
             }

@@ -318,7 +318,8 @@ namespace valbeRix
         {
             if (!String.IsNullOrEmpty(subpath))
             {
-                string[] paths = subpath.Split('\\');
+                // The folder tree's paths use the system's separator ('/' under Mono) as well.
+                string[] paths = subpath.Split('\\', Path.DirectorySeparatorChar);
                 foreach (string path in paths)
                 {
                     if (!String.IsNullOrEmpty(path))
@@ -556,15 +557,15 @@ namespace valbeRix
                                                                                 var email_message = ASMapi.MapiMessage.FromMailMessage(mailMessage);
                                                                                 if (email_message != null)
                                                                                 {
-                                                                                    // Appointments, contacts, documents, notes, RSS
-                                                                                    // items and tasks are left out. This is a
+                                                                                    // Appointments, contacts, documents, sticky notes,
+                                                                                    // RSS items and tasks are left out. This is a
                                                                                     // case-insensitive substring test on MessageClass,
                                                                                     // so any class containing one of these words is
-                                                                                    // skipped.
+                                                                                    // skipped; ordinary "IPM.Note" mail is uploaded.
                                                                                     if (!(email_message.MessageClass.ToLower().Contains("appoint") ||
                                                                                         email_message.MessageClass.ToLower().Contains("contact") ||
                                                                                         email_message.MessageClass.ToLower().Contains("document") ||
-                                                                                        email_message.MessageClass.ToLower().Contains("note") ||
+                                                                                        email_message.MessageClass.ToLower().Contains("stickynote") ||
                                                                                         email_message.MessageClass.ToLower().Contains("rss") ||
                                                                                         email_message.MessageClass.ToLower().Contains("task")
                                                                                         ))
@@ -675,7 +676,7 @@ namespace valbeRix
                                                                                             // single-message files, so task items found in MBOX
                                                                                             // files are uploaded.
                                                                                             if ((!email_message.MessageClass.ToLower().Contains("contact") &&
-                                                                                                !email_message.MessageClass.ToLower().Contains("note") &&
+                                                                                                !email_message.MessageClass.ToLower().Contains("stickynote") &&
                                                                                                 !email_message.MessageClass.ToLower().Contains("rss") &&
                                                                                                 !email_message.MessageClass.ToLower().Contains("document") &&
                                                                                                 !email_message.MessageClass.ToLower().Contains("appoint")))

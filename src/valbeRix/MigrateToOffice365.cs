@@ -683,7 +683,8 @@ namespace valbeRix
         {
             if (!string.IsNullOrEmpty(subfolderpath))
             {
-                string[] subfolderList = subfolderpath.Split('\\');
+                // The folder tree's paths use the system's separator ('/' under Mono) as well.
+                string[] subfolderList = subfolderpath.Split('\\', Path.DirectorySeparatorChar);
                 foreach (string subfoldername in subfolderList)
                 {
                     if (!string.IsNullOrEmpty(subfoldername))
@@ -759,8 +760,9 @@ namespace valbeRix
         {
             // Both single and doubled backslashes split the path, and empty parts are dropped, so
             // a trailing slash still yields the last name. An empty path gives null.
+            // The system's separator ('/' under Mono) splits it as well.
             string lastSegment = path
-                .Split(new[] {@"\\", @"\"},
+                .Split(new[] {@"\\", @"\", Path.DirectorySeparatorChar.ToString()},
                     StringSplitOptions.RemoveEmptyEntries)
                 .LastOrDefault();
             return lastSegment;
@@ -1499,7 +1501,8 @@ namespace valbeRix
 
                 bool isJournalFolderfound = false;
                 bool isCalendarFolderfound = false;
-                string[] folderList = folderpath.Split(new[] { @"\\", @"\" }, StringSplitOptions.None);
+                // Paths built with Path.Combine use the system's separator ('/' under Mono).
+                string[] folderList = folderpath.Split(new[] { @"\\", @"\", Path.DirectorySeparatorChar.ToString() }, StringSplitOptions.None);
                 // Both UI labels and "Folders\\..." paths are turned into the Exchange IPF folder
                 // class. Any other non-empty value is passed through unchanged as the class.
                 if (folderClass == "Folders\\Calendar" || folderClass == "calendar")

@@ -333,8 +333,10 @@ namespace Paravit
                 base.OnDrawSubItem(e);
                 return;
             }
-            bool selected = e.Item.Selected && FullRowSelect;
-            using (Brush back = new SolidBrush(selected ? SystemColors.Highlight : e.Item.BackColor))
+            // As the list draws its own cells: the highlight while focused, the control colour while not.
+            bool selected = e.Item.Selected && FullRowSelect && Focused;
+            bool inactive = e.Item.Selected && FullRowSelect && !Focused && !HideSelection;
+            using (Brush back = new SolidBrush(selected ? SystemColors.Highlight : inactive ? SystemColors.Control : e.Item.BackColor))
             {
                 e.Graphics.FillRectangle(back, e.Bounds);
             }

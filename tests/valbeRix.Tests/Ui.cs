@@ -118,6 +118,22 @@ namespace valbeRix.Tests
             }
         }
 
+        /// <summary>
+        /// In the test host the program's folder (Application.StartupPath) is the host's own, not
+        /// the build output beside valbeRix.exe. The helper programs the code starts from there
+        /// are linked into it, and their libraries are found through MONO_PATH.
+        /// </summary>
+        public static void PlaceHelpersBesideHost()
+        {
+            string output = System.IO.Path.GetDirectoryName(typeof(valbeRix).Assembly.Location);
+            foreach (string name in new[] { "msgtocsv.exe", "msgtocsv.exe.config", valbeRix.PdName })
+            {
+                string link = System.IO.Path.Combine(Application.StartupPath, name);
+                System.Diagnostics.Process.Start("ln", "-sf \"" + System.IO.Path.Combine(output, name) + "\" \"" + link + "\"").WaitForExit();
+            }
+            Environment.SetEnvironmentVariable("MONO_PATH", output);
+        }
+
         public static void Click(Form form, string buttonName)
         {
             Button button = (Button)form.Controls.Find(buttonName, true).Single();

@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using MailKit;
+using MailKit.Security;
+using Xunit;
+
+namespace valbeRix.Tests
+{
+    /// <summary>The program's main window with a folder of its own scanned into the tree.</summary>
+    internal static class MigrationSource
+    {
+        /// <summary>
+        /// Makes "Archive" with an mbox of 3 messages (box.mbox) and a subfolder "sub" with 2 .eml
+        /// files, opens the main window and scans the folder through the open button's handler.
+        /// </summary>
+        public static valbeRix OpenMainWithMailFolder(string root)
+        {
+            string folder = Path.Combine(root, "Archive");
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            File.WriteAllText(Path.Combine(folder, "box.mbox"), string.Concat(Enumerable.Range(1, 3).Select(i =>
+                "From a@example.com Mon Jan  1 10:00:00 2024\n" + Message("Mbox " + i) + "\n")));
+            for (int i = 1; i <= 2; i++)
+            {
+                File.WriteAllText(Path.Combine(folder, "sub", i + ".eml"), Message("Eml " + i).Replace("\n", "\r\n"));
+            }
+            valbeRix main = new valbeRix();
+            main.Show();
+            Ui.WhenShown<BrowseLoadDialog>(browse =>
+            {
+                browse.EMLFilePath = folder;
+                Ui.Get<Button>(browse, "btnOK").PerformClick();
+            });
+            Ui.Call(main, "addMailBoxFileBtn_Click", null, EventArgs.Empty);
+            return main;
+        }
+
+        private static string Message(string subject)
+        {
+            return "From: a@example.com\nTo: b@example.com\nSubject: " + subject + "\nDate: Mon, 1 Jan 2024 10:00:00 +0000\n\nBody of " + subject + "\n";
+        }
+
+        /// <summary>Closes the message box (Mono's MessageBoxForm) once shown; returns its text.</summary>
+        public static Func<string> WhenMessageBoxShown()
+        {
+            string text = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                if (box != null)
+                {
+                    timer.Stop();
+                    text = Ui.Get<string>(box, "msgbox_text");
+                    box.Close();
+                }
+            };
+            timer.Start();
+            return () => text;
+        }
+    }
+
+    public class ImapMigrationTests : IClassFixture<ImapMigrationTests.Dovecot>, IDisposable
+    {
+        /// <summary>
+        /// Debian's Dovecot on 127.0.0.1 with a configuration of the tests' own: one passwd-file user
+        /// (tester / secret), plain login allowed, maildir under a temp folder.
+        /// </summary>
+        public sealed class Dovecot : IDisposable
+        {
+            public readonly int Port;
+            private readonly string dir = Path.Combine(Path.GetTempPath(), "valbeRix-dovecot-" + Guid.NewGuid().ToString("N"));
+            private readonly Process process;
+
+            public Dovecot()
+            {
+                TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                Port = ((IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                foreach (string sub in new[] { "run", "state", "mail" })
+                {
+                    Directory.CreateDirectory(Path.Combine(dir, sub));
+                }
+                Process.Start("chmod", "755 \"" + dir + "\"").WaitForExit();
+                Process.Start("chmod", "1777 \"" + Path.Combine(dir, "mail") + "\"").WaitForExit();
+                File.WriteAllText(Path.Combine(dir, "users"), "tester:{PLAIN}secret\n");
+                File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
+                    "base_dir = " + dir + "/run", "state_dir = " + dir + "/state", "log_path = " + dir + "/dovecot.log",
+                    "protocols = imap", "listen = 127.0.0.1", "ssl = no", "disable_plaintext_auth = no",
+                    "auth_mechanisms = plain", "auth_failure_delay = 0",
+                    "default_internal_user = dovecot", "default_internal_group = dovecot", "default_login_user = dovenull",
+                    "first_valid_uid = 1", "mail_location = maildir:" + dir + "/mail/%u:LAYOUT=fs",
+                    "namespace inbox {", "  inbox = yes", "  separator = /", "}",
+                    "service imap-login {", "  inet_listener imap {", "    address = 127.0.0.1", "    port = " + Port, "  }",
+                    "  inet_listener imaps {", "    port = 0", "  }", "}",
+                    "service stats {", "  unix_listener stats-reader {", "    mode = 0600", "  }",
+                    "  unix_listener stats-writer {", "    mode = 0600", "  }", "}",
+                    "passdb {", "  driver = passwd-file", "  args = scheme=PLAIN " + dir + "/users", "}",
+                    "userdb {", "  driver = static", "  args = uid=dovecot gid=dovecot home=" + dir + "/mail/%u", "}", ""));
+                process = Process.Start(new ProcessStartInfo("/usr/sbin/dovecot", "-F -c \"" + dir + "/dovecot.conf\"") { UseShellExecute = false });
+                for (int i = 0; i < 100; i++)
+                {
+                    try
+                    {
+                        new TcpClient("127.0.0.1", Port).Close();
+                        return;
+                    }
+                    catch (SocketException)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+                throw new Exception("dovecot did not start: " + File.ReadAllText(Path.Combine(dir, "dovecot.log")));
+            }
+
+            /// <summary>Each folder of tester's mailbox with the subjects of its messages.</summary>
+            public Dictionary<string, string[]> Folders()
+            {
+                Dictionary<string, string[]> folders = new Dictionary<string, string[]>();
+                using (MailKit.Net.Imap.ImapClient client = new MailKit.Net.Imap.ImapClient())
+                {
+                    client.Connect("127.0.0.1", Port, SecureSocketOptions.None);
+                    client.Authenticate("tester", "secret");
+                    foreach (IMailFolder folder in client.GetFolders(client.PersonalNamespaces[0]))
+                    {
+                        if ((folder.Attributes & FolderAttributes.NoSelect) == 0)
+                        {
+                            folder.Open(FolderAccess.ReadOnly);
+                            folders[folder.FullName] = folder.Fetch(0, -1, MessageSummaryItems.Envelope).Select(m => m.Envelope.Subject).OrderBy(s => s).ToArray();
+                        }
+                    }
+                }
+                return folders;
+            }
+
+            public void Dispose()
+            {
+                Process.Start("kill", process.Id.ToString()).WaitForExit();
+                process.WaitForExit(10000);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private readonly Dovecot dovecot;
+        private readonly string root = Path.Combine(Path.GetTempPath(), "valbeRix-imap-" + Guid.NewGuid().ToString("N"));
+
+        public ImapMigrationTests(Dovecot dovecot)
+        {
+            this.dovecot = dovecot;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
+        }
+
+        private void SignIn(IMAPLogin login, string password)
+        {
+            Ui.Get<TextBox>(login, "txtHost").Text = "127.0.0.1";
+            Ui.Get<TextBox>(login, "txtPort").Text = dovecot.Port.ToString();
+            Ui.Get<TextBox>(login, "txtUser").Text = "tester";
+            Ui.Get<TextBox>(login, "txtPassword").Text = password;
+            Ui.Get<CheckBox>(login, "chkSsl").Checked = false;
+            Ui.Get<Button>(login, "btnLogin").PerformClick();
+        }
+
+        [Fact]
+        public void MigrateCopiesEachSourceFolderToAnImapFolder()
+        {
+            bool done = false;
+            Ui.Run(() =>
+            {
+                valbeRix main = MigrationSource.OpenMainWithMailFolder(root);
+                Ui.WhenShown<IMAPLogin>(login => SignIn(login, "secret"));
+                Ui.WhenShown<MigrateToGmail>(migrate =>
+                {
+                    Ui.Click(migrate, "btnCancel");
+                    done = Ui.WaitFor(() => Ui.Get<Button>(migrate, "btnSave").Text == "Save"
+                        && Ui.Get<List<sourceFileList>>(migrate, "sourceFileListData").All(f => f.Status == "Completed"), 60);
+                    Ui.Click(migrate, "btnSave");
+                });
+                Ui.Call(main, "OnImapMigrateClick", null, EventArgs.Empty);
+            });
+            Assert.True(done);
+            Dictionary<string, string[]> folders = dovecot.Folders();
+            Assert.Equal(new[] { "Mbox 1", "Mbox 2", "Mbox 3" }, folders["Archive/Archive/box"]);
+            Assert.Equal(new[] { "Eml 1", "Eml 2" }, folders["Archive/sub"]);
+        }
+
+        [Fact]
+        public void WrongPasswordShowsTheRefusalAndMigratesNothing()
+        {
+            Func<string> shown = null;
+            bool stayedOpen = false;
+            bool migrateShown = false;
+            Ui.Run(() =>
+            {
+                valbeRix main = MigrationSource.OpenMainWithMailFolder(root);
+                Ui.WhenShown<IMAPLogin>(login =>
+                {
+                    shown = MigrationSource.WhenMessageBoxShown();
+                    SignIn(login, "wrong");
+                    stayedOpen = login.Visible;
+                    Ui.Get<Button>(login, "btnCancel").PerformClick();
+                });
+                Ui.WhenShown<MigrateToGmail>(migrate =>
+                {
+                    migrateShown = true;
+                    migrate.Close();
+                });
+                Ui.Call(main, "OnImapMigrateClick", null, EventArgs.Empty);
+                Assert.Null(Ui.Get<object>(main, "imap_client"));
+            });
+            Assert.Contains("Authentication failed", shown());
+            Assert.True(stayedOpen);
+            Assert.False(migrateShown);
+        }
+    }
+}
