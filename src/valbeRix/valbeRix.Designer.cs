@@ -346,7 +346,7 @@ namespace valbeRix {
             // headerPanel
             // 
             this.headerPanel.Dock = DockStyle.Top;
-            this.headerPanel.Height = 150;
+            this.headerPanel.Size = new System.Drawing.Size(836, 150);
             AddHeaderRow(this.fromLabel, "From:", this.fromTextBox, 6);
             AddHeaderRow(this.toLabel, "To:", this.toTextBox, 30);
             AddHeaderRow(this.ccLabel, "Cc:", this.ccTextBox, 54);
@@ -356,13 +356,12 @@ namespace valbeRix {
             this.sizeLabel.Visible = false;
             this.sizeTextBox.Visible = false;
             this.iconView.Location = new System.Drawing.Point(70, 126);
-            this.iconView.Size = new System.Drawing.Size(400, 22);
+            this.iconView.Size = new System.Drawing.Size(this.headerPanel.Width - 76, 22);
             this.iconView.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.iconView.View = View.List;
             this.logoBox.Location = new System.Drawing.Point(6, 126);
             this.logoBox.Size = new System.Drawing.Size(20, 20);
             this.headerPanel.Controls.AddRange(new Control[] { this.sizeLabel, this.sizeTextBox, this.iconView, this.logoBox });
-            this.headerPanel.Resize += new EventHandler(delegate (object o, EventArgs a) { this.iconView.Width = this.headerPanel.Width - 76; });
             // 
             // previewPanel
             // 
@@ -412,7 +411,7 @@ namespace valbeRix {
             label.Location = new System.Drawing.Point(6, top + 3);
             label.Size = new System.Drawing.Size(60, 18);
             box.Location = new System.Drawing.Point(70, top);
-            box.Size = new System.Drawing.Size(400, 20);
+            box.Size = new System.Drawing.Size(this.headerPanel.Width - 76, 20);
             box.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             box.ReadOnly = true;
             this.headerPanel.Controls.Add(label);

@@ -68,14 +68,14 @@ namespace valbeRix.Tests
         [Fact]
         public void UnknownMailboxIsRefusedAtSignIn()
         {
-            Func<string> shown = null;
+            string shown = null;
             bool stayedOpen = false;
             Ui.Run(() =>
             {
                 valbeRix main = MigrationSource.OpenMainWithMailFolder(root);
                 Ui.WhenShown<EWS_Office365Login>(login =>
                 {
-                    shown = MigrationSource.WhenMessageBoxShown();
+                    Ui.WhenMessageBox(text => shown = text, false);
                     SignIn(login, "nobody@example.com");
                     stayedOpen = login.Visible;
                     Ui.Get<Button>(login, "btnCancel").PerformClick();
@@ -83,7 +83,7 @@ namespace valbeRix.Tests
                 Ui.Call(main, "OnExchangeMigrateClick", null, EventArgs.Empty);
                 Assert.Null(Ui.Get<object>(main, "exservices"));
             });
-            Assert.Contains("mailbox not found", shown());
+            Assert.Contains("mailbox not found", shown);
             Assert.True(stayedOpen);
             Assert.Empty(Directory.GetFileSystemEntries(mailbox));
         }

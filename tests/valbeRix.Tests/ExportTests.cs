@@ -55,7 +55,7 @@ namespace valbeRix.Tests
         {
             Directory.CreateDirectory(Path.Combine(root, "src", "Sub"));
             Directory.CreateDirectory(Path.Combine(root, "out"));
-            File.WriteAllText(Path.Combine(root, "src", "Archive.mbox"), string.Concat(mbox.Select(m => "From x@example.org Mon Jan  1 10:00:00 2024\n" + m + "\n")));
+            File.WriteAllText(Path.Combine(root, "src", "Archive.mbox"), Ui.Mbox(mbox));
             for (int i = 0; i < subEmls.Length; i++)
             {
                 File.WriteAllText(Path.Combine(root, "src", "Sub", "m" + i + ".eml"), subEmls[i]);
@@ -80,44 +80,11 @@ namespace valbeRix.Tests
             bool ended = false;
             Ui.Run(() =>
             {
-                valbeRix main = new valbeRix();
-                main.Show();
-                Ui.WhenShown<BrowseLoadDialog>(d =>
-                {
-                    d.EMLFilePath = Path.Combine(root, "src");
-                    Ui.Click(d, "btnOK");
-                });
-                Ui.Call(main, "addMailBoxFileBtn_Click", null, EventArgs.Empty);
+                valbeRix main = Ui.OpenMain(Path.Combine(root, "src"));
                 scanned?.Invoke(main);
-                // Message boxes come from the UI thread and, at the end, from the worker's: each is
-                // read once and closed on its own thread; the export has ended when none is left.
-                HashSet<Form> seen = new HashSet<Form>();
-                Timer closer = new Timer { Interval = 100 };
-                closer.Tick += delegate
-                {
-                    foreach (Form box in OpenBoxes() ?? new List<Form>())
-                    {
-                        if (seen.Add(box))
-                        {
-                            boxes.Add(Ui.Get<string>(box, "msgbox_text"));
-                        }
-                        try
-                        {
-                            box.BeginInvoke(new MethodInvoker(() =>
-                            {
-                                if (!box.IsDisposed && box.Visible)
-                                {
-                                    box.Close();
-                                }
-                            }));
-                        }
-                        catch (InvalidOperationException)
-                        {
-                            // Its window is not made yet, or already gone: the next tick looks again.
-                        }
-                    }
-                };
-                closer.Start();
+                // Message boxes come from the UI thread and, at the end, from the worker's: the
+                // export has ended when none is left.
+                Timer closer = Ui.WhenMessageBox(boxes.Add, true);
                 Ui.WhenShown<ExportData>(exp =>
                 {
                     ObjectListView options = Ui.Get<FastObjectListView>(exp, "lstExportOptions");
@@ -130,7 +97,7 @@ namespace valbeRix.Tests
                         typeof(ExportData).GetField("ExportFolder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(exp, output);
                     }
                     Ui.Click(exp, "btnExport");
-                    ended = Ui.WaitFor(() => (boxes.Contains(Finished) || (!destination && boxes.Count > 0)) && OpenBoxes()?.Count == 0, 120);
+                    ended = Ui.WaitFor(() => (boxes.Contains(Finished) || (!destination && boxes.Count > 0)) && Ui.MessageBoxes()?.Count == 0, 120);
                     Ui.Click(exp, "btnCancel");
                 });
                 Ui.Call(main, "OnExportClick", null, EventArgs.Empty);
@@ -139,19 +106,6 @@ namespace valbeRix.Tests
             });
             Assert.True(ended, "the export did not end");
             return boxes;
-        }
-
-        /// <summary>The message boxes on screen, or null when the list of forms changed meanwhile.</summary>
-        private static List<Form> OpenBoxes()
-        {
-            try
-            {
-                return Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList();
-            }
-            catch (InvalidOperationException)
-            {
-                return null;
-            }
         }
 
         private string[] Files(string pattern)

@@ -24,45 +24,17 @@ namespace valbeRix.Tests
         {
             string folder = Path.Combine(root, "Archive");
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
-            File.WriteAllText(Path.Combine(folder, "box.mbox"), string.Concat(Enumerable.Range(1, 3).Select(i =>
-                "From a@example.com Mon Jan  1 10:00:00 2024\n" + Message("Mbox " + i) + "\n")));
+            File.WriteAllText(Path.Combine(folder, "box.mbox"), Ui.Mbox(Enumerable.Range(1, 3).Select(i => Message("Mbox " + i))));
             for (int i = 1; i <= 2; i++)
             {
                 File.WriteAllText(Path.Combine(folder, "sub", i + ".eml"), Message("Eml " + i).Replace("\n", "\r\n"));
             }
-            valbeRix main = new valbeRix();
-            main.Show();
-            Ui.WhenShown<BrowseLoadDialog>(browse =>
-            {
-                browse.EMLFilePath = folder;
-                Ui.Get<Button>(browse, "btnOK").PerformClick();
-            });
-            Ui.Call(main, "addMailBoxFileBtn_Click", null, EventArgs.Empty);
-            return main;
+            return Ui.OpenMain(folder);
         }
 
         private static string Message(string subject)
         {
             return "From: a@example.com\nTo: b@example.com\nSubject: " + subject + "\nDate: Mon, 1 Jan 2024 10:00:00 +0000\n\nBody of " + subject + "\n";
-        }
-
-        /// <summary>Closes the message box (Mono's MessageBoxForm) once shown; returns its text.</summary>
-        public static Func<string> WhenMessageBoxShown()
-        {
-            string text = null;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
-                if (box != null)
-                {
-                    timer.Stop();
-                    text = Ui.Get<string>(box, "msgbox_text");
-                    box.Close();
-                }
-            };
-            timer.Start();
-            return () => text;
         }
     }
 
@@ -197,7 +169,7 @@ namespace valbeRix.Tests
         [Fact]
         public void WrongPasswordShowsTheRefusalAndMigratesNothing()
         {
-            Func<string> shown = null;
+            string shown = null;
             bool stayedOpen = false;
             bool migrateShown = false;
             Ui.Run(() =>
@@ -205,7 +177,7 @@ namespace valbeRix.Tests
                 valbeRix main = MigrationSource.OpenMainWithMailFolder(root);
                 Ui.WhenShown<IMAPLogin>(login =>
                 {
-                    shown = MigrationSource.WhenMessageBoxShown();
+                    Ui.WhenMessageBox(text => shown = text, false);
                     SignIn(login, "wrong");
                     stayedOpen = login.Visible;
                     Ui.Get<Button>(login, "btnCancel").PerformClick();
@@ -218,7 +190,7 @@ namespace valbeRix.Tests
                 Ui.Call(main, "OnImapMigrateClick", null, EventArgs.Empty);
                 Assert.Null(Ui.Get<object>(main, "imap_client"));
             });
-            Assert.Contains("Authentication failed", shown());
+            Assert.Contains("Authentication failed", shown);
             Assert.True(stayedOpen);
             Assert.False(migrateShown);
         }

@@ -35,14 +35,9 @@ namespace valbeRix.Tests
                 Assert.Contains("MADE-UP-KEY-0001", key.GetValueNames().Select(n => key.GetValue(n)));
                 Assert.NotEqual("", Ui.Get<string>(main, "licenseState"));
 
-                Ui.WhenShown<BrowseLoadDialog>(b =>
-                {
-                    b.EMLFilePath = Path.Combine(root, "src");
-                    Ui.Click(b, "btnOK");
-                });
-                Ui.Call(main, "addMailBoxFileBtn_Click", null, EventArgs.Empty);
+                Ui.AddFolder(main, Path.Combine(root, "src"));
                 List<string> boxes = new List<string>();
-                WhenMessageBox(box => boxes.Add(Ui.Get<string>(box, "msgbox_text")), true);
+                Ui.WhenMessageBox(boxes.Add, true);
                 string softwareAs = null;
                 Ui.WhenShown<ExportData>(exp =>
                 {
@@ -70,7 +65,7 @@ namespace valbeRix.Tests
                 bool stayedOpen = false;
                 Ui.WhenShown<ActivateSoftware>(st =>
                 {
-                    WhenMessageBox(box => message = Ui.Get<string>(box, "msgbox_text"), false);
+                    Ui.WhenMessageBox(text => message = text, false);
                     Ui.Get<TextBox>(st, "txtKey").Text = "";
                     Ui.Click(st, "btnActivate");
                     stayedOpen = st.Visible && st.DialogResult == DialogResult.None;
@@ -106,30 +101,6 @@ namespace valbeRix.Tests
                     Registry.CurrentUser.DeleteSubKeyTree(path, false);
                 }
             });
-        }
-
-        /// <summary>
-        /// Once Mono's message box is shown, hands its text to the action and closes it; with
-        /// every set, keeps doing so for each box after it.
-        /// </summary>
-        private static void WhenMessageBox(Action<Form> action, bool every)
-        {
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box != null)
-                {
-                    if (!every)
-                    {
-                        timer.Stop();
-                        timer.Dispose();
-                    }
-                    action(box);
-                    box.BeginInvoke(new MethodInvoker(box.Close));
-                }
-            };
-            timer.Start();
         }
     }
 }

@@ -30,25 +30,6 @@ namespace valbeRix.Tests
             return dir;
         }
 
-        // The main window from its own start (Show runs HandleFormLoad), with the folder added through the open button's handler.
-        internal static valbeRix StartWith(string folder)
-        {
-            valbeRix main = new valbeRix();
-            main.Show();
-            AddFolder(main, folder, "btnOK");
-            return main;
-        }
-
-        internal static void AddFolder(valbeRix main, string folder, string button)
-        {
-            Ui.WhenShown<BrowseLoadDialog>(dialog =>
-            {
-                dialog.EMLFilePath = folder;
-                Ui.Click(dialog, button);
-            });
-            Ui.Call(main, "addMailBoxFileBtn_Click", null, EventArgs.Empty);
-        }
-
         // Selects the node as a click does (AfterSelect runs the import) and gives the rows listed.
         internal static List<clsMessageHeader> Select(valbeRix main, TreeNode node)
         {
@@ -77,7 +58,7 @@ namespace valbeRix.Tests
             Ui.Run(() =>
             {
                 string dir = MakeMailboxFolder();
-                valbeRix main = StartWith(dir);
+                valbeRix main = Ui.OpenMain(dir);
                 TreeView tree = Ui.Get<TreeView>(main, "folderTree");
 
                 Assert.Single(tree.Nodes);
@@ -90,7 +71,7 @@ namespace valbeRix.Tests
                 Assert.Equal(new[] { "a.eml", "b.eml" }, folders[1].MimeFileList.Select(Path.GetFileName).OrderBy(n => n));
 
                 // Cancelling the dialog keeps the folder and its tree.
-                AddFolder(main, "", "btnCancel");
+                Ui.AddFolder(main, "", "btnCancel");
                 Assert.Equal(dir, tree.Nodes.Cast<TreeNode>().Single().Text);
                 Assert.Equal(2, tree.Nodes[0].Nodes.Count);
             });
@@ -103,7 +84,7 @@ namespace valbeRix.Tests
             {
                 string dir = MakeMailboxFolder();
                 // Typed with a trailing separator, as path completion leaves it.
-                valbeRix main = StartWith(dir + Path.DirectorySeparatorChar);
+                valbeRix main = Ui.OpenMain(dir + Path.DirectorySeparatorChar);
                 TreeNode root = Ui.Get<TreeView>(main, "folderTree").Nodes[0];
 
                 List<clsMessageHeader> rows = Select(main, root.Nodes["inbox.mbox"]);

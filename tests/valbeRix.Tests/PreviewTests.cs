@@ -24,7 +24,7 @@ namespace valbeRix.Tests
             {
                 File.WriteAllText(Path.Combine(dir, mails[i]), mails[i + 1]);
             }
-            valbeRix main = ListingTests.StartWith(dir);
+            valbeRix main = Ui.OpenMain(dir);
             Assert.Equal(mails.Length / 2, ListingTests.Select(main, Ui.Get<TreeView>(main, "folderTree").Nodes[0]).Count);
             return main;
         }

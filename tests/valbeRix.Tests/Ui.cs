@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -138,6 +139,93 @@ namespace valbeRix.Tests
         {
             Button button = (Button)form.Controls.Find(buttonName, true).Single();
             button.PerformClick();
+        }
+
+        /// <summary>
+        /// The main window from its own start (Show runs HandleFormLoad), with the folder added
+        /// through the open button's handler.
+        /// </summary>
+        public static valbeRix OpenMain(string folder)
+        {
+            valbeRix main = new valbeRix();
+            main.Show();
+            AddFolder(main, folder);
+            return main;
+        }
+
+        /// <summary>Runs the open button's handler; its BrowseLoadDialog gets the folder and is left with the button.</summary>
+        public static void AddFolder(valbeRix main, string folder, string button = "btnOK")
+        {
+            WhenShown<BrowseLoadDialog>(dialog =>
+            {
+                dialog.EMLFilePath = folder;
+                Click(dialog, button);
+            });
+            Call(main, "addMailBoxFileBtn_Click", null, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Hands the text of each of Mono's message boxes (MessageBoxForm) to the action once and
+        /// closes the box on its own thread (boxes also come from workers); with every false, only
+        /// the first box. Stop the timer returned to leave later boxes open.
+        /// </summary>
+        public static System.Windows.Forms.Timer WhenMessageBox(Action<string> read, bool every)
+        {
+            HashSet<Form> seen = new HashSet<Form>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form box in MessageBoxes() ?? new List<Form>())
+                {
+                    if (seen.Add(box))
+                    {
+                        read(Get<string>(box, "msgbox_text"));
+                    }
+                    try
+                    {
+                        box.BeginInvoke(new MethodInvoker(() =>
+                        {
+                            if (!box.IsDisposed && box.Visible)
+                            {
+                                box.Close();
+                            }
+                        }));
+                        if (!every)
+                        {
+                            timer.Stop();
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // Its window is not made yet, or already gone: the next tick looks again.
+                    }
+                    if (!every)
+                    {
+                        break;
+                    }
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>The message boxes on screen, or null when the list of forms changed meanwhile.</summary>
+        public static List<Form> MessageBoxes()
+        {
+            try
+            {
+                return Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList();
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>An mbox of the mails (with \n line ends), each after a "From " line and followed by a blank line.</summary>
+        public static string Mbox(IEnumerable<string> mails)
+        {
+            return string.Concat(mails.Select(m => "From x@example.org Mon Jan  1 10:00:00 2024\n" + m + "\n"));
         }
     }
 }
