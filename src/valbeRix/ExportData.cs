@@ -1402,7 +1402,7 @@ namespace valbeRix
                                                                         // CreateTreeStore then re-points RootNode at its
                                                                         // leaf. Without both calls, the messages that follow
                                                                         // would go to a folder in the disposed store.
-                                                                        CreateFolderStore(DisplaySourceFolderPath, "ipm.perstore");
+                                                                        CreateFolderStore(DisplaySourceFolderPath, "IPF");
                                                                         CreateTreeStore(DisplaySourceFolderPath);
                                                                     }
                                                                 }
@@ -1507,7 +1507,7 @@ namespace valbeRix
                                                                             {
                                                                                 ClosePSTFile();
                                                                                 CreateNewPSTFile(getPSTPath(ExportFolder), DestinationStoreName);
-                                                                                CreateFolderStore(DisplaySourceFolderPath, "ipm.perstore");
+                                                                                CreateFolderStore(DisplaySourceFolderPath, "IPF");
                                                                                 CreateTreeStore(DisplaySourceFolderPath);
                                                                             }
                                                                         }
@@ -1538,6 +1538,7 @@ namespace valbeRix
 
                                                                     eml = boxr.ReadNextMessage();
                                                                 }
+                                                                boxr.Dispose();
                                                             }
 
                                                         }
@@ -1722,7 +1723,7 @@ namespace valbeRix
                                                                                 {
                                                                                     try
                                                                                     {
-                                                                                        if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("task"))
+                                                                                        if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("task"))
                                                                                         {
                                                                                             LogProgress.saved_message_count = iItemCount;
                                                                                             message.Save(FileName, Aspose.Email.SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.MHtmlFormat));
@@ -1920,7 +1921,7 @@ namespace valbeRix
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("note") && !message.MessageClass.ToLower().Contains("task"))
+                                                                                    if (!message.MessageClass.ToLower().Contains("calendar") && !message.MessageClass.ToLower().Contains("contact") && !message.MessageClass.ToLower().Contains("stickynote") && !message.MessageClass.ToLower().Contains("task"))
                                                                                     {
                                                                                         LogProgress.saved_message_count = iItemCount;
                                                                                         message.Save(FileName, Aspose.Email.SaveOptions.CreateSaveOptions(Aspose.Email.MailMessageSaveType.MHtmlFormat));
@@ -1969,6 +1970,7 @@ namespace valbeRix
 
                                                                     eml = boxr.ReadNextMessage();
                                                                 }
+                                                                boxr.Dispose();
                                                             }
                                                         }
                                                         catch
@@ -2205,6 +2207,7 @@ namespace valbeRix
 
                                                                     mbox.Dispose();
                                                                 }
+                                                                boxr.Dispose();
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -2479,6 +2482,7 @@ namespace valbeRix
                                                                     eml = boxr.ReadNextMessage();
 
                                                                 }
+                                                                boxr.Dispose();
 
                                                             }
                                                         }

@@ -6,7 +6,7 @@ using MimeKit;
 
 namespace Aspose.Email.Storage.Mbox
 {
-    public class MboxrdStorageReader
+    public class MboxrdStorageReader : IDisposable
     {
         private readonly string path;
 
@@ -105,6 +105,12 @@ namespace Aspose.Email.Storage.Mbox
                 position = -1;
                 return null;
             }
+        }
+
+        // The file is open only during each call; once disposed, no more messages are read.
+        public void Dispose()
+        {
+            position = -1;
         }
 
         private static bool Unescape(ref byte[] raw)
