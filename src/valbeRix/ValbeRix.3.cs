@@ -20,10 +20,22 @@ namespace valbeRix
             try
             {
                 // The root is registered in folderList before recursion, so it precedes all of its
-                // descendants in the list.
+                // descendants in the list; its own mailbox files follow it, then its subfolders.
                 clsFolderList objFolderList = new clsFolderList();
                 objFolderList.TreeNode = node;
                 folderList.Add(objFolderList);
+                foreach (FileInfo fileL in new DirectoryInfo(arg).GetFiles())
+                {
+                    if (IsMailboxFile(fileL.FullName))
+                    {
+                        clsFolderList objFileList = new clsFolderList();
+                        objFileList.type = "file";
+                        if (folderTree.InvokeRequired)
+                            folderTree.Invoke((MethodInvoker)delegate { objFileList.TreeNode = node.Nodes.Add(fileL.Name, fileL.Name, 14, 14); });
+                        else objFileList.TreeNode = node.Nodes.Add(fileL.Name, fileL.Name, 14, 14);
+                        folderList.Add(objFileList);
+                    }
+                }
                 PopulateFolderTreeView(arg, node);
 
                 //Set focus to the first Folder
@@ -32,7 +44,7 @@ namespace valbeRix
                 else
                 {
                     // A null node is not expanded or selected. Any exception from the scan is
-                    // swallowed here.
+                    // shown to the user.
                     if (node != null)
                     {
                         node.Expand();
@@ -40,7 +52,7 @@ namespace valbeRix
                     }
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
 
         /// Recursive method implementation that populates the treeview of the available folders  
@@ -50,8 +62,8 @@ namespace valbeRix
             try
             {
                 // Only immediate subdirectories are returned here, and depth comes from the
-                // recursive call below. Files are scanned inside each subdirectory, so mailboxes
-                // are found only below the directory passed to the top-level call.
+                // recursive call below. Files are scanned inside each subdirectory; those of the
+                // directory passed to the top-level call are added by AddRootFolder.
                 string[] directoryArray = Directory.GetDirectories(directoryValue);
 
                 if (directoryArray.Length != 0)
@@ -92,7 +104,14 @@ namespace valbeRix
                                 if (IsMailboxFile(fileL.FullName))
                                 {
                                     if (this.folderTree.InvokeRequired)
-                                        this.folderTree.Invoke((MethodInvoker)delegate { parentNode = myNode.Nodes.Add(fileL.Name, fileL.Name, 14, 14); });
+                                        this.folderTree.Invoke((MethodInvoker)delegate
+                                        {
+                                            TreeNode fileNode = myNode.Nodes.Add(fileL.Name, fileL.Name, 14, 14);
+                                            objFolderList = new clsFolderList();
+                                            objFolderList.TreeNode = fileNode;
+                                            objFolderList.type = "file";
+                                            folderList.Add(objFolderList);
+                                        });
                                     else
                                     {
                                         TreeNode fileNode = myNode.Nodes.Add(fileL.Name, fileL.Name, 14, 14);
@@ -119,14 +138,18 @@ namespace valbeRix
                         {
                             // The folder node may already be attached when access fails. The
                             // placeholder goes under the parent, not under that node.
-                            parentNode.Nodes.Add("Access Denied");
+                            if (this.folderTree.InvokeRequired)
+                                this.folderTree.Invoke((MethodInvoker)delegate { parentNode.Nodes.Add("Access Denied"); });
+                            else parentNode.Nodes.Add("Access Denied");
                         }
                     };
                 }
             }
             catch (System.UnauthorizedAccessException UAEx)
             {
-                parentNode.Nodes.Add("Access Denied");
+                if (this.folderTree.InvokeRequired)
+                    this.folderTree.Invoke((MethodInvoker)delegate { parentNode.Nodes.Add("Access Denied"); });
+                else parentNode.Nodes.Add("Access Denied");
             }
         }
 
@@ -403,13 +426,13 @@ namespace valbeRix
                             {
                                 nodeFind = pathRoot.Nodes.Add(nodeParent, node, imgIndx, imgIndx);
                                 objFoldernewList.TreeNode = nodeFind;
-                                objFoldernewList.type = node;
+                                objFoldernewList.type = GetFolderType(node);
                             }
                             else
                             {
                                 nodeFind = nodeFind.Nodes.Add(nodeParent, node, imgIndx, imgIndx);
                                 objFoldernewList.TreeNode = nodeFind;
-                                objFoldernewList.type = node;
+                                objFoldernewList.type = GetFolderType(node);
                             }
 
                         });

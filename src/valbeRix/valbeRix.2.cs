@@ -296,7 +296,7 @@ namespace valbeRix
                 {
                     Directory.Delete(folderPath);
                 }
-                catch { }
+                catch { return false; }
             }
             catch
             {
@@ -479,6 +479,7 @@ namespace valbeRix
                                             {
                                                 reader = new Aspose.Email.Storage.Mbox.MboxrdStorageReader(fullPath, true);
                                                 int msgCount = reader.GetTotalItemsCount();
+                                                reader.Dispose();
 
                                                 if (msgCount > 0)
                                                 {

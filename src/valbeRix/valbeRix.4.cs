@@ -189,10 +189,9 @@ namespace valbeRix
 					szBody = szBody.Replace("\b", " ").Replace("\0", " ").Replace("\t", " ").Replace("\r", " ").Replace("\a", " ").Replace("\v", " ").Replace("\x0002", " ").Replace("/", " ").Replace("\x0003", " ").Replace("(", " ").Replace(")", " ").Replace("\x0014", " ").Replace("\x001B", " ").Replace("\x0010", " ").Replace("\x0012", " ").Replace("\x0015", " ").Replace("\x0019", " ").Replace("\x0004", " ").Replace("\x0011", " ").Replace("\x0016", " ").Replace("\x000F", " ").Replace("\x0019", " ").Replace("\x000E", " ").Replace("\x0012", " ").Replace("\x0013", " ");
 					if (_tempStrings.Count > 0)
 					{
-						// The loop stops at Count - 1, so the last entry of _tempStrings is never
-						// substituted; entries equal to _imgExtenstion or "display:none;" are also
-						// left untouched.
-						for (int cnt = 0; cnt < _tempStrings.Count - 1; cnt += 1)
+						// Every entry of _tempStrings is substituted except those equal to
+						// _imgExtenstion or "display:none;".
+						for (int cnt = 0; cnt < _tempStrings.Count; cnt += 1)
 						{
 							try
 							{
@@ -390,6 +389,7 @@ namespace valbeRix
 		// get message details
 		private void ImportFolderMessages(clsFolderList cFindMbox)
 		{
+			MboxrdStorageReader objMboxStorageReader = null;
 			try
 			{
 				if (!progressCallback.IsAborting && cFindMbox != null)
@@ -533,7 +533,7 @@ namespace valbeRix
 
 						MboxImportContext mboxContext   = new MboxImportContext();
 						mboxContext.Converter           = this;
-						var objMboxStorageReader        = new MboxrdStorageReader(currentMboxFilePath, true);
+						objMboxStorageReader            = new MboxrdStorageReader(currentMboxFilePath, true);
 						mboxContext.MessageIndex        = objMboxStorageReader.GetTotalItemsCount();
 						if (folderTree.InvokeRequired)
 						{
@@ -677,6 +677,12 @@ namespace valbeRix
 			}
 			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message);
+			}
+			finally
+			{
+				// The mbox reader holds its file until it is disposed, on any run.
+				if (objMboxStorageReader != null) objMboxStorageReader.Dispose();
 			}
 		}
 
@@ -684,13 +690,13 @@ namespace valbeRix
 		// get calendar
 		private DateTime _GetCalendarDate(string TxtEmailBody)
 		{
-			// On a match the whole matched text, including the "Where:" prefix, is passed to
-			// TryParse; when no match or parse succeeds the current time is returned.
+			// On a match the text after the "Where:" prefix is passed to TryParse; when no match or
+			// parse succeeds the current time is returned.
 			string PATTERN = @"Where:([\t ])(.*?).[\r\n]";
 			Match match = Regex.Match(TxtEmailBody, PATTERN, RegexOptions.IgnoreCase);
 			if (match.Success)
 			{
-				string match1 = match.Value.ToString();
+				string match1 = match.Value.Substring("Where:".Length).Trim();
 				DateTime objcl0dataVal;
 				if (DateTime.TryParse(match1, out objcl0dataVal))
 				{

@@ -30,11 +30,13 @@ namespace valbeRix
         {
             try
             {
-                // FileMode.Create truncates an existing file; the stream is closed only on
-                // success, so a failed write leaves it open.
-                global::System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                fs.Write(data, 0, data.Length);
-                fs.Close();
+                // FileMode.Create truncates an existing file; the stream is closed on success and
+                // on a failed write.
+                using (global::System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    fs.Write(data, 0, data.Length);
+                    fs.Close();
+                }
                 return true;
             }
             catch (global::System.Exception Ex)

@@ -105,7 +105,7 @@ namespace valbeRix
                             else if (m.BodyType == BodyContentType.PlainText)
                             {
                                 openPath += "\\_$$index.html";
-                                System.IO.File.WriteAllText(openPath, m.Body);
+                                System.IO.File.WriteAllText(openPath, System.Net.WebUtility.HtmlEncode(m.Body).Replace("\r\n", "\n").Replace("\n", "<br>\n"));
                             }
                             else
                             {
@@ -441,11 +441,11 @@ namespace valbeRix
                                     strB += "<p>&nbsp;<b>Home Fax 1. : </b>" + xHomeFax1 + "</p>";
                                 }
 
-                                string xHomeFax2 = oContact.ElectronicAddresses.BusinessFax.FaxNumber;
+                                string xBusinessFax = oContact.ElectronicAddresses.BusinessFax.FaxNumber;
 
-                                if (!string.IsNullOrEmpty(xHomeFax2))
+                                if (!string.IsNullOrEmpty(xBusinessFax))
                                 {
-                                    strB += "<p>&nbsp;<b>Home Fax 2. : </b>" + xHomeFax2 + "</p>";
+                                    strB += "<p>&nbsp;<b>Business Fax : </b>" + xBusinessFax + "</p>";
                                 }
 
                                 string xCar = oContact.Telephones.CarTelephoneNumber;
@@ -756,8 +756,9 @@ namespace valbeRix
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -97,6 +98,54 @@ namespace valbeRix.Tests
                 Assert.Equal(new[] { "Five", "Four" }, rows.Select(r => r.szSubject));
                 Assert.Equal(new[] { "Frank  -  frank@example.com", "Erin  -  erin@example.com" }, rows.Select(r => r.szFrom));
                 Assert.Equal(new[] { "00000000", "0xa0090007" }, rows.Select(r => r.szATTSTAT));
+            });
+        }
+
+        // Runs the work on a thread of its own, as the scans run, while this UI thread serves its Invoke calls.
+        private static void OnWorker(Action work)
+        {
+            Thread worker = new Thread(() => work());
+            worker.Start();
+            Assert.True(Ui.WaitFor(() => !worker.IsAlive));
+        }
+
+        [Fact]
+        public void ScanningAFolderTreeListsItsMailboxFilesAtEveryLevel()
+        {
+            Ui.Run(() =>
+            {
+                valbeRix main = new valbeRix();
+                main.Show();
+                TreeView tree = Ui.Get<TreeView>(main, "folderTree");
+                string mbox = Ui.Mbox(new[] { Mail("Ann <ann@example.com>", "One") });
+
+                // A folder holding only a mailbox and a mail, scanned on the UI thread.
+                string flat = NewFolder();
+                File.WriteAllText(Path.Combine(flat, "inbox.mbox"), mbox);
+                File.WriteAllText(Path.Combine(flat, "a.eml"), Mail("Ann <ann@example.com>", "Two"));
+                Ui.Call(main, "AddRootFolder", flat, tree.Nodes.Add(flat));
+
+                // Mailboxes in the folder and in two subfolders, scanned on a worker thread.
+                string deep = NewFolder();
+                File.WriteAllText(Path.Combine(deep, "inbox.mbox"), mbox);
+                foreach (string sub in new[] { "A", "B" })
+                {
+                    Directory.CreateDirectory(Path.Combine(deep, sub));
+                    File.WriteAllText(Path.Combine(deep, sub, sub + ".mbox"), mbox);
+                }
+                TreeNode root = tree.Nodes.Add(deep);
+                OnWorker(() => Ui.Call(main, "AddRootFolder", deep, root));
+
+                Assert.Equal(new[] { "a.eml", "inbox.mbox" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
+                Assert.Equal(3, root.Nodes.Count);
+                Assert.Equal(new[] { "1 a.eml", "1 inbox.mbox", "1 inbox.mbox", "2 A.mbox", "2 B.mbox" }, Ui.Get<List<clsFolderList>>(main, "folderList")
+                    .Where(f => f.type == "file").Select(f => f.TreeNode.Level + " " + f.TreeNode.Text).OrderBy(t => t, StringComparer.Ordinal));
+
+                // A folder path placed from a worker thread gets the mapped folder type.
+                clsFolderList trash = new clsFolderList();
+                OnWorker(() => Ui.Call(main, "AddFolderPath", root, "INBOX/Trash", '/', trash));
+                Assert.Equal("deletedemails", trash.type);
+                Assert.Equal("INBOX/Trash/", trash.TreeNode.Name);
             });
         }
     }

@@ -53,7 +53,7 @@ namespace valbeRix.Tests
                     .Replace("Content-Type: text/plain\r\n\r\nText of Invoice", "Content-Type: text/html\r\n\r\n<html><body><p>Pay <b>now</b></p></body></html>");
                 valbeRix main = ListFolder(
                     "html.eml", html,
-                    "plain.eml", Single("Plain", "text/plain", "Just words"),
+                    "plain.eml", Single("Plain", "text/plain", "Use <b> & <i>\r\nnext line"),
                     "rtf.eml", Single("Rich", "text/rtf", @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Rich {\b bold} text\par}"));
 
                 Assert.Contains("<p>Pay <b>now</b></p>", Preview(main, "Invoice"));
@@ -64,10 +64,21 @@ namespace valbeRix.Tests
                 Assert.Equal(DateTimeOffset.Parse(Date).LocalDateTime.ToString(), Box(main, "dateTextBox"));
                 Assert.Equal(new[] { "invoice.pdf" }, Ui.Get<ListView>(main, "iconView").Items.Cast<ListViewItem>().Select(i => i.Text));
 
-                Assert.Equal("Just words", Preview(main, "Plain").Trim());
+                Assert.Equal("Use &lt;b&gt; &amp; &lt;i&gt;<br>\nnext line<br>", Preview(main, "Plain").Trim());
                 Assert.Matches("<strong>bold</strong>|<b>bold</b>", Preview(main, "Rich"));
                 Assert.Empty(Ui.Get<ListView>(main, "iconView").Items);
             });
+        }
+
+        [Fact]
+        public void CleaningABodyReplacesEveryListedString()
+        {
+            object[] args = { "see cid:a and cid:b", new System.Collections.Generic.List<string> { "cid:a", "cid:b" }, "img.png", ".png" };
+            Ui.Call(typeof(valbeRix), "CleanText", args);
+            Assert.Equal("see img.png and img.png", args[0]);
+            args = new object[] { "see cid:a", new System.Collections.Generic.List<string> { "cid:a" }, "img.png", ".png" };
+            Ui.Call(typeof(valbeRix), "CleanText", args);
+            Assert.Equal("see img.png", args[0]);
         }
 
         [Fact]
