@@ -107,10 +107,9 @@ namespace Aspose.Email.Storage.Mbox
             }
         }
 
-        // The file is open only during each call; once disposed, no more messages are read.
+        // The stand-in holds no file open between calls, so there is nothing to release.
         public void Dispose()
         {
-            position = -1;
         }
 
         private static bool Unescape(ref byte[] raw)
