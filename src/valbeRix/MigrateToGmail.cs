@@ -92,14 +92,15 @@ namespace valbeRix
         }
 
         /// <summary>
-        /// This handler is wired to btnCancel ("Migrate"). The worker is not kept and is started
-        /// again on every click. btnCancel is disabled while a file with folders is being
-        /// processed.
+        /// This handler is wired to btnCancel ("Migrate"). Each click clears the stop flag of an
+        /// earlier run, disables btnCancel until the worker ends, and starts a new worker.
         /// </summary>
         private void BTNsave_Click(object e, EventArgs m)
         {
             try
             {
+                ComparisonProcessStop = false;
+                btnCancel.Enabled = false;
                 var gozariWorker = new BackgroundWorker();
                 gozariWorker.DoWork += SaveToOption;
                 gozariWorker.RunWorkerAsync();
@@ -203,8 +204,8 @@ namespace valbeRix
         /// <summary>
         /// Creates the IMAP folder path one level at a time, because a child folder can only be
         /// created under an existing parent. For example "a/b/c" checks or creates "a", then "a/b",
-        /// then "a/b/c". Both "/" and the encoded "%2F" count as separators. Returns null on any
-        /// failure and when mFolder is null or empty.
+        /// then "a/b/c". "/", the encoded "%2F" and the backslash of a Windows path count as
+        /// separators. Returns null on any failure and when mFolder is null or empty.
         /// </summary>
         private ImapFolderInfo ConfigureImapFolder(string mFolder, string initializeFolder)
         {
@@ -218,7 +219,7 @@ namespace valbeRix
                 {
                     try
                     {
-                        string[] emailFolder = mFolder.Split(new string[2] { "%2F", "/" }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] emailFolder = mFolder.Split(new string[3] { "%2F", "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (var str in emailFolder)
                         {
                             try
@@ -413,12 +414,12 @@ namespace valbeRix
         }
 
         /// <summary>
-        /// Returns the last non-empty segment split on "/" or "%2F", or null for an empty path. A
-        /// Windows path without forward slashes comes back whole.
+        /// Returns the last non-empty segment split on "/", "%2F" or a backslash, or null for an
+        /// empty path, so a Windows path gives its file name.
         /// </summary>
         public string GetLastPathSegment(string path)
         {
-            string last = path.Split(new string[2] { "%2F", "/" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
+            string last = path.Split(new string[3] { "%2F", "/", "\\" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
             return last;
         }
 
@@ -539,8 +540,8 @@ namespace valbeRix
                                                                 // The count check comes before the message is
                                                                 // handled, so "Limited Edition" uploads at most 30
                                                                 // messages per folder (i = 0..29). i also counts
-                                                                // messages skipped by the class filter, so skipped
-                                                                // items use up the allowance.
+                                                                // messages skipped by the class filter or refused
+                                                                // by the server, so those use up the allowance.
                                                                 if (SoftwareAs == "Limited Edition" && i > 29)
                                                                 {
                                                                     break;
@@ -570,14 +571,16 @@ namespace valbeRix
                                                                                         email_message.MessageClass.ToLower().Contains("task")
                                                                                         ))
                                                                                     {
-                                                                                        ProcessMessageByMessageClass(email_message.MessageClass, email_message);
+                                                                                        if (ProcessMessageByMessageClass(email_message.MessageClass, email_message))
+                                                                                        {
+                                                                                            sourceStripConfiguration.saved_message_count += 1;
+                                                                                        }
                                                                                     }
 
-                                                                                    // The progress count and saved count rise for
-                                                                                    // skipped items as well, so "Saved Messages"
-                                                                                    // includes messages that were filtered out.
+                                                                                    // The progress count rises for skipped and
+                                                                                    // refused items as well; the saved count only
+                                                                                    // for messages the server took.
                                                                                     i = i + 1;
-                                                                                    sourceStripConfiguration.saved_message_count = i;
                                                                                     NotifyOperationProgress(i, totalCount, email_message.Subject);
                                                                                 }
                                                                             }
@@ -643,9 +646,8 @@ namespace valbeRix
                                                                 if (totalCount > 0)
                                                                 {
                                                                     MailMessage readmessage = mboxReader.ReadNextMessage();
-                                                                    // i is reset for each MBOX file, so
-                                                                    // saved_message_count and the edition limit both
-                                                                    // apply per file, not per folder.
+                                                                    // i is reset for each MBOX file, so the edition
+                                                                    // limit applies per file, not per folder.
                                                                     i = 0;
                                                                     while (readmessage != null)
                                                                     {
@@ -662,8 +664,6 @@ namespace valbeRix
                                                                         }
                                                                         else
                                                                         {
-                                                                            sourceStripConfiguration.saved_message_count = i;
-
                                                                             {
                                                                                 try
                                                                                 {
@@ -683,7 +683,10 @@ namespace valbeRix
                                                                                             {
                                                                                                 try
                                                                                                 {
-                                                                                                    ProcessMessageByMessageClass(email_message.MessageClass, email_message);
+                                                                                                    if (ProcessMessageByMessageClass(email_message.MessageClass, email_message))
+                                                                                                    {
+                                                                                                        sourceStripConfiguration.saved_message_count += 1;
+                                                                                                    }
 
                                                                                                     NotifyOperationProgress(i, totalCount, email_message.Subject);
                                                                                                 }
@@ -706,6 +709,8 @@ namespace valbeRix
                                                                         }
                                                                     }
                                                                 }
+
+                                                                mboxReader.Dispose();
                                                             }
                                                         }
                                                         catch (Exception ex)
@@ -777,27 +782,29 @@ namespace valbeRix
                 }
             }
 
-            // Always runs, even after an error or an empty list, so the file list is re-enabled
-            // and the button text goes back to Save.
+            // Always runs, even after an error or an empty list, so the file list and Migrate are
+            // re-enabled and the button text goes back to Save.
             if (btnCancel.InvokeRequired)
             {
                 btnCancel.Invoke(mainWorker = delegate () {
                     fileListData.Enabled = true;
+                    btnCancel.Enabled = true;
                     btnSave.Text = Resources.MBOXSave;
                 });
             }
             else
             {
                 fileListData.Enabled = true;
+                btnCancel.Enabled = true;
                 btnSave.Text = Resources.MBOXSave;
             }
         }
 
         /// <summary>
         /// Does nothing while processFolderStatus is null, which means no target folder was
-        /// resolved for the current source.
+        /// resolved for the current source. Returns true only when the message was uploaded.
         /// </summary>
-        private void ProcessMessageByMessageClass(string email_MessageClass, ASMapi.MapiMessage email_message)
+        private bool ProcessMessageByMessageClass(string email_MessageClass, ASMapi.MapiMessage email_message)
         {
             try
             {
@@ -807,11 +814,11 @@ namespace valbeRix
                     {
                         if (email_MessageClass == "IPM.Note" || email_MessageClass == "IPM.Note.SMIME.MultipartSigned")
                         {
-                            ProcessMessage(email_message);
+                            return ProcessMessage(email_message);
                         }
                         else
                         {
-                            ProcessMessage(email_message);
+                            return ProcessMessage(email_message);
                         }
                     }
                     catch (Exception)
@@ -822,15 +829,16 @@ namespace valbeRix
             catch
             {
             }
+            return false;
         }
 
         /// <summary>
         /// Saves the message as an EML file under tempPath, appends that file to the folder
-        /// currently selected on the IMAP client, and then deletes it. The delete only runs after a
-        /// successful append, so a failed upload leaves its temp file behind. Nothing is uploaded
-        /// when no folder is selected.
+        /// currently selected on the IMAP client, and then deletes it, whether or not the append
+        /// worked. Nothing is uploaded when no folder is selected. Returns true only when the
+        /// server took the message.
         /// </summary>
-        private void ProcessMessage(ASMapi.MapiMessage msg)
+        private bool ProcessMessage(ASMapi.MapiMessage msg)
         {
             try
             {
@@ -844,19 +852,23 @@ namespace valbeRix
                         if (!String.IsNullOrEmpty(imapclientservices.CurrentFolder.Name))
                         {
                             imapclientservices.AppendMessage(imapclientservices.CurrentFolder.Name, dataDir);
-
-                            File.Delete(dataDir);
+                            return true;
                         }
                     }
                 }
                 catch (Exception)
                 {
                 }
+                finally
+                {
+                    File.Delete(dataDir);
+                }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
             }
+            return false;
         }
 
         /// <summary>

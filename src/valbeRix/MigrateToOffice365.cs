@@ -1150,6 +1150,8 @@ namespace valbeRix
 
                             _source_outlook_filename = sourcefile.FileName;
                             sourcefiledata = sourcefile;
+                            // The file's items go to the mailbox it is mapped to.
+                            folderID = sourcefile.Mailbox;
                             if (FolderList != null)
                             {
                                 if (btnAction.InvokeRequired)
@@ -1223,7 +1225,7 @@ namespace valbeRix
                                                                 }
                                                                 else if (destination_exchange_client != null)
                                                                 {
-                                                                    destination_folderinfo = CreateExchangeFolder(destination_exchange_client, imapFolderName, ExchangeFolderType.Note, defaultusername);
+                                                                    destination_folderinfo = CreateExchangeFolder(destination_exchange_client, imapFolderName, ExchangeFolderType.Note, sourcefile.Mailbox);
                                                                 }
 
                                                                 currentProcessedcount = 0;
@@ -1266,10 +1268,9 @@ namespace valbeRix
                                                                                         {
                                                                                             destination_exchange_client.AppendMessage(destination_folderinfo.Uri, tempMessage);
                                                                                         }
-                                                                                        // The saved count is the position in the list, not a
-                                                                                        // count of successful uploads. A skipped or failed
-                                                                                        // file still advances it on the next success.
-                                                                                        tempRow.saved_message_count = currentProcessedcount;
+                                                                                        // A failed save throws past this line, so it is not
+                                                                                        // counted as saved.
+                                                                                        tempRow.saved_message_count += 1;
 
                                                                                         updateStatus(currentProcessedcount, totalLoadedMessage, tempmsg.Subject);
 
@@ -1320,7 +1321,7 @@ namespace valbeRix
                                                                         }
                                                                         else if (destination_exchange_client != null)
                                                                         {
-                                                                            destination_folderinfo = CreateExchangeFolder(destination_exchange_client, mboxFolderName, ExchangeFolderType.Note, defaultusername);
+                                                                            destination_folderinfo = CreateExchangeFolder(destination_exchange_client, mboxFolderName, ExchangeFolderType.Note, sourcefile.Mailbox);
                                                                         }
 
                                                                         // Each MBOX file gets its own progress row, added by
@@ -1362,7 +1363,7 @@ namespace valbeRix
                                                                                         {
                                                                                             destination_exchange_client.AppendMessage(destination_folderinfo.Uri, message);
                                                                                         }
-                                                                                        tempRow.saved_message_count = currentMboxCount;
+                                                                                        tempRow.saved_message_count += 1;
 
                                                                                         updateStatus(currentMboxCount, totalLoadedMessage, msg1.Subject);
 
@@ -1379,6 +1380,7 @@ namespace valbeRix
                                                                             // of the file.
                                                                             message = reader.ReadNextMessage();
                                                                         }
+                                                                        reader.Dispose();
 
 
                                                                     }
@@ -1684,7 +1686,7 @@ namespace valbeRix
             try
             {
                 // Each call gets its own file name from GetFormNumber, so two saves are unlikely
-                // to share a temp file. The file is deleted only after the server save succeeds.
+                // to share a temp file. The file is deleted whether or not the server save succeeds.
                 String tempFile = tempPath + @"\858710f4-bd7b-41b9-96bb-0945c8c6d484_" + GetFormNumber() + ".mime"; ;
                 tempmsg.Save(tempFile, SaveOptions.DefaultEml);
 
@@ -1725,14 +1727,13 @@ namespace valbeRix
 
                     try
                     {
-                        // The temp file is deleted only when the save succeeds. A failed save
-                        // leaves the .mime file in tempPath and carries on silently.
+                        // A failed save is shown and passed on to the caller, which then does not
+                        // count the message as saved.
                         newMessage.Save(folderid);
-                        File.Delete(tempFile);
                     }
-                    catch (Exception ex)
+                    finally
                     {
-
+                        File.Delete(tempFile);
                     }
                     newMessage = null;
                 }
@@ -1742,6 +1743,7 @@ namespace valbeRix
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                throw;
             }
         }
 
@@ -1823,7 +1825,7 @@ namespace valbeRix
                     string Title = msg1.ProfessionalInfo.Title;
                     if (!string.IsNullOrEmpty(Title))
                     {
-                        contactInfo.Surname = Title;
+                        contactInfo.JobTitle = Title;
                     }
 
                     string AssistantName = msg1.ProfessionalInfo.Assistant;
@@ -2342,9 +2344,11 @@ namespace valbeRix
             try
             {
                 // The caption decides the action: before a run it starts the worker, and after a
-                // run it reads "Completed" and closes the form.
+                // run it reads "Completed" and closes the form. The button stays disabled until
+                // the worker ends, so a second click starts no second worker.
                 if (btnAction.Text == "Save To Office 365")
                 {
+                    btnAction.Enabled = false;
                     BackgroundWorker worker = new BackgroundWorker();
                     worker.DoWork += new DoWorkEventHandler(backgroundWorker1_DoWork);
                     worker.RunWorkerAsync();

@@ -97,6 +97,8 @@ namespace Microsoft.Exchange.WebServices.Data
 
         public string Profession { get; set; }
 
+        public string JobTitle { get; set; }
+
         public string AssistantName { get; set; }
 
         public string BusinessHomePage { get; set; }

@@ -66,6 +66,38 @@ namespace valbeRix.Tests
         }
 
         [Fact]
+        public void SaveClickedTwiceSavesOnceToTheMailboxTheFileIsMappedTo()
+        {
+            string other = Path.Combine(root, "ews", "other@example.com");
+            Directory.CreateDirectory(other);
+            bool done = false;
+            Ui.Run(() =>
+            {
+                valbeRix main = MigrationSource.OpenMainWithMailFolder(root);
+                Ui.WhenShown<EWS_Office365Login>(login => SignIn(login, "tester@example.com"));
+                Ui.WhenShown<MigrateToOffice365>(migrate =>
+                {
+                    migrate.MailBoxList.Add("other@example.com");
+                    Ui.WhenShown<EWS_Mapping>(mapping =>
+                    {
+                        Ui.Get<ComboBox>(mapping, "cmbMailbox").SelectedItem = "other@example.com";
+                        Ui.Get<Button>(mapping, "btnOK").PerformClick();
+                    });
+                    Ui.Click(migrate, "btnOutlookMapping");
+                    Ui.Click(migrate, "btnAction");
+                    Ui.Click(migrate, "btnAction");
+                    done = Ui.WaitFor(() => Ui.Get<Button>(migrate, "btnAction").Text == "Completed" && Ui.Get<Button>(migrate, "btnCancel").Text == "OK", 60);
+                    Ui.Click(migrate, "btnCancel");
+                });
+                Ui.Call(main, "OnExchangeMigrateClick", null, EventArgs.Empty);
+            });
+            Assert.True(done);
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(other, "Archive", "sub"), "*.eml").Length);
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(other, "Archive", "Archive", "box"), "*.eml").Length);
+            Assert.Empty(Directory.GetFileSystemEntries(mailbox));
+        }
+
+        [Fact]
         public void UnknownMailboxIsRefusedAtSignIn()
         {
             string shown = null;

@@ -17,12 +17,13 @@ namespace valbeRix.Tests
     internal static class MigrationSource
     {
         /// <summary>
-        /// Makes "Archive" with an mbox of 3 messages (box.mbox) and a subfolder "sub" with 2 .eml
-        /// files, opens the main window and scans the folder through the open button's handler.
+        /// Makes "Archive" (or the name given) with an mbox of 3 messages (box.mbox) and a subfolder
+        /// "sub" with 2 .eml files, opens the main window and scans the folder through the open
+        /// button's handler.
         /// </summary>
-        public static valbeRix OpenMainWithMailFolder(string root)
+        public static valbeRix OpenMainWithMailFolder(string root, string name = "Archive")
         {
-            string folder = Path.Combine(root, "Archive");
+            string folder = Path.Combine(root, name);
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
             File.WriteAllText(Path.Combine(folder, "box.mbox"), Ui.Mbox(Enumerable.Range(1, 3).Select(i => Message("Mbox " + i))));
             for (int i = 1; i <= 2; i++)
@@ -42,7 +43,8 @@ namespace valbeRix.Tests
     {
         /// <summary>
         /// Debian's Dovecot on 127.0.0.1 with a configuration of the tests' own: one passwd-file user
-        /// (tester / secret), plain login allowed, maildir under a temp folder.
+        /// (tester / secret), plain login allowed, maildir under a temp folder. A second user, full,
+        /// has a quota of one byte, so the server refuses every message appended for it.
         /// </summary>
         public sealed class Dovecot : IDisposable
         {
@@ -62,13 +64,14 @@ namespace valbeRix.Tests
                 }
                 Process.Start("chmod", "755 \"" + dir + "\"").WaitForExit();
                 Process.Start("chmod", "1777 \"" + Path.Combine(dir, "mail") + "\"").WaitForExit();
-                File.WriteAllText(Path.Combine(dir, "users"), "tester:{PLAIN}secret\n");
+                File.WriteAllText(Path.Combine(dir, "users"), "tester:{PLAIN}secret\nfull:{PLAIN}secret::::::userdb_quota_rule=*:storage=1B\n");
                 File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
                     "base_dir = " + dir + "/run", "state_dir = " + dir + "/state", "log_path = " + dir + "/dovecot.log",
                     "protocols = imap", "listen = 127.0.0.1", "ssl = no", "disable_plaintext_auth = no",
                     "auth_mechanisms = plain", "auth_failure_delay = 0",
                     "default_internal_user = dovecot", "default_internal_group = dovecot", "default_login_user = dovenull",
                     "first_valid_uid = 1", "mail_location = maildir:" + dir + "/mail/%u:LAYOUT=fs",
+                    "mail_plugins = quota", "plugin {", "  quota = maildir:User quota", "}",
                     "namespace inbox {", "  inbox = yes", "  separator = /", "}",
                     "service imap-login {", "  inet_listener imap {", "    address = 127.0.0.1", "    port = " + Port, "  }",
                     "  inet_listener imaps {", "    port = 0", "  }", "}",
@@ -92,14 +95,14 @@ namespace valbeRix.Tests
                 throw new Exception("dovecot did not start: " + File.ReadAllText(Path.Combine(dir, "dovecot.log")));
             }
 
-            /// <summary>Each folder of tester's mailbox with the subjects of its messages.</summary>
-            public Dictionary<string, string[]> Folders()
+            /// <summary>Each folder of the user's mailbox with the subjects of its messages.</summary>
+            public Dictionary<string, string[]> Folders(string user = "tester")
             {
                 Dictionary<string, string[]> folders = new Dictionary<string, string[]>();
                 using (MailKit.Net.Imap.ImapClient client = new MailKit.Net.Imap.ImapClient())
                 {
                     client.Connect("127.0.0.1", Port, SecureSocketOptions.None);
-                    client.Authenticate("tester", "secret");
+                    client.Authenticate(user, "secret");
                     foreach (IMailFolder folder in client.GetFolders(client.PersonalNamespaces[0]))
                     {
                         if ((folder.Attributes & FolderAttributes.NoSelect) == 0)
@@ -133,11 +136,11 @@ namespace valbeRix.Tests
             Directory.Delete(root, true);
         }
 
-        private void SignIn(IMAPLogin login, string password)
+        private void SignIn(IMAPLogin login, string password, string user = "tester")
         {
             Ui.Get<TextBox>(login, "txtHost").Text = "127.0.0.1";
             Ui.Get<TextBox>(login, "txtPort").Text = dovecot.Port.ToString();
-            Ui.Get<TextBox>(login, "txtUser").Text = "tester";
+            Ui.Get<TextBox>(login, "txtUser").Text = user;
             Ui.Get<TextBox>(login, "txtPassword").Text = password;
             Ui.Get<CheckBox>(login, "chkSsl").Checked = false;
             Ui.Get<Button>(login, "btnLogin").PerformClick();
@@ -154,8 +157,7 @@ namespace valbeRix.Tests
                 Ui.WhenShown<MigrateToGmail>(migrate =>
                 {
                     Ui.Click(migrate, "btnCancel");
-                    done = Ui.WaitFor(() => Ui.Get<Button>(migrate, "btnSave").Text == "Save"
-                        && Ui.Get<List<sourceFileList>>(migrate, "sourceFileListData").All(f => f.Status == "Completed"), 60);
+                    done = Ui.WaitFor(() => Finished(migrate), 60);
                     Ui.Click(migrate, "btnSave");
                 });
                 Ui.Call(main, "OnImapMigrateClick", null, EventArgs.Empty);
@@ -164,6 +166,68 @@ namespace valbeRix.Tests
             Dictionary<string, string[]> folders = dovecot.Folders();
             Assert.Equal(new[] { "Mbox 1", "Mbox 2", "Mbox 3" }, folders["Archive/Archive/box"]);
             Assert.Equal(new[] { "Eml 1", "Eml 2" }, folders["Archive/sub"]);
+        }
+
+        private static bool Finished(MigrateToGmail migrate)
+        {
+            return Ui.Get<Button>(migrate, "btnSave").Text == "Save" && Ui.Get<List<sourceFileList>>(migrate, "sourceFileListData").All(f => f.Status == "Completed");
+        }
+
+        [Fact]
+        public void MigrateClickedTwiceRunsOnceAndRunsAgainAfterStop()
+        {
+            bool once = false;
+            bool again = false;
+            Dictionary<string, string[]> folders = null;
+            Ui.Run(() =>
+            {
+                valbeRix main = MigrationSource.OpenMainWithMailFolder(root, "Twice");
+                Ui.WhenShown<IMAPLogin>(login => SignIn(login, "secret"));
+                Ui.WhenShown<MigrateToGmail>(migrate =>
+                {
+                    Ui.Click(migrate, "btnCancel");
+                    Ui.Click(migrate, "btnCancel");
+                    once = Ui.WaitFor(() => Finished(migrate), 60);
+                    folders = dovecot.Folders();
+                    Ui.Click(migrate, "btnCancel");
+                    Ui.WaitFor(() => Ui.Get<Button>(migrate, "btnSave").Text == "Stop");
+                    Ui.Click(migrate, "btnSave");
+                    Ui.WaitFor(() => Ui.Get<Button>(migrate, "btnSave").Text == "Save");
+                    Ui.Click(migrate, "btnCancel");
+                    again = Ui.WaitFor(() => Finished(migrate), 30);
+                    Ui.Click(migrate, "btnSave");
+                });
+                Ui.Call(main, "OnImapMigrateClick", null, EventArgs.Empty);
+            });
+            Assert.True(once);
+            Assert.Equal(new[] { "Mbox 1", "Mbox 2", "Mbox 3" }, folders["Twice/Twice/box"]);
+            Assert.Equal(new[] { "Eml 1", "Eml 2" }, folders["Twice/sub"]);
+            Assert.True(again);
+        }
+
+        [Fact]
+        public void MessagesTheServerRefusesAreNotCountedAsSaved()
+        {
+            bool done = false;
+            List<string> rows = null;
+            Ui.Run(() =>
+            {
+                valbeRix main = MigrationSource.OpenMainWithMailFolder(root);
+                Ui.WhenShown<IMAPLogin>(login => SignIn(login, "secret", "full"));
+                Ui.WhenShown<MigrateToGmail>(migrate =>
+                {
+                    Ui.Click(migrate, "btnCancel");
+                    done = Ui.WaitFor(() => Finished(migrate), 60);
+                    rows = Ui.Get<Paravit.FastObjectListView>(migrate, "fileProcessView").Objects.Cast<savingLogProgress>()
+                        .Select(r => r.loaded_message_count + "/" + r.saved_message_count).ToList();
+                    Ui.Click(migrate, "btnSave");
+                });
+                Ui.Call(main, "OnImapMigrateClick", null, EventArgs.Empty);
+            });
+            Assert.True(done);
+            Assert.Empty(dovecot.Folders("full").SelectMany(f => f.Value));
+            Assert.Contains("3/0", rows);
+            Assert.Contains("2/0", rows);
         }
 
         [Fact]

@@ -6,7 +6,7 @@ using MimeKit;
 
 namespace Aspose.Email.Storage.Mbox
 {
-    public class MboxrdStorageReader
+    public class MboxrdStorageReader : IDisposable
     {
         private readonly string path;
 
@@ -105,6 +105,11 @@ namespace Aspose.Email.Storage.Mbox
                 position = -1;
                 return null;
             }
+        }
+
+        // The file is open only during each call, so there is nothing to release.
+        public void Dispose()
+        {
         }
 
         private static bool Unescape(ref byte[] raw)
