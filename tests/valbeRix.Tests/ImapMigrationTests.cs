@@ -62,8 +62,8 @@ namespace valbeRix.Tests
                 {
                     Directory.CreateDirectory(Path.Combine(dir, sub));
                 }
-                Process.Start("chmod", "755 \"" + dir + "\"").WaitForExit();
-                Process.Start("chmod", "1777 \"" + Path.Combine(dir, "mail") + "\"").WaitForExit();
+                Process.Start("chmod", "755 \"" + dir + "\"").WaitForExit(60000);
+                Process.Start("chmod", "1777 \"" + Path.Combine(dir, "mail") + "\"").WaitForExit(60000);
                 File.WriteAllText(Path.Combine(dir, "users"), "tester:{PLAIN}secret\nfull:{PLAIN}secret::::::userdb_quota_rule=*:storage=1B\n");
                 File.WriteAllText(Path.Combine(dir, "dovecot.conf"), string.Join("\n",
                     "base_dir = " + dir + "/run", "state_dir = " + dir + "/state", "log_path = " + dir + "/dovecot.log",
@@ -117,7 +117,7 @@ namespace valbeRix.Tests
 
             public void Dispose()
             {
-                Process.Start("kill", process.Id.ToString()).WaitForExit();
+                Process.Start("kill", process.Id.ToString()).WaitForExit(60000);
                 process.WaitForExit(10000);
                 Directory.Delete(dir, true);
             }

@@ -39,6 +39,8 @@ namespace valbeRix.Tests
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
+            // A UI thread left stuck by a failed test must not keep the test host alive.
+            thread.IsBackground = true;
             thread.Start();
             if (!thread.Join(TimeSpan.FromMinutes(3)))
             {
@@ -130,7 +132,7 @@ namespace valbeRix.Tests
             foreach (string name in new[] { "msgtocsv.exe", "msgtocsv.exe.config", valbeRix.PdName })
             {
                 string link = System.IO.Path.Combine(Application.StartupPath, name);
-                System.Diagnostics.Process.Start("ln", "-sf \"" + System.IO.Path.Combine(output, name) + "\" \"" + link + "\"").WaitForExit();
+                System.Diagnostics.Process.Start("ln", "-sf \"" + System.IO.Path.Combine(output, name) + "\" \"" + link + "\"").WaitForExit(60000);
             }
             Environment.SetEnvironmentVariable("MONO_PATH", output);
         }
