@@ -28,12 +28,7 @@ namespace valbeRix
                 {
                     if (IsMailboxFile(fileL.FullName))
                     {
-                        clsFolderList objFileList = new clsFolderList();
-                        objFileList.type = "file";
-                        if (folderTree.InvokeRequired)
-                            folderTree.Invoke((MethodInvoker)delegate { objFileList.TreeNode = node.Nodes.Add(fileL.Name, fileL.Name, 14, 14); });
-                        else objFileList.TreeNode = node.Nodes.Add(fileL.Name, fileL.Name, 14, 14);
-                        folderList.Add(objFileList);
+                        AddMailboxFileNode(node, fileL.Name);
                     }
                 }
                 PopulateFolderTreeView(arg, node);
@@ -103,23 +98,7 @@ namespace valbeRix
                                 //Add MBOX Files to Node
                                 if (IsMailboxFile(fileL.FullName))
                                 {
-                                    if (this.folderTree.InvokeRequired)
-                                        this.folderTree.Invoke((MethodInvoker)delegate
-                                        {
-                                            TreeNode fileNode = myNode.Nodes.Add(fileL.Name, fileL.Name, 14, 14);
-                                            objFolderList = new clsFolderList();
-                                            objFolderList.TreeNode = fileNode;
-                                            objFolderList.type = "file";
-                                            folderList.Add(objFolderList);
-                                        });
-                                    else
-                                    {
-                                        TreeNode fileNode = myNode.Nodes.Add(fileL.Name, fileL.Name, 14, 14);
-                                        objFolderList = new clsFolderList();
-                                        objFolderList.TreeNode = fileNode;
-                                        objFolderList.type = "file";
-                                        folderList.Add(objFolderList);
-                                    }
+                                    AddMailboxFileNode(myNode, fileL.Name);
                                 }
                             };
 
@@ -151,6 +130,22 @@ namespace valbeRix
                     this.folderTree.Invoke((MethodInvoker)delegate { parentNode.Nodes.Add("Access Denied"); });
                 else parentNode.Nodes.Add("Access Denied");
             }
+        }
+
+        // Adds a mailbox file's node under parentNode, through Invoke from a worker thread, and
+        // registers it in folderList as a "file".
+        private void AddMailboxFileNode(TreeNode parentNode, string fileName)
+        {
+            MethodInvoker addFile = delegate
+            {
+                clsFolderList objFolderList = new clsFolderList();
+                objFolderList.TreeNode = parentNode.Nodes.Add(fileName, fileName, 14, 14);
+                objFolderList.type = "file";
+                folderList.Add(objFolderList);
+            };
+            if (this.folderTree.InvokeRequired)
+                this.folderTree.Invoke(addFile);
+            else addFile();
         }
 
         // Valid MBOX file check
