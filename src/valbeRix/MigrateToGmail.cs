@@ -924,14 +924,14 @@ namespace valbeRix
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MigrateToGmail));
-            this.fileListData = new Paravit.FastObjectListView();
-            this.olvColumnFileName = new Paravit.OLVColumn();
-            this.olvColumnMailbox = new Paravit.OLVColumn();
-            this.olvColumnStatus = new Paravit.OLVColumn();
-            this.fileProcessView = new Paravit.FastObjectListView();
-            this.olvColumnFolderPath = new Paravit.OLVColumn();
-            this.olvColumnLoaded = new Paravit.OLVColumn();
-            this.olvColumnSaved = new Paravit.OLVColumn();
+            this.fileListData = new BrightIdeasSoftware.FastObjectListView();
+            this.olvColumnFileName = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnMailbox = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnStatus = new BrightIdeasSoftware.OLVColumn();
+            this.fileProcessView = new BrightIdeasSoftware.FastObjectListView();
+            this.olvColumnFolderPath = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnLoaded = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnSaved = new BrightIdeasSoftware.OLVColumn();
             this.progressBar = new System.Windows.Forms.ProgressBar();
             this.lblDocStatus = new System.Windows.Forms.Label();
             this.btnSave = new System.Windows.Forms.Button();
@@ -976,7 +976,7 @@ namespace valbeRix
             this.fileListData.Location = new System.Drawing.Point(0, 43);
             this.fileListData.Name = "fileListData";
             this.fileListData.RowHeight = 20;
-            this.fileListData.SelectColumnsOnRightClickBehaviour = Paravit.ObjectListView.ColumnSelectBehaviour.Submenu;
+            this.fileListData.SelectColumnsOnRightClickBehaviour = BrightIdeasSoftware.ObjectListView.ColumnSelectBehaviour.Submenu;
             this.fileListData.ShowGroups = false;
             this.fileListData.ShowImagesOnSubItems = true;
             this.fileListData.Size = new System.Drawing.Size(535, 165);
@@ -1030,7 +1030,7 @@ namespace valbeRix
             this.fileProcessView.IncludeColumnHeadersInCopy = true;
             this.fileProcessView.Location = new System.Drawing.Point(0, 249);
             this.fileProcessView.Name = "fileProcessView";
-            this.fileProcessView.SelectColumnsOnRightClickBehaviour = Paravit.ObjectListView.ColumnSelectBehaviour.Submenu;
+            this.fileProcessView.SelectColumnsOnRightClickBehaviour = BrightIdeasSoftware.ObjectListView.ColumnSelectBehaviour.Submenu;
             this.fileProcessView.ShowGroups = false;
             this.fileProcessView.ShowImagesOnSubItems = true;
             this.fileProcessView.Size = new System.Drawing.Size(535, 182);
@@ -1198,14 +1198,14 @@ namespace valbeRix
         }
 
         private System.ComponentModel.IContainer components = null;
-        private Paravit.FastObjectListView fileListData;
-        private Paravit.OLVColumn olvColumnFileName;
-        private Paravit.OLVColumn olvColumnMailbox;
-        private Paravit.OLVColumn olvColumnStatus;
-        private Paravit.FastObjectListView fileProcessView;
-        private Paravit.OLVColumn olvColumnFolderPath;
-        private Paravit.OLVColumn olvColumnLoaded;
-        private Paravit.OLVColumn olvColumnSaved;
+        private BrightIdeasSoftware.FastObjectListView fileListData;
+        private BrightIdeasSoftware.OLVColumn olvColumnFileName;
+        private BrightIdeasSoftware.OLVColumn olvColumnMailbox;
+        private BrightIdeasSoftware.OLVColumn olvColumnStatus;
+        private BrightIdeasSoftware.FastObjectListView fileProcessView;
+        private BrightIdeasSoftware.OLVColumn olvColumnFolderPath;
+        private BrightIdeasSoftware.OLVColumn olvColumnLoaded;
+        private BrightIdeasSoftware.OLVColumn olvColumnSaved;
         private System.Windows.Forms.ProgressBar progressBar;
         private System.Windows.Forms.Label lblDocStatus;
         private System.Windows.Forms.Button btnSave;

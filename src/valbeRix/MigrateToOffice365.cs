@@ -11,7 +11,7 @@ using Aspose.Email.Clients.Exchange;
 using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Mbox;
 using Ews = Microsoft.Exchange.WebServices.Data;
-using Paravit;
+using BrightIdeasSoftware;
 namespace valbeRix
 {
     public class MigrateToOffice365 : Form
@@ -81,14 +81,14 @@ namespace valbeRix
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MigrateToOffice365));
             this.lblTitle = new System.Windows.Forms.Label();
-            this.lstMapping = new Paravit.FastObjectListView();
-            this.olvColumnFile = new Paravit.OLVColumn();
-            this.olvColumnMailbox = new Paravit.OLVColumn();
-            this.olvColumnStatus = new Paravit.OLVColumn();
-            this.lstsaveUpdate = new Paravit.FastObjectListView();
-            this.olvColumnFolder = new Paravit.OLVColumn();
-            this.olvColumnLoaded = new Paravit.OLVColumn();
-            this.olvColumnSaved = new Paravit.OLVColumn();
+            this.lstMapping = new BrightIdeasSoftware.FastObjectListView();
+            this.olvColumnFile = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnMailbox = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnStatus = new BrightIdeasSoftware.OLVColumn();
+            this.lstsaveUpdate = new BrightIdeasSoftware.FastObjectListView();
+            this.olvColumnFolder = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnLoaded = new BrightIdeasSoftware.OLVColumn();
+            this.olvColumnSaved = new BrightIdeasSoftware.OLVColumn();
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnAction = new System.Windows.Forms.Button();
             this.lblprocessing = new System.Windows.Forms.Label();
@@ -144,7 +144,7 @@ namespace valbeRix
             this.lstMapping.Location = new System.Drawing.Point(0, 43);
             this.lstMapping.Name = "lstMapping";
             this.lstMapping.RowHeight = 20;
-            this.lstMapping.SelectColumnsOnRightClickBehaviour = Paravit.ObjectListView.ColumnSelectBehaviour.Submenu;
+            this.lstMapping.SelectColumnsOnRightClickBehaviour = BrightIdeasSoftware.ObjectListView.ColumnSelectBehaviour.Submenu;
             this.lstMapping.ShowGroups = false;
             this.lstMapping.ShowImagesOnSubItems = true;
             this.lstMapping.Size = new System.Drawing.Size(556, 135);
@@ -200,7 +200,7 @@ namespace valbeRix
             this.lstsaveUpdate.IncludeColumnHeadersInCopy = true;
             this.lstsaveUpdate.Location = new System.Drawing.Point(0, 244);
             this.lstsaveUpdate.Name = "lstsaveUpdate";
-            this.lstsaveUpdate.SelectColumnsOnRightClickBehaviour = Paravit.ObjectListView.ColumnSelectBehaviour.Submenu;
+            this.lstsaveUpdate.SelectColumnsOnRightClickBehaviour = BrightIdeasSoftware.ObjectListView.ColumnSelectBehaviour.Submenu;
             this.lstsaveUpdate.ShowGroups = false;
             this.lstsaveUpdate.ShowImagesOnSubItems = true;
             this.lstsaveUpdate.Size = new System.Drawing.Size(556, 178);

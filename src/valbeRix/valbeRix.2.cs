@@ -6,7 +6,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
-using Paravit;
+using BrightIdeasSoftware;
 
 namespace valbeRix
 {

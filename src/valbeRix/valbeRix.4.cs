@@ -115,7 +115,7 @@ namespace valbeRix
 				BodyConvertContext obj = new BodyConvertContext();
 				obj.Context = param;
 				// set a instance of MarkupConverter.
-			    obj.Converter = new MarkupConverter.MarkupConverter1();
+			    obj.Converter = new MarkupConverter.MarkupConverter();
                 // When called off the UI thread, conversion is run on the browser's thread;
                 // otherwise it runs directly. On failure the message is shown and an empty string
                 // is returned.
@@ -472,7 +472,7 @@ namespace valbeRix
 												msgContext.Header.szSubject = msgContext.Message.Subject;
 												if (messageList.InvokeRequired)
 												{
-													Paravit.FastObjectListView objhu0 = messageList;
+													BrightIdeasSoftware.FastObjectListView objhu0 = messageList;
 													if (objw1p == null)
 													{
 														objw1p = new MethodInvoker(msgContext.AddMessageToList);
@@ -615,7 +615,7 @@ namespace valbeRix
 												status.Header.szSubject = status.Message.Subject;
 												if (messageList.InvokeRequired)
 												{
-													Paravit.FastObjectListView obj5o    = messageList;
+													BrightIdeasSoftware.FastObjectListView obj5o    = messageList;
 													if (objp0p1q == null)
 													{
 														objp0p1q = new MethodInvoker(status.AddHeaderToList);

@@ -161,7 +161,7 @@ namespace valbeRix
         private sealed class BodyConvertContext
         {
             public MessageBodyContext Context;
-            public MarkupConverter.MarkupConverter1 Converter;
+            public MarkupConverter.MarkupConverter Converter;
 
             public void ConvertBodyToHtml()
             {

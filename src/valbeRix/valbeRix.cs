@@ -14,7 +14,7 @@ using Aspose.Email.Mapi;
 using Aspose.Email.Clients.Imap;
 using ExchangeService = Microsoft.Exchange.WebServices.Data.ExchangeService;
 
-using Paravit;
+using BrightIdeasSoftware;
 using valbeRix.Properties;
 
 namespace valbeRix

@@ -52,7 +52,7 @@ namespace valbeRix.Tests
                 {
                     Ui.Click(migrate, "btnAction");
                     done = Ui.WaitFor(() => Ui.Get<Button>(migrate, "btnAction").Text == "Completed" && Ui.Get<Button>(migrate, "btnCancel").Text == "OK", 60);
-                    rows = Ui.Get<Paravit.FastObjectListView>(migrate, "lstsaveUpdate").Objects.Cast<savingLogProgress>()
+                    rows = Ui.Get<BrightIdeasSoftware.FastObjectListView>(migrate, "lstsaveUpdate").Objects.Cast<savingLogProgress>()
                         .Select(r => r.loaded_message_count + "/" + r.saved_message_count).ToList();
                     Ui.Click(migrate, "btnCancel");
                 });

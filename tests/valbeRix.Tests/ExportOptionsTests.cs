@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
-using Paravit;
+using BrightIdeasSoftware;
 using Xunit;
 
 namespace valbeRix.Tests

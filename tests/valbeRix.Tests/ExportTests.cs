@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ClosedXML.Excel;
 using MimeKit;
-using Paravit;
+using BrightIdeasSoftware;
 using Xunit;
 
 namespace valbeRix.Tests

@@ -218,7 +218,7 @@ namespace valbeRix.Tests
                 {
                     Ui.Click(migrate, "btnCancel");
                     done = Ui.WaitFor(() => Finished(migrate), 60);
-                    rows = Ui.Get<Paravit.FastObjectListView>(migrate, "fileProcessView").Objects.Cast<savingLogProgress>()
+                    rows = Ui.Get<BrightIdeasSoftware.FastObjectListView>(migrate, "fileProcessView").Objects.Cast<savingLogProgress>()
                         .Select(r => r.loaded_message_count + "/" + r.saved_message_count).ToList();
                     Ui.Click(migrate, "btnSave");
                 });

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Paravit;
+using BrightIdeasSoftware;
 using Xunit;
 
 namespace valbeRix.Tests

@@ -35,7 +35,7 @@ namespace valbeRix.Tests
         internal static List<clsMessageHeader> Select(valbeRix main, TreeNode node)
         {
             Ui.Get<TreeView>(main, "folderTree").SelectedNode = node;
-            return Ui.Get<Paravit.FastObjectListView>(main, "messageList").Objects.Cast<clsMessageHeader>().ToList();
+            return Ui.Get<BrightIdeasSoftware.FastObjectListView>(main, "messageList").Objects.Cast<clsMessageHeader>().ToList();
         }
 
         private static string MakeMailboxFolder()

@@ -34,8 +34,8 @@ namespace valbeRix.Tests
         {
             string page = Path.Combine(Path.GetTempPath(), "_$$index.html");
             File.Delete(page);
-            Paravit.FastObjectListView list = Ui.Get<Paravit.FastObjectListView>(main, "messageList");
-            list.SelectedItem = list.Items.Cast<Paravit.OLVListItem>().Single(i => ((clsMessageHeader)i.RowObject).szSubject == subject);
+            BrightIdeasSoftware.FastObjectListView list = Ui.Get<BrightIdeasSoftware.FastObjectListView>(main, "messageList");
+            list.SelectedItem = list.Items.Cast<BrightIdeasSoftware.OLVListItem>().Single(i => ((clsMessageHeader)i.RowObject).szSubject == subject);
             return File.ReadAllText(page);
         }
 

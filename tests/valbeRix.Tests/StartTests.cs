@@ -27,7 +27,7 @@ namespace valbeRix.Tests
                 Ui.Call(typeof(valbeRix).Assembly.GetType("valbeRix.Program"), "Main");
                 Assert.NotNull(main);
                 Assert.Equal("Evaluation", Ui.Get<string>(main, "licenseState"));
-                Assert.Equal(6, Ui.Get<Paravit.FastObjectListView>(main, "messageList").Columns.Count);
+                Assert.Equal(6, Ui.Get<BrightIdeasSoftware.FastObjectListView>(main, "messageList").Columns.Count);
                 Assert.True(Ui.Get<TreeView>(main, "folderTree").CheckBoxes);
             });
         }

@@ -1,7 +1,7 @@
 // Stand-in for the MarkupConverter library (RTF to HTML): the conversion is handed to RtfPipe.
 namespace MarkupConverter
 {
-    public class MarkupConverter1
+    public class MarkupConverter
     {
         public string ConvertRtfToHtml(string rtfText)
         {

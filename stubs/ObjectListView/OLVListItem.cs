@@ -1,7 +1,7 @@
-// Stand-in for ObjectListView's OLVListItem (the list control the program names Paravit and Welbelix): a WinForms ListViewItem that remembers the model object it shows.
+// Stand-in for ObjectListView's OLVListItem: a WinForms ListViewItem that remembers the model object it shows.
 using System.Windows.Forms;
 
-namespace Paravit
+namespace BrightIdeasSoftware
 {
     public class OLVListItem : ListViewItem
     {

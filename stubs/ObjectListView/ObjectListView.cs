@@ -1,4 +1,4 @@
-// Stand-in for ObjectListView's ObjectListView (the list control the program names Paravit and Welbelix): a WinForms ListView whose rows are model objects.
+// Stand-in for ObjectListView's ObjectListView: a WinForms ListView whose rows are model objects.
 // Each row is an OLVListItem holding its model; cells show the members named by the OLVColumns' AspectName, the row
 // check box follows the model's bool named by CheckedAspectName, and each column's ImageGetter gives its cell's image.
 // Images that ImageGetter gives for later columns are drawn by the list itself (OwnerDraw).
@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Paravit
+namespace BrightIdeasSoftware
 {
     public class ObjectListView : ListView, ISupportInitialize
     {

@@ -1,11 +1,11 @@
-// Stand-in for ObjectListView's OLVColumn (the list control the program names Paravit and Welbelix): a WinForms ColumnHeader whose cells show the model member named by AspectName, read by reflection.
+// Stand-in for ObjectListView's OLVColumn: a WinForms ColumnHeader whose cells show the model member named by AspectName, read by reflection.
 using System;
 using System.Drawing;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 
-namespace Paravit
+namespace BrightIdeasSoftware
 {
     /// <summary>Gives a cell's image for a model object: an image key (string) or index (int) into the list's SmallImageList; -1 or null shows none.</summary>
     public delegate object ImageGetterDelegate(object rowObject);
