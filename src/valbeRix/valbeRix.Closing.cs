@@ -50,21 +50,21 @@ namespace valbeRix
         /// <summary>
         /// After ExportData: nothing to do.
         /// </summary>
-        private void OnImportClosed(object sender, FormClosedEventArgs e)
+        private void OnExportClosed(object sender, FormClosedEventArgs e)
         {
         }
 
         /// <summary>
         /// After ProductInfoForm: nothing to do.
         /// </summary>
-        private void OnMigrateClosed(object sender, FormClosedEventArgs e)
+        private void OnProductInfoClosed(object sender, FormClosedEventArgs e)
         {
         }
 
         /// <summary>
         /// After ReviewForm: nothing to do.
         /// </summary>
-        private void OnSettingsClosed(object sender, FormClosedEventArgs e)
+        private void OnReviewClosed(object sender, FormClosedEventArgs e)
         {
         }
     }

@@ -76,40 +76,40 @@ namespace valbeRix
             folderTree.Enabled = true;
         }
 
-        private sealed class MboxImportProgress
+        private sealed class MimeImportProgress
         {
             public valbeRix Converter;
-            public int MessageIndex;
+            public int MessageCount;
 
             public void AdvanceProgress()
             {
-                Converter.progressCallback.Begin(0, MessageIndex + 1);
+                Converter.progressCallback.Begin(0, MessageCount + 1);
             }
         }
 
         private sealed class MimeImportCounter
         {
-            public int ProgressMax;
+            public int MessageNumber;
         }
 
         private sealed class MessageProgressContext
         {
-            public MimeImportCounter Context;
-            public MboxImportProgress ProgressContext;
+            public MimeImportCounter Counter;
+            public MimeImportProgress Progress;
             public MapiMessage Message;
             public clsMessageHeader Header;
 
             public void AddMessageToList()
             {
-                ProgressContext.Converter.messageList.AddObject(Header);
+                Progress.Converter.messageList.AddObject(Header);
             }
 
             public void ReportMessageProgress()
             {
                 if (Message.Subject != null)
                 {
-                    ProgressContext.Converter.progressCallback.StepTo(Context.ProgressMax);
-                    ProgressContext.Converter.progressCallback.SetText("Total Records from  " + Context.ProgressMax + "/" + ProgressContext.MessageIndex + " - " + Message.Subject.ToString() + "");
+                    Progress.Converter.progressCallback.StepTo(Counter.MessageNumber);
+                    Progress.Converter.progressCallback.SetText("Total Records from  " + Counter.MessageNumber + "/" + Progress.MessageCount + " - " + Message.Subject);
                 }
             }
         }
@@ -117,37 +117,37 @@ namespace valbeRix
         private sealed class MboxImportContext
         {
             public valbeRix Converter;
-            public int MessageIndex;
+            public int MessageCount;
 
             public void AdvanceProgressBar()
             {
-                Converter.progressCallback.Begin(0, MessageIndex + 1);
+                Converter.progressCallback.Begin(0, MessageCount + 1);
             }
         }
 
-        private sealed class HeaderMaxHolder
+        private sealed class MboxImportCounter
         {
-            public int ProgressMax;
+            public int MessageNumber;
         }
 
         private sealed class HeaderProgressContext
         {
-            public HeaderMaxHolder Context;
-            public MboxImportContext ProgressContext;
+            public MboxImportCounter Counter;
+            public MboxImportContext Progress;
             public MapiMessage Message;
             public clsMessageHeader Header;
 
             public void AddHeaderToList()
             {
-                ProgressContext.Converter.messageList.AddObject(Header);
+                Progress.Converter.messageList.AddObject(Header);
             }
 
             public void ReportHeaderProgress()
             {
                 if (Message.Subject != null)
                 {
-                    ProgressContext.Converter.progressCallback.StepTo(Context.ProgressMax);
-                    ProgressContext.Converter.progressCallback.SetText("Total Records from  " + Context.ProgressMax + "/" + ProgressContext.MessageIndex + " - " + Message.Subject.ToString() + "");
+                    Progress.Converter.progressCallback.StepTo(Counter.MessageNumber);
+                    Progress.Converter.progressCallback.SetText("Total Records from  " + Counter.MessageNumber + "/" + Progress.MessageCount + " - " + Message.Subject);
                 }
             }
         }
@@ -160,12 +160,12 @@ namespace valbeRix
 
         private sealed class BodyConvertContext
         {
-            public MessageBodyContext Context;
+            public MessageBodyContext Body;
             public MarkupConverter.MarkupConverter Converter;
 
             public void ConvertBodyToHtml()
             {
-                Context.BodyHtml = Converter.ConvertRtfToHtml(Context.BodyRtf);
+                Body.BodyHtml = Converter.ConvertRtfToHtml(Body.BodyRtf);
             }
         }
 

@@ -30,7 +30,7 @@ namespace valbeRix {
                 exp.sourceFileListData = this.sourceFiles;
                 exp.treeView = this.folderTree;
                 exp.FolderList = this.folderList;
-                exp.FormClosed += new System.Windows.Forms.FormClosedEventHandler(OnImportClosed);
+                exp.FormClosed += new System.Windows.Forms.FormClosedEventHandler(OnExportClosed);
                 exp.ShowDialog();
             }
         }
@@ -125,7 +125,7 @@ namespace valbeRix {
             info.SetProduct(product);
             info.SetLicense(license);
             info.SetLicenseState(licenseState);
-            info.FormClosed += new System.Windows.Forms.FormClosedEventHandler(OnMigrateClosed);
+            info.FormClosed += new System.Windows.Forms.FormClosedEventHandler(OnProductInfoClosed);
             info.ShowDialog();
         }
         private void OnReviewClick(object sender, EventArgs e) {
@@ -134,40 +134,40 @@ namespace valbeRix {
             review.pd = product;
             review.lc = license;
             review.SoftwareAs = licenseState;
-            review.FormClosed += new System.Windows.Forms.FormClosedEventHandler(OnSettingsClosed);
+            review.FormClosed += new System.Windows.Forms.FormClosedEventHandler(OnReviewClosed);
             review.ShowDialog();
         }
         private void OnImapMigrateClick(object sender, EventArgs e) {
             if (imap_client == null) {
                 ImapLoginContext loginContext = new ImapLoginContext();
                 loginContext.Converter = this;
-                IMAPLogin imap_fn = new IMAPLogin();
-                loginContext.Login = imap_fn;
-                imap_fn.Owner = this;
-                imap_fn.box_title = this.Text;
-                imap_fn.StartPosition = FormStartPosition.CenterScreen;
-                imap_fn.FormClosed += new System.Windows.Forms.FormClosedEventHandler(loginContext.OnImapDialogClosed);
-                imap_fn.ShowDialog();
+                IMAPLogin imap_login = new IMAPLogin();
+                loginContext.Login = imap_login;
+                imap_login.Owner = this;
+                imap_login.box_title = this.Text;
+                imap_login.StartPosition = FormStartPosition.CenterScreen;
+                imap_login.FormClosed += new System.Windows.Forms.FormClosedEventHandler(loginContext.OnImapDialogClosed);
+                imap_login.ShowDialog();
             }
             if (imap_client != null) {
                 ImapMigrateContext migrateContext = new ImapMigrateContext();
-                MigrateToGmail MigrateToExchange_fm = new MigrateToGmail();
-                migrateContext.MigrateDialog = MigrateToExchange_fm;
-                MigrateToExchange_fm.StartPosition = FormStartPosition.CenterParent;
-                MigrateToExchange_fm.tempPath = outputFolder;
-                MigrateToExchange_fm.sourceFileListData = sourceFiles;
-                MigrateToExchange_fm.treeView = folderTree;
-                MigrateToExchange_fm.ProductInfo = product;
-                MigrateToExchange_fm.imapclientservices = imap_client;
-                MigrateToExchange_fm.MailBoxList = MailBoxList;
-                MigrateToExchange_fm.usertype = usertype;
-                MigrateToExchange_fm.defaultusername = defaultusername;
-                MigrateToExchange_fm.connecting_thread = true;
-                MigrateToExchange_fm.SoftwareAs = this.licenseState;
-                MigrateToExchange_fm.treeView = this.folderTree;
-                MigrateToExchange_fm.FolderList = this.folderList;
-                MigrateToExchange_fm.FormClosed += new System.Windows.Forms.FormClosedEventHandler(migrateContext.OnGmailDialogClosed);
-                MigrateToExchange_fm.ShowDialog();
+                MigrateToGmail MigrateToGmail_fm = new MigrateToGmail();
+                migrateContext.MigrateDialog = MigrateToGmail_fm;
+                MigrateToGmail_fm.StartPosition = FormStartPosition.CenterParent;
+                MigrateToGmail_fm.tempPath = outputFolder;
+                MigrateToGmail_fm.sourceFileListData = sourceFiles;
+                MigrateToGmail_fm.treeView = folderTree;
+                MigrateToGmail_fm.ProductInfo = product;
+                MigrateToGmail_fm.imapclientservices = imap_client;
+                MigrateToGmail_fm.MailBoxList = MailBoxList;
+                MigrateToGmail_fm.usertype = usertype;
+                MigrateToGmail_fm.defaultusername = defaultusername;
+                MigrateToGmail_fm.connecting_thread = true;
+                MigrateToGmail_fm.SoftwareAs = this.licenseState;
+                MigrateToGmail_fm.treeView = this.folderTree;
+                MigrateToGmail_fm.FolderList = this.folderList;
+                MigrateToGmail_fm.FormClosed += new System.Windows.Forms.FormClosedEventHandler(migrateContext.OnGmailDialogClosed);
+                MigrateToGmail_fm.ShowDialog();
             }
         }
         private TextBox ccTextBox;
@@ -184,8 +184,8 @@ namespace valbeRix {
             this.editMenuItem = new ToolStripMenuItem();
             this.viewMenuItem = new ToolStripMenuItem();
             this.toolsMenuItem = new ToolStripMenuItem();
-            this.settingsMenuItem = new ToolStripMenuItem();
-            this.updateMenuItem = new ToolStripMenuItem();
+            this.productInfoMenuItem = new ToolStripMenuItem();
+            this.purchaseMenuItem = new ToolStripMenuItem();
             this.reviewMenuItem = new ToolStripMenuItem();
             this.helpMenuItem = new ToolStripMenuItem();
             this.registerMenuItem = new ToolStripMenuItem();
@@ -200,9 +200,9 @@ namespace valbeRix {
             this.separator3 = new ToolStripSeparator();
             this.exportButton = new ToolStripButton();
             this.separator4 = new ToolStripSeparator();
-            this.refreshButton = new ToolStripButton();
+            this.activateButton = new ToolStripButton();
             this.separator5 = new ToolStripSeparator();
-            this.exportButton2 = new ToolStripButton();
+            this.buyButton = new ToolStripButton();
             this.separator6 = new ToolStripSeparator();
             this.helpButton = new ToolStripButton();
             this.statusStrip = new StatusStrip();
@@ -258,11 +258,11 @@ namespace valbeRix {
             this.viewMenuItem.Text = "&View";
             this.viewMenuItem.Click += new EventHandler(this.OnPlaceholderClick);
             this.toolsMenuItem.Text = "&Tools";
-            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.settingsMenuItem, this.updateMenuItem, this.reviewMenuItem });
-            this.settingsMenuItem.Text = "Product &Information";
-            this.settingsMenuItem.Click += new EventHandler(this.OnAnalyzeClick);
-            this.updateMenuItem.Text = "&Purchase";
-            this.updateMenuItem.Click += new EventHandler(this.OnPurchaseClick);
+            this.toolsMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.productInfoMenuItem, this.purchaseMenuItem, this.reviewMenuItem });
+            this.productInfoMenuItem.Text = "Product &Information";
+            this.productInfoMenuItem.Click += new EventHandler(this.OnAnalyzeClick);
+            this.purchaseMenuItem.Text = "&Purchase";
+            this.purchaseMenuItem.Click += new EventHandler(this.OnPurchaseClick);
             this.reviewMenuItem.Text = "Write a &Review";
             this.reviewMenuItem.Click += new EventHandler(this.OnReviewClick);
             this.helpMenuItem.Text = "&Help";
@@ -289,13 +289,13 @@ namespace valbeRix {
             this.loginButton.Click += new EventHandler(this.OnExchangeMigrateClick);
             this.exportButton.Text = "Export";
             this.exportButton.Click += new EventHandler(this.OnExportClick);
-            this.refreshButton.Text = "Activate";
-            this.refreshButton.Click += new EventHandler(this.OnActivateClick);
-            this.exportButton2.Text = "Buy Now";
-            this.exportButton2.Click += new EventHandler(this.OnBuyClick);
+            this.activateButton.Text = "Activate";
+            this.activateButton.Click += new EventHandler(this.OnActivateClick);
+            this.buyButton.Text = "Buy Now";
+            this.buyButton.Click += new EventHandler(this.OnBuyClick);
             this.helpButton.Text = "Help";
             this.helpButton.Click += new EventHandler(this.OnHelpClick);
-            this.mainToolStrip.Items.AddRange(new ToolStripItem[] { this.openButton, this.separator1, this.saveButton, this.separator2, this.loginButton, this.separator3, this.exportButton, this.separator4, this.refreshButton, this.separator5, this.exportButton2, this.separator6, this.helpButton });
+            this.mainToolStrip.Items.AddRange(new ToolStripItem[] { this.openButton, this.separator1, this.saveButton, this.separator2, this.loginButton, this.separator3, this.exportButton, this.separator4, this.activateButton, this.separator5, this.buyButton, this.separator6, this.helpButton });
             this.mainToolStrip.Dock = DockStyle.Top;
             // 
             // statusStrip

@@ -93,8 +93,6 @@ namespace valbeRix
                             // get all MBOX files in the folder Directory
                             foreach (FileInfo fileL in dirInfo.GetFiles())
                             {
-                                string fileExtension = fileL.Extension;
-
                                 //Add MBOX Files to Node
                                 if (IsMailboxFile(fileL.FullName))
                                 {
@@ -462,24 +460,24 @@ namespace valbeRix
         /// Maps a folder name to one of "Inbox", "notes", "Drafts", "outbox", "deletedemails" or
         /// "Sent", with "Inbox" as the default. The first matching branch wins.
         /// </summary>
-        string GetFolderType(string Type)
+        string GetFolderType(string folderName)
         {
             string retFolder = "Inbox";
 
             // The exact "sent", "Sent" and "Sent Items" names are caught here and in the next
             // lines as "Inbox", before the Contains("Sent") rule can turn them into "Sent". All
             // tests are case-sensitive.
-            if (Type == "rootinbox" || Type == "customer-lists") retFolder = "Inbox";
-            else if (Type == "rootbased_on_misc_categories" || Type == "Sent Items") retFolder = "Inbox";
-            else if (Type == "sent") retFolder = "Inbox";
-            else if (Type == "Sent") retFolder = "Inbox";
-            else if (Type == "INBOX") retFolder = "Inbox";
-            else if (Type == "notes") retFolder = "notes";
-            else if (Type == "drafts") retFolder = "Inbox";
-            else if (Type == "Drafts" || Type == "г┤п╫п╫п╬п╓п╦п╨п╦" || Type.Contains("Drafts") || Type.Contains("drafts")) retFolder = "Drafts";
-            else if (Type == "outbox" || Type.Contains("outbox")) retFolder = "outbox";
-            else if (Type == "Deleted" || Type.Contains("deletedemails") || Type.Contains("Trash")) retFolder = "deletedemails";
-            else if (Type == "Collected" || Type.Contains("Sent") || Type.Contains("Browser")) retFolder = "Sent";
+            if (folderName == "rootinbox" || folderName == "customer-lists") retFolder = "Inbox";
+            else if (folderName == "rootbased_on_misc_categories" || folderName == "Sent Items") retFolder = "Inbox";
+            else if (folderName == "sent") retFolder = "Inbox";
+            else if (folderName == "Sent") retFolder = "Inbox";
+            else if (folderName == "INBOX") retFolder = "Inbox";
+            else if (folderName == "notes") retFolder = "notes";
+            else if (folderName == "drafts") retFolder = "Inbox";
+            else if (folderName == "Drafts" || folderName == "г┤п╫п╫п╬п╓п╦п╨п╦" || folderName.Contains("Drafts") || folderName.Contains("drafts")) retFolder = "Drafts";
+            else if (folderName == "outbox" || folderName.Contains("outbox")) retFolder = "outbox";
+            else if (folderName == "Deleted" || folderName.Contains("deletedemails") || folderName.Contains("Trash")) retFolder = "deletedemails";
+            else if (folderName == "Collected" || folderName.Contains("Sent") || folderName.Contains("Browser")) retFolder = "Sent";
             else retFolder = "Inbox";
             return retFolder;
         }

@@ -6,12 +6,12 @@ using System.Windows.Forms;
 
 namespace valbeRix
 {
-    public partial class valbeRix : global::System.Windows.Forms.Form
+    public partial class valbeRix : Form
     {
         private void HandleFormLoad(object sender, System.EventArgs e)
         {
             ResizeListColumns(messageList);
-            sourceFiles = new System.Collections.Generic.List<sourceFileList>();
+            sourceFiles = new List<sourceFileList>();
             smallImages.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
             largeImages.ColorDepth = System.Windows.Forms.ColorDepth.Depth32Bit;
             smallImages.ImageSize = new System.Drawing.Size(16, 16);
@@ -32,14 +32,14 @@ namespace valbeRix
             {
                 // FileMode.Create truncates an existing file; the stream is closed on success and
                 // on a failed write.
-                using (global::System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                using (System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
                     fs.Write(data, 0, data.Length);
                     fs.Close();
                 }
                 return true;
             }
-            catch (global::System.Exception Ex)
+            catch (Exception Ex)
             {
                 System.Console.WriteLine("Error writing CACHE file: {0}", Ex.ToString());
             }

@@ -317,7 +317,7 @@ namespace valbeRix
             }
             return found;
         }
-        private void OnBrowseButtonClick(object method, EventArgs e)
+        private void OnBrowseButtonClick(object sender, EventArgs e)
         {
             string fileSelected;
 
@@ -561,13 +561,13 @@ namespace valbeRix
                             {
                                 MethodInvoker invoker = null;
                                 var directoryFolderName = GetLastPathSegment(folder);
-                                TreeNode Node1 = null;
-                                int iFile = 0;
+                                TreeNode folderNode = null;
+                                int fileCount = 0;
                                 try
                                 {
                                     try
                                     {
-                                        iFile = Directory.GetFiles(folder, "*.*", SearchOption.TopDirectoryOnly).Length;
+                                        fileCount = Directory.GetFiles(folder, "*.*", SearchOption.TopDirectoryOnly).Length;
                                     }
                                     catch { }
                                     if (folderTree.InvokeRequired)
@@ -579,12 +579,12 @@ namespace valbeRix
                                                 if (mNode != null)
                                                 {
                                                     imageIndex = GetFileTypeCode(directoryFolderName, "folder.png");
-                                                    Node1 = mNode.Nodes.Add(directoryFolderName, directoryFolderName, imageIndex, imageIndex);
-                                                    if (Node1 != null && iFile != 0)
+                                                    folderNode = mNode.Nodes.Add(directoryFolderName, directoryFolderName, imageIndex, imageIndex);
+                                                    if (folderNode != null && fileCount != 0)
                                                     {
-                                                        Node1.Text = Node1.Text + " (" + iFile.ToString() + ")";
+                                                        folderNode.Text = folderNode.Text + " (" + fileCount.ToString() + ")";
                                                     }
-                                                    progressCallback.SetText("Loading Folder " + Node1.Text);
+                                                    progressCallback.SetText("Loading Folder " + folderNode.Text);
                                                 }
                                             }
                                             catch { }
@@ -598,12 +598,12 @@ namespace valbeRix
                                             if (mNode != null)
                                             {
                                                 imageIndex = GetFileTypeCode(directoryFolderName, "folder.png");
-                                                Node1 = mNode.Nodes.Add(directoryFolderName, directoryFolderName, imageIndex, imageIndex);
-                                                if (Node1 != null && iFile != 0)
+                                                folderNode = mNode.Nodes.Add(directoryFolderName, directoryFolderName, imageIndex, imageIndex);
+                                                if (folderNode != null && fileCount != 0)
                                                 {
-                                                    Node1.Text = Node1.Text + " (" + iFile.ToString() + ")";
+                                                    folderNode.Text = folderNode.Text + " (" + fileCount.ToString() + ")";
                                                 }
-                                                progressCallback.SetText("Loading Folder " + Node1.Text);
+                                                progressCallback.SetText("Loading Folder " + folderNode.Text);
                                             }
                                         }
                                         catch { }
@@ -613,10 +613,10 @@ namespace valbeRix
                                 try
                                 {
                                     clsFolderList clsnode = new clsFolderList();
-                                    clsnode.TreeNode = Node1;
+                                    clsnode.TreeNode = folderNode;
                                     clsnode.FullPath = folder;
                                     folderList.Add(clsnode);
-                                    ScanFolderTree(folder, Node1, clsnode);
+                                    ScanFolderTree(folder, folderNode, clsnode);
                                 }
                                 catch { }
                             }

@@ -16,7 +16,7 @@ using Aspose.Email.Storage.Mbox;
 
 namespace valbeRix
 {
-	public partial class valbeRix                         : Form
+	public partial class valbeRix : Form
 	{
 		#region Common Function
 
@@ -105,39 +105,32 @@ namespace valbeRix
 
 		private string ConvertRtfToHtml(string strRTF)
 		{
-			MethodInvoker mi = null;
-			MessageBodyContext param = new MessageBodyContext();
-			param.BodyRtf = strRTF;
-			param.BodyHtml = "";
+			MessageBodyContext body = new MessageBodyContext();
+			body.BodyRtf = strRTF;
+			body.BodyHtml = "";
 			try
 			{
-				mi = null;
-				BodyConvertContext obj = new BodyConvertContext();
-				obj.Context = param;
+				BodyConvertContext conversion = new BodyConvertContext();
+				conversion.Body = body;
 				// set a instance of MarkupConverter.
-			    obj.Converter = new MarkupConverter.MarkupConverter();
+			    conversion.Converter = new MarkupConverter.MarkupConverter();
                 // When called off the UI thread, conversion is run on the browser's thread;
                 // otherwise it runs directly. On failure the message is shown and an empty string
                 // is returned.
                 if (htmlBrowser.InvokeRequired)
 				{
-					WebBrowser wbcontext = htmlBrowser;
-					if (mi == null)
-					{
-						mi = new MethodInvoker(obj.ConvertBodyToHtml);
-					}
-					wbcontext.Invoke(mi);
+					htmlBrowser.Invoke(new MethodInvoker(conversion.ConvertBodyToHtml));
 				}
 				else
 				{
-					param.BodyHtml = obj.Converter.ConvertRtfToHtml(param.BodyRtf);
+					body.BodyHtml = conversion.Converter.ConvertRtfToHtml(body.BodyRtf);
 				}
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, product.pd_title);
 			}
-			return param.BodyHtml; 
+			return body.BodyHtml; 
 		}
 
 		/// <summary>
@@ -254,26 +247,26 @@ namespace valbeRix
 			{
 				if (treeNode != null)
 				{
-					string pst_Path = "";
+					string nodePath = "";
 					selectedPath = "";
-					pst_Path = treeNode.FullPath;
+					nodePath = treeNode.FullPath;
 					selectedFolder = null;
 					isFolderSelected = true;
 					// A node whose full path is an existing file is taken as an mbox file; any
 					// other node is matched as a folder by its TreeNode reference.
-					if (File.Exists(pst_Path))
+					if (File.Exists(nodePath))
 					{
 						isFolderSelected = false;
 					}
 
-					bool bObfolder = false;
+					bool folderFound = false;
 					try
 					{
 						// The first source file that holds a matching folder or mbox path wins;
 						// currentSourceFilePath is left at the last file checked.
 						foreach (sourceFileList sFList in sourceFiles)
 						{
-							if (!bObfolder)
+							if (!folderFound)
 							{
 								currentSourceFilePath = sFList.FilePath;
 								folderList = sFList.FolderList;
@@ -281,7 +274,7 @@ namespace valbeRix
 								{
 									foreach (clsFolderList folder in folderList)
 									{
-										if (!bObfolder)
+										if (!folderFound)
 										{
 											if (isFolderSelected)
 											{
@@ -290,16 +283,16 @@ namespace valbeRix
 													continue;
 												}
 												selectedFolder = folder;
-												bObfolder = true;
+												folderFound = true;
 												break;
 											}
 											foreach (string mbox in folder.MboxFileList)
 											{
-												if (pst_Path == mbox)
+												if (nodePath == mbox)
 												{
                                                     selectedFolder     = folder;
                                                     currentMboxFilePath = mbox;
-													bObfolder       = true;
+													folderFound       = true;
 													break;
 												}
 											}
@@ -326,37 +319,29 @@ namespace valbeRix
 						// Clearing the folder's header list here means a cancelled or failed
 						// import leaves it holding whatever the worker stored at the end.
 						selectedFolder.MessageHeaderList = null;
-                        var objprogress = new ProgressWindow();
-                        objprogress.Text = "eMail Details Preview : " + GetLastPathSegment(selectedFolder.FullPath);
+                        var progressWindow = new ProgressWindow();
+                        progressWindow.Text = "eMail Details Preview : " + GetLastPathSegment(selectedFolder.FullPath);
 						// The worker runs on a pool thread while ShowDialog blocks this handler
 						// until the worker calls End on the progress window.
-						ThreadPool.QueueUserWorkItem(ImportMessagesWorker, objprogress);
-						objprogress.ShowDialog();
+						ThreadPool.QueueUserWorkItem(ImportMessagesWorker, progressWindow);
+						progressWindow.ShowDialog();
 					}
 
 				}
 			}
 			catch (Exception ex)
 			{
-				MessageBox.Show(ex.Message.ToString());
+				MessageBox.Show(ex.Message);
 			}
 		}
 		
 		// extraxt mail details & view
 		private void ImportMessagesWorker(object state)
 		{
-			var callback = state as IProgressCallback;
-			MethodInvoker obj = null;
-			progressCallback = callback;
-			MethodInvoker objLo = null;
+			progressCallback = state as IProgressCallback;
 			if (folderTree.InvokeRequired)
 			{
-				TreeView objq = folderTree;
-				if (obj == null)
-				{
-					obj = new MethodInvoker(DisableFolderTree);
-				}
-				objq.Invoke(obj);
+				folderTree.Invoke(new MethodInvoker(DisableFolderTree));
 			}
 			else
 			{
@@ -370,12 +355,7 @@ namespace valbeRix
 			}
 			if (folderTree.InvokeRequired)
 			{
-				TreeView objw = folderTree;
-				if (objLo == null)
-				{
-					objLo = new MethodInvoker(EnableFolderTree);
-				}
-				objw.Invoke(objLo);
+				folderTree.Invoke(new MethodInvoker(EnableFolderTree));
 			}
 			else
 			{
@@ -387,56 +367,47 @@ namespace valbeRix
 
 
 		// get message details
-		private void ImportFolderMessages(clsFolderList cFindMbox)
+		private void ImportFolderMessages(clsFolderList folder)
 		{
 			MboxrdStorageReader objMboxStorageReader = null;
 			try
 			{
-				if (!progressCallback.IsAborting && cFindMbox != null)
+				if (!progressCallback.IsAborting && folder != null)
 				{
 					MailMessage pMail;
 					if (isFolderSelected)
 					{
-						if (cFindMbox.MimeFileList != null)
+						if (folder.MimeFileList != null)
 						{
-							MethodInvoker objw1lp = null;
-							MboxImportProgress param = new MboxImportProgress();
-							param.Converter = this;
-							param.MessageIndex = cFindMbox.MimeFileList.Count;
+							MimeImportProgress mimeProgress = new MimeImportProgress();
+							mimeProgress.Converter = this;
+							mimeProgress.MessageCount = folder.MimeFileList.Count;
 							if (folderTree.InvokeRequired)
 							{
-								TreeView objoop = folderTree;
-								if (objw1lp == null)
-								{
-									objw1lp = new MethodInvoker(param.AdvanceProgress);
-								}
-								objoop.Invoke(objw1lp);
+								folderTree.Invoke(new MethodInvoker(mimeProgress.AdvanceProgress));
 							}
 							else
 							{
 								// The range is one larger than the file count, so the bar never
 								// reaches its end before End is called.
-								progressCallback.Begin(0, param.MessageIndex + 1);
+								progressCallback.Begin(0, mimeProgress.MessageCount + 1);
 							}
-							if (param.MessageIndex > 0)
+							if (mimeProgress.MessageCount > 0)
 							{
 								MimeImportCounter counter = new MimeImportCounter();
-								counter.ProgressMax = 0;
-								foreach (string strfl in cFindMbox.MimeFileList)
+								counter.MessageNumber = 0;
+								foreach (string mimeFile in folder.MimeFileList)
 								{
 									if (!progressCallback.IsAborting)
 									{
 										try
 										{
-											pMail = MailMessage.Load(strfl);
+											pMail = MailMessage.Load(mimeFile);
 											if (pMail != null)
 											{
-												MethodInvoker objw1p     = null;
-												MethodInvoker objw1p1    = null;
-
 												MessageProgressContext msgContext   = new MessageProgressContext();
-												msgContext.Context                  = counter;
-												msgContext.ProgressContext          = param;
+												msgContext.Counter                  = counter;
+												msgContext.Progress                 = mimeProgress;
 												msgContext.Message                  = MapiMessage.FromMailMessage(pMail);
 												
 												mapiMessages.Add(msgContext.Message);
@@ -456,8 +427,8 @@ namespace valbeRix
 
 												// szNo starts at 0, and progress is stepped to this
 												// zero-based value against a maximum of count + 1.
-												msgContext.Header.szNo           = counter.ProgressMax;
-												msgContext.Header.cPath          = strfl;
+												msgContext.Header.szNo           = counter.MessageNumber;
+												msgContext.Header.cPath          = mimeFile;
 												msgContext.Header.szDate         = msgContext.Message.DeliveryTime.ToString();
 												msgContext.Header.szFrom         = msgContext.Message.SenderName;
 												msgContext.Header.szTYPE         = msgContext.Message.MessageClass;
@@ -467,17 +438,12 @@ namespace valbeRix
 												// "Name  -  address".
 												if(msgContext.Message.SenderEmailAddress!="" && msgContext.Message.SenderEmailAddress != null && !msgContext.Message.SenderEmailAddress.ToLower().Contains("unknown"))
 												{
-													msgContext.Header.szFrom  = msgContext.Header.szFrom + "  -  " + msgContext.Message.SenderEmailAddress + "";
+													msgContext.Header.szFrom  = msgContext.Header.szFrom + "  -  " + msgContext.Message.SenderEmailAddress;
 												}
 												msgContext.Header.szSubject = msgContext.Message.Subject;
 												if (messageList.InvokeRequired)
 												{
-													BrightIdeasSoftware.FastObjectListView objhu0 = messageList;
-													if (objw1p == null)
-													{
-														objw1p = new MethodInvoker(msgContext.AddMessageToList);
-													}
-													objhu0.Invoke(objw1p);
+													messageList.Invoke(new MethodInvoker(msgContext.AddMessageToList));
 												}
 												else
 												{
@@ -490,17 +456,12 @@ namespace valbeRix
 													{
 														if (folderTree.InvokeRequired)
 														{
-															TreeView objf0 = folderTree;
-															if (objw1p1 == null)
-															{
-																objw1p1 = new MethodInvoker(msgContext.ReportMessageProgress);
-															}
-															objf0.Invoke(objw1p1);
+															folderTree.Invoke(new MethodInvoker(msgContext.ReportMessageProgress));
 														}
 														else if(msgContext.Message.Subject != null)
 														{
-															progressCallback.StepTo(counter.ProgressMax);
-															progressCallback.SetText("Total Records from  " + counter.ProgressMax + "/" + param.MessageIndex + " - " + msgContext.Message.Subject.ToString() + "");
+															progressCallback.StepTo(counter.MessageNumber);
+															progressCallback.SetText("Total Records from  " + counter.MessageNumber + "/" + mimeProgress.MessageCount + " - " + msgContext.Message.Subject);
 														}
 													}
 													else
@@ -516,7 +477,7 @@ namespace valbeRix
 											// The counter advances even when Load returns null, so
 											// szNo matches the position in MimeFileList rather
 											// than the count of listed messages.
-											counter.ProgressMax = counter.ProgressMax + 1;
+											counter.MessageNumber = counter.MessageNumber + 1;
 										}
 										catch
 										{
@@ -529,31 +490,24 @@ namespace valbeRix
 					}
 					else
 					{
-						MethodInvoker objpoop1 = null;
-
 						MboxImportContext mboxContext   = new MboxImportContext();
 						mboxContext.Converter           = this;
 						objMboxStorageReader            = new MboxrdStorageReader(currentMboxFilePath, true);
-						mboxContext.MessageIndex        = objMboxStorageReader.GetTotalItemsCount();
+						mboxContext.MessageCount        = objMboxStorageReader.GetTotalItemsCount();
 						if (folderTree.InvokeRequired)
 						{
-							TreeView objopoo = folderTree;
-							if (objpoop1 == null)
-							{
-								objpoop1 = new MethodInvoker(mboxContext.AdvanceProgressBar);
-							}
-							objopoo.Invoke(objpoop1);
+							folderTree.Invoke(new MethodInvoker(mboxContext.AdvanceProgressBar));
 						}
 						else
 						{
 							// The range is one larger than the item count reported by the reader,
 							// matching the MIME-file branch.
-							progressCallback.Begin(0, mboxContext.MessageIndex + 1);
+							progressCallback.Begin(0, mboxContext.MessageCount + 1);
 						}
-						if (mboxContext.MessageIndex > 0)
+						if (mboxContext.MessageCount > 0)
 						{
-							HeaderMaxHolder holder   = new HeaderMaxHolder();
-							holder.ProgressMax       = 0;
+							MboxImportCounter holder   = new MboxImportCounter();
+							holder.MessageNumber       = 0;
 							MailMessage message = null;
 							message = objMboxStorageReader.ReadNextMessage();
 							while (message != null)
@@ -573,7 +527,7 @@ namespace valbeRix
 										// and the file becomes "3_emailAttachment_tmp.eml" in
 										// outputFolder; a later mbox read writes over the files of
 										// an earlier one.
-										string TempEmailFileName = holder.ProgressMax.ToString("0'_emailAttachment_tmp'");
+										string TempEmailFileName = holder.MessageNumber.ToString("0'_emailAttachment_tmp'");
 										// Each mbox message is saved to disk and loaded again so
 										// that the list entry's cPath points to a real .eml file,
 										// the same as a MIME-file entry.
@@ -584,66 +538,54 @@ namespace valbeRix
 											pMail = MailMessage.Load(TempEmailFilePath);
 											if (pMail != null)
 											{
-												MethodInvoker objp0p1q      = null;
-												MethodInvoker objw1p11      = null;
-												HeaderProgressContext status = new HeaderProgressContext();
-												status.Context              = holder;
-												status.ProgressContext      = mboxContext;
-												status.Message              = MapiMessage.FromMailMessage(pMail);
-												status.Header               = new clsMessageHeader();
+												HeaderProgressContext msgContext = new HeaderProgressContext();
+												msgContext.Counter              = holder;
+												msgContext.Progress             = mboxContext;
+												msgContext.Message              = MapiMessage.FromMailMessage(pMail);
+												msgContext.Header               = new clsMessageHeader();
 
-												if ((status.Message.Attachments.Count > 0))
+												if ((msgContext.Message.Attachments.Count > 0))
 												{
-													status.Header.szATTSTAT = "0xa0090007";
+													msgContext.Header.szATTSTAT = "0xa0090007";
 												}
 												else
 												{
-													status.Header.szATTSTAT = "00000000";
+													msgContext.Header.szATTSTAT = "00000000";
 												}
 
-												status.Header.szNo       = holder.ProgressMax;
-												status.Header.cPath      = TempEmailFilePath;
-												status.Header.szDate     = status.Message.DeliveryTime.ToString();
-												status.Header.szFrom     = status.Message.SenderName;
-												status.Header.szTYPE     = status.Message.MessageClass;
+												msgContext.Header.szNo       = holder.MessageNumber;
+												msgContext.Header.cPath      = TempEmailFilePath;
+												msgContext.Header.szDate     = msgContext.Message.DeliveryTime.ToString();
+												msgContext.Header.szFrom     = msgContext.Message.SenderName;
+												msgContext.Header.szTYPE     = msgContext.Message.MessageClass;
 												
-												if (status.Message.SenderEmailAddress != "" && status.Message.SenderEmailAddress != null && !status.Message.SenderEmailAddress.ToLower().Contains("unknown"))
+												if (msgContext.Message.SenderEmailAddress != "" && msgContext.Message.SenderEmailAddress != null && !msgContext.Message.SenderEmailAddress.ToLower().Contains("unknown"))
 												{
-													status.Header.szFrom     = status.Header.szFrom + "  -  " + status.Message.SenderEmailAddress + "";
+													msgContext.Header.szFrom     = msgContext.Header.szFrom + "  -  " + msgContext.Message.SenderEmailAddress;
 												}
 
-												status.Header.szSubject = status.Message.Subject;
+												msgContext.Header.szSubject = msgContext.Message.Subject;
 												if (messageList.InvokeRequired)
 												{
-													BrightIdeasSoftware.FastObjectListView obj5o    = messageList;
-													if (objp0p1q == null)
-													{
-														objp0p1q = new MethodInvoker(status.AddHeaderToList);
-													}
-													obj5o.Invoke(objp0p1q);
+													messageList.Invoke(new MethodInvoker(msgContext.AddHeaderToList));
 												}
 												else
 												{
-													messageList.AddObject(status.Header);
+													messageList.AddObject(msgContext.Header);
 												}
-												tempMessageHeaderList.Add(status.Header);
+												tempMessageHeaderList.Add(msgContext.Header);
 												if (!progressCallback.IsAborting)
 												{
 													try
 													{
 														if (folderTree.InvokeRequired)
 														{
-															TreeView objwwetp    = folderTree;
-															if (objw1p11         == null)
-															{
-																objw1p11         = new MethodInvoker(status.ReportHeaderProgress);
-															}
-															objwwetp.Invoke(objw1p11);
+															folderTree.Invoke(new MethodInvoker(msgContext.ReportHeaderProgress));
 														}
-														else if (status.Message.Subject != null)
+														else if (msgContext.Message.Subject != null)
 														{
-															progressCallback.StepTo(holder.ProgressMax);
-															progressCallback.SetText("Total Records from  " + holder.ProgressMax + "/" + mboxContext.MessageIndex + " - " + status.Message.Subject.ToString() + "");
+															progressCallback.StepTo(holder.MessageNumber);
+															progressCallback.SetText("Total Records from  " + holder.MessageNumber + "/" + mboxContext.MessageCount + " - " + msgContext.Message.Subject);
 														}
 													}
 													catch
@@ -659,7 +601,7 @@ namespace valbeRix
 											// exists, so szNo stays consecutive across messages
 											// that fail to save; a message whose save throws skips
 											// this line and its file name is reused.
-											holder.ProgressMax = holder.ProgressMax + 1;
+											holder.MessageNumber = holder.MessageNumber + 1;
 										}
 									}
 									catch
@@ -672,7 +614,7 @@ namespace valbeRix
 					}
 					// The folder receives the shared header list even when the import was aborted
 					// or failed part way, so it may hold only some messages.
-					cFindMbox.MessageHeaderList = tempMessageHeaderList;
+					folder.MessageHeaderList = tempMessageHeaderList;
 				}
 			}
 			catch (Exception ex)
@@ -688,7 +630,7 @@ namespace valbeRix
 
 
 		// get calendar
-		private DateTime _GetCalendarDate(string TxtEmailBody)
+		private DateTime GetCalendarDate(string TxtEmailBody)
 		{
 			// On a match the text after the "Where:" prefix is passed to TryParse; when no match or
 			// parse succeeds the current time is returned.
@@ -696,11 +638,11 @@ namespace valbeRix
 			Match match = Regex.Match(TxtEmailBody, PATTERN, RegexOptions.IgnoreCase);
 			if (match.Success)
 			{
-				string match1 = match.Value.Substring("Where:".Length).Trim();
-				DateTime objcl0dataVal;
-				if (DateTime.TryParse(match1, out objcl0dataVal))
+				string dateText = match.Value.Substring("Where:".Length).Trim();
+				DateTime date;
+				if (DateTime.TryParse(dateText, out date))
 				{
-					return objcl0dataVal;
+					return date;
 				}
 				return DateTime.Now;
 			}
@@ -748,8 +690,6 @@ namespace valbeRix
 				return "";
 			try
 			{
-				var _type = val.GetType();
-
 				// Only an object array gets a value; any other type fails the cast and gives an
 				// empty string.
 				object[] szObj = (object[])val;

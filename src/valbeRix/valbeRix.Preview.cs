@@ -116,8 +116,7 @@ namespace valbeRix
                             if (m.MessageClass.ToLower().Contains("contact"))
                             {
                                 string strB = "";
-                                MapiContact oContact = new MapiContact();
-                                oContact = (MapiContact)m.ToMapiMessageItem();
+                                MapiContact oContact = (MapiContact)m.ToMapiMessageItem();
 
                                 string DisplayName = oContact.NameInfo.DisplayName;
 
@@ -559,7 +558,7 @@ namespace valbeRix
                                     swr.Close();
                                 }
 
-                                string readING = "";
+                                string previewPage = "";
                                 string Html = "";
 
                                 Html = @"<html xmlns=""http://www.w3.org/1999/xhtml""><head><title>valbeRix</title></head><body>";
@@ -569,14 +568,14 @@ namespace valbeRix
 
                                 try
                                 {
-                                    readING = outputFolder + "\\galnoro_thumb.html";
+                                    previewPage = outputFolder + "\\galnoro_thumb.html";
 
-                                    if (File.Exists(readING))
+                                    if (File.Exists(previewPage))
                                     {
-                                        File.Delete(readING);
+                                        File.Delete(previewPage);
                                     }
 
-                                    using (StreamWriter vmr = new StreamWriter(readING, false, Encoding.UTF8))
+                                    using (StreamWriter vmr = new StreamWriter(previewPage, false, Encoding.UTF8))
                                     {
                                         vmr.Write(Html);
                                         vmr.Close();
@@ -584,18 +583,16 @@ namespace valbeRix
                                 }
                                 catch { }
 
-                                if ((!String.IsNullOrWhiteSpace(readING)) && (File.Exists(readING)))
+                                if ((!String.IsNullOrWhiteSpace(previewPage)) && (File.Exists(previewPage)))
                                 {
-                                    htmlBrowser.Url = new System.Uri(readING);
+                                    htmlBrowser.Url = new System.Uri(previewPage);
                                 }
                             }
                             else if (m.MessageClass.ToLower().Contains("appointment"))
                             {
                                 string strB = "";
-                                MapiCalendar oAppointment = new MapiCalendar();
-                                oAppointment = (MapiCalendar)m.ToMapiMessageItem();
+                                MapiCalendar oAppointment = (MapiCalendar)m.ToMapiMessageItem();
 
-                                DateTime startDate = oAppointment.StartDate;
                                 string xStartDate = oAppointment.StartDate.ToString();
 
                                 if (!string.IsNullOrEmpty(xStartDate))
@@ -603,7 +600,6 @@ namespace valbeRix
                                     strB += "<p>&nbsp;<b>Started : </b>" + xStartDate + "</p>";
                                 }
 
-                                DateTime endDate = oAppointment.EndDate;
                                 string xEndDate = oAppointment.EndDate.ToString();
 
                                 if (!string.IsNullOrEmpty(xEndDate))
@@ -644,7 +640,7 @@ namespace valbeRix
                                     swr.Close();
                                 }
 
-                                string readING = "";
+                                string previewPage = "";
                                 string Html = "";
 
                                 Html = @"<html xmlns=""http://www.w3.org/1999/xhtml""><head><title>valbeRix</title></head><body>";
@@ -654,14 +650,14 @@ namespace valbeRix
 
                                 try
                                 {
-                                    readING = outputFolder + "\\galnoro_thumb.html";
+                                    previewPage = outputFolder + "\\galnoro_thumb.html";
 
-                                    if (File.Exists(readING))
+                                    if (File.Exists(previewPage))
                                     {
-                                        File.Delete(readING);
+                                        File.Delete(previewPage);
                                     }
 
-                                    using (StreamWriter vmr = new StreamWriter(readING, false, Encoding.UTF8))
+                                    using (StreamWriter vmr = new StreamWriter(previewPage, false, Encoding.UTF8))
                                     {
                                         vmr.Write(Html);
                                         vmr.Close();
@@ -669,18 +665,16 @@ namespace valbeRix
                                 }
                                 catch { }
 
-                                if ((!String.IsNullOrWhiteSpace(readING)) && (File.Exists(readING)))
+                                if ((!String.IsNullOrWhiteSpace(previewPage)) && (File.Exists(previewPage)))
                                 {
-                                    htmlBrowser.Url = new System.Uri(readING);
+                                    htmlBrowser.Url = new System.Uri(previewPage);
                                 }
                             }
                             else if (m.MessageClass.ToLower().Contains("task"))
                             {
                                 string strB = "";
-                                MapiTask oTask = new MapiTask();
-                                oTask = (MapiTask)m.ToMapiMessageItem();
+                                MapiTask oTask = (MapiTask)m.ToMapiMessageItem();
 
-                                DateTime startDate = oTask.StartDate;
                                 string xStartDate = oTask.StartDate.ToString();
 
                                 if (!string.IsNullOrEmpty(xStartDate))
@@ -688,7 +682,6 @@ namespace valbeRix
                                     strB += "<p>&nbsp;<b>Started : </b>" + xStartDate + "</p>";
                                 }
 
-                                DateTime endDate = oTask.DueDate;
                                 string xEndDate = oTask.DueDate.ToString();
 
                                 if (!string.IsNullOrEmpty(xEndDate))
@@ -719,7 +712,7 @@ namespace valbeRix
                                     swr.Close();
                                 }
 
-                                string readING = "";
+                                string previewPage = "";
                                 string Html = "";
 
                                 Html = @"<html xmlns=""http://www.w3.org/1999/xhtml""><head><title>valbeRix</title></head><body>";
@@ -729,14 +722,14 @@ namespace valbeRix
 
                                 try
                                 {
-                                    readING = outputFolder + "\\galnoro_thumb.html";
+                                    previewPage = outputFolder + "\\galnoro_thumb.html";
 
-                                    if (File.Exists(readING))
+                                    if (File.Exists(previewPage))
                                     {
-                                        File.Delete(readING);
+                                        File.Delete(previewPage);
                                     }
 
-                                    using (StreamWriter vmr = new StreamWriter(readING, false, Encoding.UTF8))
+                                    using (StreamWriter vmr = new StreamWriter(previewPage, false, Encoding.UTF8))
                                     {
                                         vmr.Write(Html);
                                         vmr.Close();
@@ -744,9 +737,9 @@ namespace valbeRix
                                 }
                                 catch { }
 
-                                if ((!String.IsNullOrWhiteSpace(readING)) && (File.Exists(readING)))
+                                if ((!String.IsNullOrWhiteSpace(previewPage)) && (File.Exists(previewPage)))
                                 {
-                                    htmlBrowser.Url = new System.Uri(readING);
+                                    htmlBrowser.Url = new System.Uri(previewPage);
                                 }
                             }
                             else if ((!String.IsNullOrWhiteSpace(openPath)) && (File.Exists(openPath)))

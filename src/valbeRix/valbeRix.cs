@@ -130,11 +130,11 @@ namespace valbeRix
         private ToolStripMenuItem exitMenuItem;
         private ToolStripStatusLabel statusLabel;
         private ToolStripProgressBar progressBar;
-        private ToolStripMenuItem settingsMenuItem;
-        private ToolStripButton refreshButton;
+        private ToolStripMenuItem productInfoMenuItem;
+        private ToolStripButton activateButton;
         private ToolStripSeparator separator5;
         private ToolStripMenuItem registerMenuItem;
-        private ToolStripMenuItem updateMenuItem;
+        private ToolStripMenuItem purchaseMenuItem;
         private PictureBox logoBox;
         private ImageList toolbarImages;
         private ListView iconView;
@@ -151,7 +151,7 @@ namespace valbeRix
         private TextBox dateTextBox;
         private TextBox sizeTextBox;
         private WebBrowser htmlBrowser;
-        private ToolStripButton exportButton2;
+        private ToolStripButton buyButton;
         private ToolStripSeparator separator6;
         private ImageList treeImages;
 
