@@ -41,10 +41,10 @@ namespace valbeRix
         private ImapFolderInfoCollection imapFolderInfoTreeData;
         private string downloadFolder;
         private List<TreeNode> TreeViewNodeList;
-        private ImapFolderInfo processFolderStatus;
-        private string folderPathStatus;
+        private ImapFolderInfo targetFolder;
+        private string currentFileName;
         private string srcFilePath;
-        private savingLogProgress sourceStripConfiguration;
+        private savingLogProgress currentProgressRow;
 
         public string SoftwareAs { get; set; }
 
@@ -71,7 +71,7 @@ namespace valbeRix
             InitializeComponent();
             downloadFolder = Resources.MBOXInbox;
             TreeViewNodeList = new List<TreeNode>();
-            folderPathStatus = "";
+            currentFileName = "";
             srcFilePath = "";
         }
 
@@ -79,7 +79,7 @@ namespace valbeRix
         /// This handler is wired to btnSave. While the button text is Resources.MBOXStop, a click
         /// only sets the stop flag and the dialog stays open. Otherwise the click closes the form.
         /// </summary>
-        private void BTNcancel_Click(object e, EventArgs m)
+        private void OnStopOrCloseClick(object sender, EventArgs e)
         {
             if (btnSave.Text == Resources.MBOXStop)
             {
@@ -95,15 +95,15 @@ namespace valbeRix
         /// This handler is wired to btnCancel ("Migrate"). Each click clears the stop flag of an
         /// earlier run, disables btnCancel until the worker ends, and starts a new worker.
         /// </summary>
-        private void BTNsave_Click(object e, EventArgs m)
+        private void OnMigrateClick(object sender, EventArgs e)
         {
             try
             {
                 ComparisonProcessStop = false;
                 btnCancel.Enabled = false;
-                var gozariWorker = new BackgroundWorker();
-                gozariWorker.DoWork += SaveToOption;
-                gozariWorker.RunWorkerAsync();
+                var migrateWorker = new BackgroundWorker();
+                migrateWorker.DoWork += MigrateFiles;
+                migrateWorker.RunWorkerAsync();
             }
             catch (Exception)
             {
@@ -115,7 +115,7 @@ namespace valbeRix
         /// part before the first "@", compared case-insensitively. For example the file "john@x"
         /// matches "John@host". When nothing matches, defaultusername is used.
         /// </summary>
-        private void MigrateToGmail_Load(object e, EventArgs m)
+        private void MigrateToGmail_Load(object sender, EventArgs e)
         {
             try
             {
@@ -127,31 +127,31 @@ namespace valbeRix
                         {
                             value.Status = "Waiting";
 
-                            bool flag = false;
+                            bool matched = false;
                             string fileName = value.FileName;
 
-                            string[] str1 = fileName.Split('@');
-                            if (str1.Count() > 1)
+                            string[] fileNameParts = fileName.Split('@');
+                            if (fileNameParts.Count() > 1)
                             {
-                                fileName = str1[0];
+                                fileName = fileNameParts[0];
                             }
 
                             foreach (string mailbox in MailBoxList)
                             {
                                 try
                                 {
-                                    string mb = "";
-                                    string[] str1Box = mailbox.Split('@');
-                                    // A mailbox without "@" keeps mb as "", so it can only match a
-                                    // file name that is itself empty.
-                                    if (str1Box.Count() > 1)
+                                    string mailboxUser = "";
+                                    string[] mailboxParts = mailbox.Split('@');
+                                    // A mailbox without "@" keeps mailboxUser as "", so it can only match
+                                    // a file name that is itself empty.
+                                    if (mailboxParts.Count() > 1)
                                     {
-                                        mb = str1Box[0];
+                                        mailboxUser = mailboxParts[0];
                                     }
 
-                                    if (fileName.ToLower() == mb.ToLower())
+                                    if (fileName.ToLower() == mailboxUser.ToLower())
                                     {
-                                        flag = true;
+                                        matched = true;
 
                                         value.Mailbox = mailbox;
                                         break;
@@ -162,7 +162,7 @@ namespace valbeRix
                                 }
                             }
 
-                            if (!flag)
+                            if (!matched)
                             {
                                 value.Mailbox = defaultusername;
                             }
@@ -180,7 +180,7 @@ namespace valbeRix
             fileListData.AddObjects(sourceFileListData);
 
             // Flattens the whole tree, roots first and then depth-first children, so
-            // IsFilteredPath can look up any node by its full path.
+            // IsCheckedPath can look up any node by its full path.
             foreach (TreeNode rootNode in treeView.Nodes)
             {
                 TreeViewNodeList.Add(rootNode);
@@ -219,14 +219,14 @@ namespace valbeRix
                 {
                     try
                     {
-                        string[] emailFolder = mFolder.Split(new string[3] { "%2F", "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
-                        foreach (var str in emailFolder)
+                        string[] segments = mFolder.Split(new string[3] { "%2F", "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
+                        foreach (var segment in segments)
                         {
                             try
                             {
-                                if (!String.IsNullOrEmpty(str))
+                                if (!String.IsNullOrEmpty(segment))
                                 {
-                                    inputFolder += str;
+                                    inputFolder += segment;
                                     if (!imapclientservices.ExistFolder(inputFolder))
                                     {
                                         imapclientservices.CreateFolder(inputFolder);
@@ -280,13 +280,13 @@ namespace valbeRix
             try
             {
                 imapFolderInfo = ConfigureImapFolder(mFolder, initializeFolder);
-                if ((object)imapFolderInfo == null && imapFolderInfoTreeData != null)
+                if (imapFolderInfo == null && imapFolderInfoTreeData != null)
                 {
-                    foreach (ImapFolderInfo imapFolderInfo1 in imapFolderInfoTreeData)
+                    foreach (ImapFolderInfo cachedFolder in imapFolderInfoTreeData)
                     {
-                        if (imapFolderInfo1.Name == Resources.MBOXInbox)
+                        if (cachedFolder.Name == Resources.MBOXInbox)
                         {
-                            imapFolderInfo = imapFolderInfo1;
+                            imapFolderInfo = cachedFolder;
                             break;
                         }
                     }
@@ -297,11 +297,11 @@ namespace valbeRix
                 Console.WriteLine(ex.Message);
                 if (imapFolderInfoTreeData != null)
                 {
-                    foreach (ImapFolderInfo imapFolderInfo1 in imapFolderInfoTreeData)
+                    foreach (ImapFolderInfo cachedFolder in imapFolderInfoTreeData)
                     {
-                        if (imapFolderInfo1.Name == Resources.MBOXInbox)
+                        if (cachedFolder.Name == Resources.MBOXInbox)
                         {
-                            imapFolderInfo = imapFolderInfo1;
+                            imapFolderInfo = cachedFolder;
                             break;
                         }
                     }
@@ -337,37 +337,35 @@ namespace valbeRix
         /// Starts a new progress row for a folder or MBOX file. Maximum is totalCount + 1, so it
         /// stays at least 1 when a folder is empty and a Value of totalCount is still in range.
         /// </summary>
-        private void DisplaySourceProcessFolderStrip(string folderInfo, int totalCount)
+        private void AddProgressRow(string folderInfo, int totalCount)
         {
-            MethodInvoker mainWorker = null;
-
-            sourceStripConfiguration = new savingLogProgress();
-            sourceStripConfiguration.mailbox_name = folderPathStatus;
-            sourceStripConfiguration.folder_path = folderInfo;
-            sourceStripConfiguration.loaded_message_count = totalCount;
-            sourceStripConfiguration.saved_message_count = 0;
+            currentProgressRow = new savingLogProgress();
+            currentProgressRow.mailbox_name = currentFileName;
+            currentProgressRow.folder_path = folderInfo;
+            currentProgressRow.loaded_message_count = totalCount;
+            currentProgressRow.saved_message_count = 0;
 
             if (progressBar.InvokeRequired)
             {
-                progressBar.Invoke(mainWorker = delegate ()
+                progressBar.Invoke((MethodInvoker)delegate ()
                 {
                     progressBar.Maximum = totalCount + 1;
                     lblDocStatus.Text = "Loading " + folderInfo + " Messages..";
 
-                    if (sourceStripConfiguration != null)
+                    if (currentProgressRow != null)
                     {
-                        fileProcessView.AddObject(sourceStripConfiguration);
-                        fileProcessView.RefreshObject(sourceStripConfiguration);
+                        fileProcessView.AddObject(currentProgressRow);
+                        fileProcessView.RefreshObject(currentProgressRow);
                         fileProcessView.EnsureVisible(fileProcessView.GetItemCount() - 1);
                     }
                 });
             }
             else
             {
-                if (sourceStripConfiguration != null)
+                if (currentProgressRow != null)
                 {
-                    fileProcessView.AddObject(sourceStripConfiguration);
-                    fileProcessView.RefreshObject(sourceStripConfiguration);
+                    fileProcessView.AddObject(currentProgressRow);
+                    fileProcessView.RefreshObject(currentProgressRow);
                     fileProcessView.EnsureVisible(fileProcessView.GetItemCount() - 1);
                 }
 
@@ -377,25 +375,23 @@ namespace valbeRix
         }
 
         /// <summary>
-        /// processedIndex must stay within the Maximum set by DisplaySourceProcessFolderStrip, or
+        /// processedIndex must stay within the Maximum set by AddProgressRow, or
         /// setting progressBar.Value throws. On the UI thread only the label and row are updated,
         /// not the bar.
         /// </summary>
         private void NotifyOperationProgress(int processedIndex, int total, string currentOperation)
         {
-            MethodInvoker mainWorker = null;
-
             if (lblFileStatus.InvokeRequired)
             {
-                lblFileStatus.Invoke(mainWorker = delegate ()
+                lblFileStatus.Invoke((MethodInvoker)delegate ()
                 {
                     progressBar.Value = processedIndex;
                     if (currentOperation != null)
                     {
-                        lblDocStatus.Text = "Loading Messages " + processedIndex + "/" + total + " - " + currentOperation.ToString() + "";
-                        if (sourceStripConfiguration != null)
+                        lblDocStatus.Text = "Loading Messages " + processedIndex + "/" + total + " - " + currentOperation;
+                        if (currentProgressRow != null)
                         {
-                            fileProcessView.RefreshObject(sourceStripConfiguration);
+                            fileProcessView.RefreshObject(currentProgressRow);
                         }
                     }
                 });
@@ -404,10 +400,10 @@ namespace valbeRix
             {
                 if (currentOperation != null)
                 {
-                    lblDocStatus.Text = "Loading Messages " + processedIndex + "/" + total + " - " + currentOperation.ToString() + "";
-                    if (sourceStripConfiguration != null)
+                    lblDocStatus.Text = "Loading Messages " + processedIndex + "/" + total + " - " + currentOperation;
+                    if (currentProgressRow != null)
                     {
-                        fileProcessView.RefreshObject(sourceStripConfiguration);
+                        fileProcessView.RefreshObject(currentProgressRow);
                     }
                 }
             }
@@ -419,24 +415,22 @@ namespace valbeRix
         /// </summary>
         public string GetLastPathSegment(string path)
         {
-            string last = path.Split(new string[3] { "%2F", "/", "\\" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
-            return last;
+            return path.Split(new string[3] { "%2F", "/", "\\" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
         }
 
         /// <summary>
-        /// Runs on the BackgroundWorker thread started by BTNsave_Click, so every control change
+        /// Runs on the BackgroundWorker thread started by OnMigrateClick, so every control change
         /// goes through Invoke when InvokeRequired. Files are handled in list order, and for each
         /// file the folders in FolderList order. ComparisonProcessStop is only read between folders
         /// and between messages, so a message that is being uploaded still finishes after Stop.
         /// </summary>
-        private void SaveToOption(object sender, DoWorkEventArgs e)
+        private void MigrateFiles(object sender, DoWorkEventArgs e)
         {
-            List<string> getdirectory = null;
+            List<string> mimeFiles = null;
 
-            MethodInvoker mainWorker = null;
             if (btnCancel.InvokeRequired)
             {
-                btnCancel.Invoke(mainWorker = delegate ()
+                btnCancel.Invoke((MethodInvoker)delegate ()
                 {
                     fileListData.Enabled = false;
                     btnSave.Text = Resources.MBOXStop;
@@ -456,14 +450,14 @@ namespace valbeRix
                     {
                         srcFilePath = value.FilePath;
                         this.FolderList = value.FolderList;
-                        folderPathStatus = value.FileName;
+                        currentFileName = value.FileName;
                         // Files without a FolderList skip the upload and are only given a final
                         // status.
                         if (this.FolderList != null && !ComparisonProcessStop)
                         {
                             if (btnCancel.InvokeRequired)
                             {
-                                btnCancel.Invoke(mainWorker = delegate ()
+                                btnCancel.Invoke((MethodInvoker)delegate ()
                                 {
                                     btnCancel.Enabled = false;
                                     value.Status = Resources.MBOXProcessingStatus;
@@ -481,42 +475,42 @@ namespace valbeRix
                                 {
                                     if (clsfolderList.TreeNode != null)
                                     {
-                                        if (IsFilteredPath(clsfolderList.TreeNode.FullPath) && !ComparisonProcessStop)
+                                        if (IsCheckedPath(clsfolderList.TreeNode.FullPath) && !ComparisonProcessStop)
                                         {
-                                            string folderinfo = clsfolderList.FullPath;
+                                            string relativeFolder = clsfolderList.FullPath;
                                             // Removing the source file path from the folder's full
                                             // path leaves the relative folder path. When nothing
                                             // is left, the folder is the file root and the file
                                             // name is used.
-                                            folderinfo = folderinfo.Replace(value.FilePath, "");
-                                            if (String.IsNullOrEmpty(folderinfo))
+                                            relativeFolder = relativeFolder.Replace(value.FilePath, "");
+                                            if (String.IsNullOrEmpty(relativeFolder))
                                             {
-                                                folderinfo = value.FileName;
+                                                relativeFolder = value.FileName;
                                             }
 
                                             int totalCount = 0;
                                             // The target IMAP path starts with the file name
-                                            // (folderPathStatus), so each source file gets its own
+                                            // (currentFileName), so each source file gets its own
                                             // top-level folder.
-                                            string ext_dataDirectory = ConfiguringFilePath(folderPathStatus, folderinfo);
+                                            string targetFolderPath = ConfiguringFilePath(currentFileName, relativeFolder);
 
                                             try
                                             {
-                                                getdirectory = clsfolderList.MimeFileList;
-                                                totalCount = getdirectory.Count;
+                                                mimeFiles = clsfolderList.MimeFileList;
+                                                totalCount = mimeFiles.Count;
                                             }
                                             catch
                                             {
                                             }
 
-                                            DisplaySourceProcessFolderStrip(folderinfo, totalCount);
+                                            AddProgressRow(relativeFolder, totalCount);
 
                                             if (clsfolderList.MimeFileList != null)
                                             {
                                                 // initializeFolder is passed as "Inbox" but is not
                                                 // used by the called method.
-                                                processFolderStatus = NavigateConfigFolder(ext_dataDirectory, "Inbox");
-                                                if (processFolderStatus != null && !ComparisonProcessStop)
+                                                targetFolder = NavigateConfigFolder(targetFolderPath, "Inbox");
+                                                if (targetFolder != null && !ComparisonProcessStop)
                                                 {
                                                     try
                                                     {
@@ -528,14 +522,14 @@ namespace valbeRix
                                                                 // A failure to select or subscribe is ignored. The
                                                                 // upload then goes to whatever folder was selected
                                                                 // before.
-                                                                imapclientservices.SelectFolder(processFolderStatus.Name);
+                                                                imapclientservices.SelectFolder(targetFolder.Name);
                                                                 imapclientservices.SubscribeFolder(imapclientservices.CurrentFolder.Name);
                                                             }
                                                             catch (Exception)
                                                             {
                                                             }
 
-                                                            foreach (string eachFile in getdirectory)
+                                                            foreach (string eachFile in mimeFiles)
                                                             {
                                                                 // The count check comes before the message is
                                                                 // handled, so "Limited Edition" uploads at most 30
@@ -573,7 +567,7 @@ namespace valbeRix
                                                                                     {
                                                                                         if (ProcessMessageByMessageClass(email_message.MessageClass, email_message))
                                                                                         {
-                                                                                            sourceStripConfiguration.saved_message_count += 1;
+                                                                                            currentProgressRow.saved_message_count += 1;
                                                                                         }
                                                                                     }
 
@@ -619,15 +613,15 @@ namespace valbeRix
                                                             subfolder = subfolder.Split('.')[0];
                                                         }
 
-                                                        string newdataDirectory = ConfiguringFilePath(ext_dataDirectory, subfolder);
+                                                        string mboxTargetPath = ConfiguringFilePath(targetFolderPath, subfolder);
                                                         try
                                                         {
-                                                            processFolderStatus = NavigateConfigFolder(newdataDirectory, "Inbox");
-                                                            if (processFolderStatus != null)
+                                                            targetFolder = NavigateConfigFolder(mboxTargetPath, "Inbox");
+                                                            if (targetFolder != null)
                                                             {
                                                                 try
                                                                 {
-                                                                    imapclientservices.SelectFolder(processFolderStatus.Name);
+                                                                    imapclientservices.SelectFolder(targetFolder.Name);
                                                                     imapclientservices.SubscribeFolder(imapclientservices.CurrentFolder.Name);
                                                                 }
                                                                 catch (Exception)
@@ -641,7 +635,7 @@ namespace valbeRix
 
                                                                 totalCount = mboxReader.GetTotalItemsCount();
 
-                                                                DisplaySourceProcessFolderStrip(folderinfo, totalCount);
+                                                                AddProgressRow(relativeFolder, totalCount);
 
                                                                 if (totalCount > 0)
                                                                 {
@@ -685,7 +679,7 @@ namespace valbeRix
                                                                                                 {
                                                                                                     if (ProcessMessageByMessageClass(email_message.MessageClass, email_message))
                                                                                                     {
-                                                                                                        sourceStripConfiguration.saved_message_count += 1;
+                                                                                                        currentProgressRow.saved_message_count += 1;
                                                                                                     }
 
                                                                                                     NotifyOperationProgress(i, totalCount, email_message.Subject);
@@ -734,7 +728,7 @@ namespace valbeRix
                         // Completed.
                         if (btnCancel.InvokeRequired)
                         {
-                            btnCancel.Invoke(mainWorker = delegate () {
+                            btnCancel.Invoke((MethodInvoker)delegate () {
                                 if (ComparisonProcessStop)
                                 {
                                     value.Status = Resources.MBOXStop;
@@ -764,7 +758,7 @@ namespace valbeRix
 
                     if (btnCancel.InvokeRequired)
                     {
-                        btnCancel.Invoke(mainWorker = delegate () {
+                        btnCancel.Invoke((MethodInvoker)delegate () {
                             btnCancel.Enabled = true;
                             progressBar.Value = 0;
                             lblDocStatus.Text = "";
@@ -786,7 +780,7 @@ namespace valbeRix
             // re-enabled and the button text goes back to Save.
             if (btnCancel.InvokeRequired)
             {
-                btnCancel.Invoke(mainWorker = delegate () {
+                btnCancel.Invoke((MethodInvoker)delegate () {
                     fileListData.Enabled = true;
                     btnCancel.Enabled = true;
                     btnSave.Text = Resources.MBOXSave;
@@ -801,14 +795,14 @@ namespace valbeRix
         }
 
         /// <summary>
-        /// Does nothing while processFolderStatus is null, which means no target folder was
+        /// Does nothing while targetFolder is null, which means no target folder was
         /// resolved for the current source. Returns true only when the message was uploaded.
         /// </summary>
         private bool ProcessMessageByMessageClass(string email_MessageClass, ASMapi.MapiMessage email_message)
         {
             try
             {
-                if (processFolderStatus != null)
+                if (targetFolder != null)
                 {
                     try
                     {
@@ -842,8 +836,8 @@ namespace valbeRix
         {
             try
             {
-                String dataDir = ConfiguringFilePath(tempPath, GetFormNumber() + ".eml");
-                msg.Save(dataDir, SaveOptions.DefaultEml);
+                String emlFile = ConfiguringFilePath(tempPath, GetTempFileNumber() + ".eml");
+                msg.Save(emlFile, SaveOptions.DefaultEml);
 
                 try
                 {
@@ -851,7 +845,7 @@ namespace valbeRix
                     {
                         if (!String.IsNullOrEmpty(imapclientservices.CurrentFolder.Name))
                         {
-                            imapclientservices.AppendMessage(imapclientservices.CurrentFolder.Name, dataDir);
+                            imapclientservices.AppendMessage(imapclientservices.CurrentFolder.Name, emlFile);
                             return true;
                         }
                     }
@@ -861,7 +855,7 @@ namespace valbeRix
                 }
                 finally
                 {
-                    File.Delete(dataDir);
+                    File.Delete(emlFile);
                 }
             }
             catch (Exception ex)
@@ -876,34 +870,34 @@ namespace valbeRix
         /// D10 pads with leading zeros, so 42 becomes "0000000042" and the largest value,
         /// 4294967295, still fits in 10 digits.
         /// </summary>
-        public string GetFormNumber()
+        public string GetTempFileNumber()
         {
-            Byte[] bgid = Guid.NewGuid().ToByteArray();
+            Byte[] guidBytes = Guid.NewGuid().ToByteArray();
 
-            UInt32 mix = BitConverter.ToUInt32(bgid, 0)
-                       ^ BitConverter.ToUInt32(bgid, 4)
-                       ^ BitConverter.ToUInt32(bgid, 8)
-                       ^ BitConverter.ToUInt32(bgid, 12);
+            UInt32 mix = BitConverter.ToUInt32(guidBytes, 0)
+                       ^ BitConverter.ToUInt32(guidBytes, 4)
+                       ^ BitConverter.ToUInt32(guidBytes, 8)
+                       ^ BitConverter.ToUInt32(guidBytes, 12);
 
             return mix.ToString("D10");
         }
 
         /// <summary>
-        /// Returns the Checked state of the first tree node whose FullPath equals mType, and false
+        /// Returns the Checked state of the first tree node whose FullPath equals fullPath, and false
         /// when no node matches. The match is exact and case-sensitive, so a renamed node is not
         /// treated as selected.
         /// </summary>
-        private bool IsFilteredPath(string mType)
+        private bool IsCheckedPath(string fullPath)
         {
             bool response = false;
             foreach (TreeNode rootNode in TreeViewNodeList)
             {
-                if(rootNode.FullPath == mType && rootNode.Checked)
+                if(rootNode.FullPath == fullPath && rootNode.Checked)
                 {
                     response = true;
                     break;
                 }
-                else if(rootNode.FullPath == mType && rootNode.Checked == false)
+                else if(rootNode.FullPath == fullPath && rootNode.Checked == false)
                 {
                     break;
                 }
@@ -1094,7 +1088,7 @@ namespace valbeRix
             this.btnSave.TabIndex = 68;
             this.btnSave.Text = Resources.MBOXSave;
             this.btnSave.UseVisualStyleBackColor = false;
-            this.btnSave.Click += new System.EventHandler(this.BTNcancel_Click);
+            this.btnSave.Click += new System.EventHandler(this.OnStopOrCloseClick);
             // 
             // btnCancel
             // 
@@ -1108,7 +1102,7 @@ namespace valbeRix
             this.btnCancel.TabIndex = 67;
             this.btnCancel.Text = "Migrate";
             this.btnCancel.UseVisualStyleBackColor = false;
-            this.btnCancel.Click += new System.EventHandler(this.BTNsave_Click);
+            this.btnCancel.Click += new System.EventHandler(this.OnMigrateClick);
             // 
             // pnlMain
             // 
