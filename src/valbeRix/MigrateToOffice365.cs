@@ -38,11 +38,11 @@ namespace valbeRix
         private Button btnOutlookMapping;
         private Label lblMappingHint;
 
-        private sourceFileList sourcefiledata;
+        private sourceFileList currentSourceFile;
         private bool isCancel;
         private EWS_Mapping frm_ews_mapping;
         private Ews.Folder destination_ews_folder;
-        private string folderID;
+        private string targetMailbox;
         private List<TreeNode> TreeViewNodes;
         private Ews.Folder journalFolder;
         private Ews.Folder calendarFolder;
@@ -256,7 +256,7 @@ namespace valbeRix
             this.btnAction.TabIndex = 73;
             this.btnAction.Text = "Save To Office 365";
             this.btnAction.UseVisualStyleBackColor = false;
-            this.btnAction.Click += new System.EventHandler(this.btnRemoveItem_Click);
+            this.btnAction.Click += new System.EventHandler(this.btnAction_Click);
             // 
             // lblprocessing
             // 
@@ -345,7 +345,7 @@ namespace valbeRix
             this.pnlBottom.Name = "pnlBottom";
             this.pnlBottom.Size = new System.Drawing.Size(556, 45);
             this.pnlBottom.TabIndex = 1;
-            this.pnlBottom.Paint += new System.Windows.Forms.PaintEventHandler(this.panel1_Paint);
+            this.pnlBottom.Paint += new System.Windows.Forms.PaintEventHandler(this.pnlBottom_Paint);
             // 
             // pnlTop
             // 
@@ -369,7 +369,7 @@ namespace valbeRix
             this.Name = "MigrateToOffice365";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Migrate To Office 365";
-            this.Load += new System.EventHandler(this.frmAppointment_Load);
+            this.Load += new System.EventHandler(this.MigrateToOffice365_Load);
             ((System.ComponentModel.ISupportInitialize)(this.lstMapping)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.lstsaveUpdate)).EndInit();
             this.panel1.ResumeLayout(false);
@@ -456,7 +456,7 @@ namespace valbeRix
         public MigrateToOffice365()
         {
            
-            folderID = "";
+            targetMailbox = "";
             TreeViewNodes = new List<TreeNode>();
 
             _source_outlook_filename = "";
@@ -471,7 +471,7 @@ namespace valbeRix
 
         }
         #region [ Events and Methods]
-        private void frmAppointment_Load(object sender, EventArgs e)
+        private void MigrateToOffice365_Load(object sender, EventArgs e)
         {
             try
             {
@@ -484,22 +484,22 @@ namespace valbeRix
                             sourceFile.Status = "Selecting a mailbox";
                             bool isFound = false; 
                             string outlookFileName = sourceFile.FileName;
-                            string[] separator = outlookFileName.Split('@');
-                            if (separator.Count() > 1)
+                            string[] fileNameParts = outlookFileName.Split('@');
+                            if (fileNameParts.Count() > 1)
                             {
-                                outlookFileName = separator[0];
+                                outlookFileName = fileNameParts[0];
                             }
                             foreach (string item in MailBoxList)
                             {
                                 try
                                 {
                                     string mailboxName = "";
-                                    string[] itemValue = item.Split('@');
+                                    string[] mailboxParts = item.Split('@');
                                     // Entries without '@' keep an empty name, so they can only
                                     // match a file name that is itself empty before '@'.
-                                    if (itemValue.Count() > 1)
+                                    if (mailboxParts.Count() > 1)
                                     {
-                                        mailboxName = itemValue[0];
+                                        mailboxName = mailboxParts[0];
                                     }
                                     
                                     if (outlookFileName.ToLower() == mailboxName.ToLower())
@@ -528,7 +528,7 @@ namespace valbeRix
             { }
             lstMapping.AddObjects(sourceFileListData);
 
-            // Every tree node is flattened once at load so getFolderStatus can look up a node's
+            // Every tree node is flattened once at load so IsFolderChecked can look up a node's
             // checked state by full path.
             foreach (TreeNode item in treeView.Nodes)
             {
@@ -600,7 +600,7 @@ namespace valbeRix
 
             }
         }
-        public void ColumnMapping()
+        public void OpenMappingDialog()
         {
             if (lstMapping.Items.Count > 0)
             {
@@ -613,8 +613,8 @@ namespace valbeRix
                 }
                 if (lstMapping.SelectedItem != null)
                 {
-                    string CurrentPSTFile = ((ListViewItem)(this.lstMapping.SelectedItem)).Text.ToString();
-                    string OutlookMappingText = ((ListViewItem)(this.lstMapping.SelectedItem)).SubItems[1].Text.ToString();
+                    string CurrentPSTFile = this.lstMapping.SelectedItem.Text;
+                    string OutlookMappingText = this.lstMapping.SelectedItem.SubItems[1].Text;
                     // The frm_ews_mapping null check keeps a second dialog from opening while one
                     // is already open. The close handler resets it.
                     if (CurrentPSTFile != "" && MailBoxList.Count > 0 && this.frm_ews_mapping == null)
@@ -640,21 +640,21 @@ namespace valbeRix
         {
             if (e.KeyChar == Convert.ToChar(Keys.Enter))
             {
-                this.ColumnMapping();
+                this.OpenMappingDialog();
             }
         }
         private void lstMapping_Click(object sender, EventArgs e)
         {
-            this.ColumnMapping();
+            this.OpenMappingDialog();
         }
-        private bool InInterval(DateTime p_sqlnuldate, DateTime p_from, DateTime p_to)
+        private bool InInterval(DateTime date, DateTime p_from, DateTime p_to)
         {
             // Both bounds are exclusive, so dates equal to p_from or p_to are outside.
-            return p_from < p_sqlnuldate && p_sqlnuldate < p_to;
+            return p_from < date && date < p_to;
         }
-        private bool getFolderStatus(string folderpath)
+        private bool IsFolderChecked(string folderpath)
         {
-            bool getStatus = false;
+            bool isChecked = false;
             foreach (TreeNode item in TreeViewNodes)
             {
                 // The first node with this full path decides the result. An unknown path counts as
@@ -663,23 +663,23 @@ namespace valbeRix
                 {
                     if (item.Checked)
                     {
-                        getStatus = true;
+                        isChecked = true;
                         break;
                     }
                     else
                     {
-                        getStatus = false;
+                        isChecked = false;
                         break;
                     }
                 }
             }
-            return getStatus;
+            return isChecked;
         }
         /// <summary>
         /// Empty segments from leading, trailing or doubled backslashes are skipped, so "\\A\\\\B"
         /// combined with "root" gives "root\\A\\B".
         /// </summary>
-        private string CreateFolderWithDirectoryPath(string folderpath, string subfolderpath)
+        private string CombineFolderPath(string folderpath, string subfolderpath)
         {
             if (!string.IsNullOrEmpty(subfolderpath))
             {
@@ -989,8 +989,7 @@ namespace valbeRix
             {
                 if (destination_exchange_client != null)
                 {
-                    MapiCalendar apt = new MapiCalendar();
-                    apt = (MapiCalendar)msg1.ToMapiMessageItem();
+                    MapiCalendar apt = (MapiCalendar)msg1.ToMapiMessageItem();
                     destination_exchange_client.CreateAppointment(apt, folderInfo.Uri);
                 }
             }
@@ -1004,8 +1003,7 @@ namespace valbeRix
             {
                 if (destination_exchange_client != null)
                 {
-                    MapiTask mapitask = new MapiTask();
-                    mapitask = (MapiTask)msg1.ToMapiMessageItem();
+                    MapiTask mapitask = (MapiTask)msg1.ToMapiMessageItem();
                     destination_exchange_client.CreateTask(folderInfo.Uri, mapitask);
                 }
             }
@@ -1018,18 +1016,15 @@ namespace valbeRix
             {
                 if (destination_exchange_client != null)
                 {
-                    MapiNote mapiNote = new MapiNote();
-                    mapiNote = (MapiNote)msg1.ToMapiMessageItem();
+                    MapiNote mapiNote = (MapiNote)msg1.ToMapiMessageItem();
                     destination_exchange_client.CreateNote(folderInfo.Uri, mapiNote);
                 }
             }
             catch
             { }
         }
-        private void loadeddata(string folderpath, int loaded)
+        private void AddProgressRow(string folderpath, int loaded)
         {
-            MethodInvoker action = null;
-
             // A new row is created for every call, and tempRow is replaced, so later updateStatus
             // calls refresh only the newest row.
             tempRow = new savingLogProgress();
@@ -1039,7 +1034,7 @@ namespace valbeRix
             tempRow.saved_message_count = 0;
             if (this.progressBar1.InvokeRequired)
             {
-                this.progressBar1.Invoke(action = delegate
+                this.progressBar1.Invoke((MethodInvoker)delegate
                 {
                     // The maximum is one above the item count, so with 0 items the bar still has a
                     // valid range of 1, and updateStatus can set Value up to the count without
@@ -1071,19 +1066,18 @@ namespace valbeRix
         }
         private void updateStatus(int count, int total, string subject)
         {
-            MethodInvoker action=null;
             // Only the cross-thread branch moves the progress bar; the same-thread branch updates
             // the label text alone.
             if (lbl_saved_message.InvokeRequired)
             {
-                this.lbl_saved_message.Invoke(action = delegate
+                this.lbl_saved_message.Invoke((MethodInvoker)delegate
                 {
                     // count never exceeds the item total here because the caller breaks first,
                     // which keeps Value at or below Maximum (total + 1).
                     progressBar1.Value = count;
                     if (subject != null)
                     {
-                        lblprocessing.Text = "Processing -  " + count + " of " + total + " - " + subject.ToString() + "....";
+                        lblprocessing.Text = "Processing -  " + count + " of " + total + " - " + subject + "....";
                         if (tempRow != null)
                         {
                             lstsaveUpdate.RefreshObject(tempRow);
@@ -1096,7 +1090,7 @@ namespace valbeRix
             {
                 if (subject != null)
                 {
-                    lblprocessing.Text = "Processing -  " + count + " of " + total + " - " + subject.ToString() + "....";
+                    lblprocessing.Text = "Processing -  " + count + " of " + total + " - " + subject + "....";
                     if (tempRow != null)
                     {
                         lstsaveUpdate.RefreshObject(tempRow);
@@ -1104,25 +1098,20 @@ namespace valbeRix
                 }
             }
         }
-        private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+        private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
             List<string> emlfiles = null;
-            MethodInvoker action = null;
-            MethodInvoker action2= null;
-            MethodInvoker action3 = null;
             int totalLoadedMessage;
             int currentProcessedcount;
-            string imapFolderName;
-            MethodInvoker action4 = null;
-            MethodInvoker action5 = null;
+            string targetFolderPath;
             // This runs on a BackgroundWorker thread, so each UI change below is marshalled
             // through Invoke.
             if (btnAction.InvokeRequired)
             {
-                this.btnAction.Invoke(action3 = delegate
+                this.btnAction.Invoke((MethodInvoker)delegate
                 {
                     btnCancel.Text = "Cancel";
-                });; 
+                }); 
             }
             else
             {
@@ -1149,14 +1138,14 @@ namespace valbeRix
 
 
                             _source_outlook_filename = sourcefile.FileName;
-                            sourcefiledata = sourcefile;
+                            currentSourceFile = sourcefile;
                             // The file's items go to the mailbox it is mapped to.
-                            folderID = sourcefile.Mailbox;
+                            targetMailbox = sourcefile.Mailbox;
                             if (FolderList != null)
                             {
                                 if (btnAction.InvokeRequired)
                                 {
-                                    this.btnAction.Invoke(action = delegate
+                                    this.btnAction.Invoke((MethodInvoker)delegate
                                     {
                                         btnAction.Enabled = false;
                                         sourcefile.Status = "Connecting.....";
@@ -1175,20 +1164,20 @@ namespace valbeRix
                                     {
                                         if (folderData.TreeNode != null)
                                         {
-                                            if (getFolderStatus(folderData.TreeNode.FullPath))
+                                            if (IsFolderChecked(folderData.TreeNode.FullPath))
                                             {
                                                 if (!isCancel)
                                                 {
 
-                                                    string getOutlookfilePath = folderData.FullPath;
+                                                    string relativeFolderPath = folderData.FullPath;
                                                     // Removing the source file path from the folder's
                                                     // full path leaves the path relative to that file.
                                                     // When they are equal, the result is empty and the
                                                     // file name is used as the folder name instead.
-                                                    getOutlookfilePath = getOutlookfilePath.Replace(sourcefile.FilePath, "");
-                                                    if (string.IsNullOrEmpty(getOutlookfilePath))
+                                                    relativeFolderPath = relativeFolderPath.Replace(sourcefile.FilePath, "");
+                                                    if (string.IsNullOrEmpty(relativeFolderPath))
                                                     {
-                                                        getOutlookfilePath = sourcefile.FileName;
+                                                        relativeFolderPath = sourcefile.FileName;
                                                     }
                                                    totalLoadedMessage = 0;
 
@@ -1197,7 +1186,7 @@ namespace valbeRix
                                                     // each non-empty segment of the relative path, for
                                                     // example "box.mbox" + "\\A\\B" gives
                                                     // "box.mbox\\A\\B".
-                                                    imapFolderName = CreateFolderWithDirectoryPath(_source_outlook_filename, getOutlookfilePath);
+                                                    targetFolderPath = CombineFolderPath(_source_outlook_filename, relativeFolderPath);
 
                                                     try
                                                     {
@@ -1205,12 +1194,12 @@ namespace valbeRix
                                                         totalLoadedMessage = emlfiles.Count;
                                                     }
                                                     catch { }
-                                                    loadeddata(getOutlookfilePath, totalLoadedMessage);
+                                                    AddProgressRow(relativeFolderPath, totalLoadedMessage);
                                                     // Loose EML files are uploaded only when the list
                                                     // exists and both paths are non-empty. MBOX files
                                                     // below are handled regardless of whether any EML
                                                     // files were present.
-                                                    if (folderData.MimeFileList != null && !string.IsNullOrEmpty(getOutlookfilePath) && !string.IsNullOrEmpty(imapFolderName) && !isCancel)
+                                                    if (folderData.MimeFileList != null && !string.IsNullOrEmpty(relativeFolderPath) && !string.IsNullOrEmpty(targetFolderPath) && !isCancel)
                                                     {
                                                         try
                                                         {
@@ -1221,11 +1210,11 @@ namespace valbeRix
                                                             {
                                                                 if (destination_exchange_client_ews != null)
                                                                 {
-                                                                    destination_ews_folder = CreateImapFolderEWS(imapFolderName, "");
+                                                                    destination_ews_folder = CreateImapFolderEWS(targetFolderPath, "");
                                                                 }
                                                                 else if (destination_exchange_client != null)
                                                                 {
-                                                                    destination_folderinfo = CreateExchangeFolder(destination_exchange_client, imapFolderName, ExchangeFolderType.Note, sourcefile.Mailbox);
+                                                                    destination_folderinfo = CreateExchangeFolder(destination_exchange_client, targetFolderPath, ExchangeFolderType.Note, sourcefile.Mailbox);
                                                                 }
 
                                                                 currentProcessedcount = 0;
@@ -1306,15 +1295,15 @@ namespace valbeRix
                                                                         // The text before the first dot of the MBOX file
                                                                         // name becomes a subfolder, for example "Sent.mbox"
                                                                         // gives "Sent", and "a.b.mbox" gives "a".
-                                                                        string strName = GetLastPathSegment(mbxFile);
-                                                                        if (!string.IsNullOrEmpty(strName))
+                                                                        string mboxName = GetLastPathSegment(mbxFile);
+                                                                        if (!string.IsNullOrEmpty(mboxName))
                                                                         {
-                                                                            if (strName.Contains('.'))
+                                                                            if (mboxName.Contains('.'))
                                                                             {
-                                                                                strName = strName.Split('.')[0];
+                                                                                mboxName = mboxName.Split('.')[0];
                                                                             }
                                                                         }
-                                                                        string mboxFolderName = CreateFolderWithDirectoryPath(imapFolderName, strName);
+                                                                        string mboxFolderName = CombineFolderPath(targetFolderPath, mboxName);
                                                                         if (destination_exchange_client_ews != null)
                                                                         {
                                                                             destination_ews_folder = CreateImapFolderEWS(mboxFolderName, "");
@@ -1325,11 +1314,11 @@ namespace valbeRix
                                                                         }
 
                                                                         // Each MBOX file gets its own progress row, added by
-                                                                        // loadeddata below, with the total from the reader.
+                                                                        // AddProgressRow below, with the total from the reader.
                                                                         // That row then takes over tempRow.
                                                                         MboxrdStorageReader reader = new MboxrdStorageReader(mbxFile, true);
                                                                         totalLoadedMessage = reader.GetTotalItemsCount();
-                                                                        loadeddata(getOutlookfilePath, totalLoadedMessage);
+                                                                        AddProgressRow(relativeFolderPath, totalLoadedMessage);
                                                                         currentMboxCount = 0;
 
                                                                         MailMessage message = reader.ReadNextMessage();
@@ -1349,14 +1338,14 @@ namespace valbeRix
                                                                                 try
                                                                                 {
 
-                                                                                    MapiMessage msg1 = MapiMessage.FromMailMessage(message);
-                                                                                    if (msg1 != null)
+                                                                                    MapiMessage mapiMessage = MapiMessage.FromMailMessage(message);
+                                                                                    if (mapiMessage != null)
                                                                                     {
                                                                                         if (destination_exchange_client_ews != null)
                                                                                         {
                                                                                             if (destination_ews_folder != null)
                                                                                             {
-                                                                                                SaveItemExEWS(destination_ews_folder.Id, msg1);
+                                                                                                SaveItemExEWS(destination_ews_folder.Id, mapiMessage);
                                                                                             }
                                                                                         }
                                                                                         else if (destination_exchange_client != null && message != null && destination_folderinfo != null)
@@ -1365,7 +1354,7 @@ namespace valbeRix
                                                                                         }
                                                                                         tempRow.saved_message_count += 1;
 
-                                                                                        updateStatus(currentMboxCount, totalLoadedMessage, msg1.Subject);
+                                                                                        updateStatus(currentMboxCount, totalLoadedMessage, mapiMessage.Subject);
 
                                                                                     }
 
@@ -1406,7 +1395,7 @@ namespace valbeRix
                         // after a cancel, so those show "Cancelled" too.
                         if (btnAction.InvokeRequired)
                         {
-                            this.btnAction.Invoke(action2 = delegate
+                            this.btnAction.Invoke((MethodInvoker)delegate
                             {
                                 if (isCancel)
                                 {
@@ -1435,7 +1424,7 @@ namespace valbeRix
                     }
                     if (btnAction.InvokeRequired)
                     {
-                        this.btnAction.Invoke(action4 = delegate
+                        this.btnAction.Invoke((MethodInvoker)delegate
                         {
                             btnAction.Enabled = true;
                             progressBar1.Value = 0;
@@ -1459,7 +1448,7 @@ namespace valbeRix
 
             if (btnAction.InvokeRequired)
             {
-                this.btnAction.Invoke(action5 = delegate
+                this.btnAction.Invoke((MethodInvoker)delegate
                 {
                     btnCancel.Text = "OK";
                 });
@@ -1476,13 +1465,9 @@ namespace valbeRix
         private Ews.Folder CreateImapFolderEWS(string folderpath, string folderClass)
         {
 
-            Ews.Folder folderInfo = null;
-
-
             try
             {
-                folderInfo = CreateImapFolderEWSProcess(folderpath, folderClass);
-                return folderInfo;
+                return CreateImapFolderEWSProcess(folderpath, folderClass);
             }
             catch (Exception ex)
             {
@@ -1490,8 +1475,7 @@ namespace valbeRix
                 // If building the folder path throws, the error is shown and items go to the Inbox
                 // instead of being dropped. Note that the inner method catches its own errors and
                 // returns null, so this fallback runs only for exceptions that escape it.
-                folderInfo = Ews.Folder.Bind(destination_exchange_client_ews, Ews.WellKnownFolderName.Inbox);
-                return folderInfo;
+                return Ews.Folder.Bind(destination_exchange_client_ews, Ews.WellKnownFolderName.Inbox);
             }
         }
 
@@ -1541,11 +1525,11 @@ namespace valbeRix
                 Ews.Folder folderInfo = null;
 
                 Ews.FolderId folderId = null;
-                // When folderID is set, the walk starts at the message-folder root of that
+                // When targetMailbox is set, the walk starts at the message-folder root of that
                 // mailbox. Otherwise it binds the root of the service's own mailbox.
-                if (!string.IsNullOrEmpty(folderID))
+                if (!string.IsNullOrEmpty(targetMailbox))
                 {
-                    folderId = new Ews.FolderId(Ews.WellKnownFolderName.MsgFolderRoot, new Ews.Mailbox(folderID));
+                    folderId = new Ews.FolderId(Ews.WellKnownFolderName.MsgFolderRoot, new Ews.Mailbox(targetMailbox));
                 }
                 else
                 {
@@ -1685,14 +1669,14 @@ namespace valbeRix
         {
             try
             {
-                // Each call gets its own file name from GetFormNumber, so two saves are unlikely
+                // Each call gets its own file name from GetTempFileNumber, so two saves are unlikely
                 // to share a temp file. The file is deleted whether or not the server save succeeds.
-                String tempFile = tempPath + @"\858710f4-bd7b-41b9-96bb-0945c8c6d484_" + GetFormNumber() + ".mime"; ;
+                String tempFile = tempPath + @"\858710f4-bd7b-41b9-96bb-0945c8c6d484_" + GetTempFileNumber() + ".mime";
                 tempmsg.Save(tempFile, SaveOptions.DefaultEml);
 
 
                 Ews.EmailMessage newMessage = new Ews.EmailMessage(destination_exchange_client_ews);
-                using (FileStream fs = new FileStream(@tempFile, FileMode.Open, FileAccess.Read))
+                using (FileStream fs = new FileStream(tempFile, FileMode.Open, FileAccess.Read))
                 {
                     byte[] byteArray = new byte[fs.Length];
                     int numBytesToRead = (int)fs.Length;
@@ -1747,7 +1731,7 @@ namespace valbeRix
             }
         }
 
-        public string GetFormNumber()
+        public string GetTempFileNumber()
         {
             byte[] guidBytes = Guid.NewGuid().ToByteArray();
             // XOR-folding the four 32-bit words of a fresh GUID gives a uint between 0 and
@@ -2053,16 +2037,16 @@ namespace valbeRix
                         contactInfo.PhoneNumbers[Ews.PhoneNumberKey.Callback] = callBackTelephoneNumber;
                     }
 
-                    string faxNumber = msg1.ElectronicAddresses.HomeFax.FaxNumber;
-                    if (!string.IsNullOrEmpty(faxNumber))
+                    string homeFaxNumber = msg1.ElectronicAddresses.HomeFax.FaxNumber;
+                    if (!string.IsNullOrEmpty(homeFaxNumber))
                     {
-                        contactInfo.PhoneNumbers[Ews.PhoneNumberKey.HomeFax] = faxNumber;
+                        contactInfo.PhoneNumbers[Ews.PhoneNumberKey.HomeFax] = homeFaxNumber;
                     }
 
-                    string hfaxNumber = msg1.ElectronicAddresses.BusinessFax.FaxNumber;
-                    if (!string.IsNullOrEmpty(hfaxNumber))
+                    string businessFaxNumber = msg1.ElectronicAddresses.BusinessFax.FaxNumber;
+                    if (!string.IsNullOrEmpty(businessFaxNumber))
                     {
-                        contactInfo.PhoneNumbers[Ews.PhoneNumberKey.BusinessFax] = hfaxNumber;
+                        contactInfo.PhoneNumbers[Ews.PhoneNumberKey.BusinessFax] = businessFaxNumber;
                     }
 
                     string carTelephoneNumber = msg1.Telephones.CarTelephoneNumber;
@@ -2257,8 +2241,7 @@ namespace valbeRix
             try
             {
                 Ews.Task task = new Ews.Task(ews);
-                MapiTask apt = new MapiTask();
-                apt = (MapiTask)msg1.ToMapiMessageItem();
+                MapiTask apt = (MapiTask)msg1.ToMapiMessageItem();
 
                 try
                 {
@@ -2338,7 +2321,7 @@ namespace valbeRix
 
             }
         }
-        private void btnRemoveItem_Click(object sender, EventArgs e)
+        private void btnAction_Click(object sender, EventArgs e)
         {
 
             try
@@ -2350,7 +2333,7 @@ namespace valbeRix
                 {
                     btnAction.Enabled = false;
                     BackgroundWorker worker = new BackgroundWorker();
-                    worker.DoWork += new DoWorkEventHandler(backgroundWorker1_DoWork);
+                    worker.DoWork += new DoWorkEventHandler(worker_DoWork);
                     worker.RunWorkerAsync();
                 }
                 else
@@ -2363,7 +2346,7 @@ namespace valbeRix
 
             }
         }
-        private void panel1_Paint(object sender, PaintEventArgs e)
+        private void pnlBottom_Paint(object sender, PaintEventArgs e)
         {
 
         }
@@ -2371,7 +2354,7 @@ namespace valbeRix
 
         private void btnOutlookMapping_Click(object sender, EventArgs e)
         {
-            ColumnMapping();
+            OpenMappingDialog();
         }
         void frm_ews_mapping_FormClosed(object sender, FormClosedEventArgs e)
         {
