@@ -48,7 +48,7 @@ namespace valbeRix
         private System.Windows.Forms.Label lblTitle;
 
         private string ExportFolder;
-        private FolderInfo RootNode;
+        private FolderInfo CurrentPstFolder;
         private PersonalStorage personalStorage;
         private string SelectedExportType;
         private bool isCancel;
@@ -71,7 +71,7 @@ namespace valbeRix
         public List<sourceFileList> sourceFileListData { get; set; }
 
         [DllImport("Gdi32.dll")]
-        private static extern IntPtr CreateRoundRectRgn(int p0, int p1, int p2, int p3, int p4, int p5);
+        private static extern IntPtr CreateRoundRectRgn(int x, int y, int w, int h, int width, int height);
 
         protected override void Dispose(bool disposing)
         {
@@ -160,7 +160,7 @@ namespace valbeRix
             this.chkAutoSplit.TabIndex = 33;
             this.chkAutoSplit.Text = "Split PST";
             this.chkAutoSplit.UseVisualStyleBackColor = true;
-            this.chkAutoSplit.CheckedChanged += new System.EventHandler(this.OnDateCheck);
+            this.chkAutoSplit.CheckedChanged += new System.EventHandler(this.OnAutoSplitCheckedChanged);
             // 
             // pnlMain
             // 
@@ -351,7 +351,7 @@ namespace valbeRix
             this.lstExportOptions.UseSubItemCheckBoxes = true;
             this.lstExportOptions.View = System.Windows.Forms.View.Details;
             this.lstExportOptions.VirtualMode = true;
-            this.lstExportOptions.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.MyfilesListView_ItemChecked);
+            this.lstExportOptions.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.lstExportOptions_ItemChecked);
             this.lstExportOptions.SelectedIndexChanged += new System.EventHandler(this.lstExportOptions_SelectedIndexChanged);
             // 
             // olvExportOption
@@ -622,7 +622,7 @@ namespace valbeRix
 
             // This is called directly so that the split controls start out matching the unchecked
             // box.
-            OnDateCheck(null, null);
+            OnAutoSplitCheckedChanged(null, null);
             int index = ddlSplitMBOX.FindString("2 GB");
             ddlSplitMBOX.SelectedIndex = index;
 
@@ -727,11 +727,11 @@ namespace valbeRix
 
         /// <summary>
         /// Walks or creates the folder chain for a backslash-separated path under the PST root, and
-        /// records the leaf folder in RootNode. It returns the leaf's full path.
+        /// records the leaf folder in CurrentPstFolder. It returns the leaf's full path.
         /// </summary>
         private string CreateTreeStore(string folderpath)
         {
-            // Create the root node
+            // Walk or create the folder chain and keep its leaf
             try
             {
 
@@ -776,15 +776,15 @@ namespace valbeRix
                     }
                 }
 
-                RootNode = folderInfo;
+                CurrentPstFolder = folderInfo;
             }
             catch
             {
 
             }
-            // This runs outside the try. If the walk threw before RootNode was ever set, this
-            // dereference throws to the caller, whose per-folder catch absorbs it.
-            return RootNode.RetrieveFullPath();
+            // This runs outside the try. If the walk threw before CurrentPstFolder was ever set,
+            // this dereference throws to the caller, whose per-folder catch absorbs it.
+            return CurrentPstFolder.RetrieveFullPath();
         }
 
         /// <summary>
@@ -870,19 +870,18 @@ namespace valbeRix
                 }
             }
 
-            // Get the fullpath of the folder being exported
+            // The PST root folder's full path, not that of the folder just created
             return personalStorage.RootFolder.RetrieveFullPath();
         }
 
         private void OnBtnBrowseHere(object sender, EventArgs e)
         {
-            DialogResult result = default(DialogResult);
-            FolderBrowserDialog ofolder = new FolderBrowserDialog();
-            result = ofolder.ShowDialog();
+            FolderBrowserDialog folderDialog = new FolderBrowserDialog();
+            DialogResult result = folderDialog.ShowDialog();
 
             if (result == DialogResult.OK)
             {
-                ExportFolder = ofolder.SelectedPath.ToString();
+                ExportFolder = folderDialog.SelectedPath;
                 if (ExportFolder != "")
                 {
                     txtDestinationFolder.Text = ExportFolder;
@@ -1009,15 +1008,15 @@ namespace valbeRix
         /// </summary>
         private long GetPSTSize(string FilePath)
         {
-            long proplen = 0;
+            long fileLength = 0;
             try
             {
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(FilePath);
-                proplen = fileInfo.Length;
+                fileLength = fileInfo.Length;
             }
             catch { }
 
-            return proplen;
+            return fileLength;
         }
 
         /// <summary>
@@ -1049,8 +1048,7 @@ namespace valbeRix
         /// </summary>
         public string GetLastPathSegment(string path)
         {
-            string result = path.Split(new string[] { "\\", "/" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
-            return result;
+            return path.Split(new string[] { "\\", "/" }, StringSplitOptions.RemoveEmptyEntries).LastOrDefault();
         }
 
         /// <summary>
@@ -1107,7 +1105,7 @@ namespace valbeRix
                 pbStatus.Value = current;
                 if (status != null)
                 {
-                    lblStatus.Text = "Saving Message [" + current.ToString() + "/" + total.ToString() + "]  Subject: [" + status.ToString() + "]";
+                    lblStatus.Text = "Saving Message [" + current.ToString() + "/" + total.ToString() + "]  Subject: [" + status + "]";
 
                     // Refresh the row in the log view
                     if (LogProgress != null)
@@ -1125,7 +1123,7 @@ namespace valbeRix
             }
             else if (status != null)
             {
-                lblStatus.Text = "Saving Message [" + current.ToString() + "/" + total.ToString() + "]  Subject: [" + status.ToString() + "]";
+                lblStatus.Text = "Saving Message [" + current.ToString() + "/" + total.ToString() + "]  Subject: [" + status + "]";
 
                 if (LogProgress != null)
                 {
@@ -1138,7 +1136,7 @@ namespace valbeRix
         /// Keeps exactly one export option checked: checking one row selects it and unchecks all
         /// others.
         /// </summary>
-        private void MyfilesListView_ItemChecked(object sender, ItemCheckedEventArgs e)
+        private void lstExportOptions_ItemChecked(object sender, ItemCheckedEventArgs e)
         {
             var val = e.Item as OLVListItem;
             if (val != null && e.Item.Checked)
@@ -1214,8 +1212,8 @@ namespace valbeRix
                 setInvokeDelegate();
             }
 
-            // This default only applies if the UI delegate below never runs. It also decides the
-            // limit when the combo has no selection, because the text would then be empty.
+            // The delegate below overwrites this default with the combo's text before it is read.
+            // With no selection that text is empty, and the 200 MB fallback applies.
             string selectedSize = "1 GB";
 
             // Each source file is exported in turn. For PST, a new store is created for every
@@ -1224,7 +1222,7 @@ namespace valbeRix
             {
                 for (int k = 0; k < sourceFileListData.Count; k++)
                 {
-                    sourceFileList srcfList = (sourceFileList)sourceFileListData[k];
+                    sourceFileList srcfList = sourceFileListData[k];
                     // These public properties are overwritten for every source file. They only
                     // reflect the last file once the loop ends.
                     SourceOSTPath = srcfList.FilePath;
@@ -1363,7 +1361,7 @@ namespace valbeRix
                                                     // The folder chain is first created under the PST
                                                     // root with folder classes. CreateTreeStore then
                                                     // walks the same segments to find the leaf and store
-                                                    // it in RootNode, which is where AddMessage writes.
+                                                    // it in CurrentPstFolder, which is where AddMessage writes.
                                                     CreateFolderStore(DisplaySourceFolderPath, "IPF");
                                                     CreateTreeStore(DisplaySourceFolderPath);
                                                     // DisplayStatus replaces LogProgress with a new row
@@ -1392,14 +1390,14 @@ namespace valbeRix
                                                                     {
                                                                         // The current PST must be disposed before the next
                                                                         // part is created. Otherwise later AddMessage calls
-                                                                        // would still reach the old store through RootNode.
+                                                                        // would still reach the old store through CurrentPstFolder.
                                                                         ClosePSTFile();
                                                                         // getPSTPath increments iSplitCounter while
                                                                         // auto-split is on, so each new part gets the next
                                                                         // "_PartN" name.
                                                                         CreateNewPSTFile(getPSTPath(ExportFolder), DestinationStoreName);
                                                                         // The folder chain is rebuilt in the new part, and
-                                                                        // CreateTreeStore then re-points RootNode at its
+                                                                        // CreateTreeStore then re-points CurrentPstFolder at its
                                                                         // leaf. Without both calls, the messages that follow
                                                                         // would go to a folder in the disposed store.
                                                                         CreateFolderStore(DisplaySourceFolderPath, "IPF");
@@ -1434,11 +1432,11 @@ namespace valbeRix
 
                                                                         if (message != null)
                                                                         {
-                                                                            // Messages are added to RootNode, the folder
+                                                                            // Messages are added to CurrentPstFolder, the folder
                                                                             // resolved last by CreateTreeStore. If that lookup
-                                                                            // failed, RootNode still points at the previous
+                                                                            // failed, CurrentPstFolder still points at the previous
                                                                             // folder.
-                                                                            RootNode.AddMessage(message);
+                                                                            CurrentPstFolder.AddMessage(message);
                                                                             ExportStatus(itemCounter, totalMsgs, message.Subject);
                                                                         }
                                                                     }
@@ -1476,14 +1474,14 @@ namespace valbeRix
                                                                 // The reader is opened per file and read to the end
                                                                 // with ReadNextMessage. GetTotalItemsCount gives the
                                                                 // total used for the progress bar.
-                                                                var boxr = new MboxrdStorageReader(fl, true);
-                                                                totalMsgs = boxr.GetTotalItemsCount();
+                                                                var mboxReader = new MboxrdStorageReader(fl, true);
+                                                                totalMsgs = mboxReader.GetTotalItemsCount();
                                                                 CreateFolderStore(DisplaySourceFolderPath, "IPF");
                                                                 CreateTreeStore(DisplaySourceFolderPath);
                                                                 DisplayStatus(DisplaySourceFolderPath, totalMsgs);
 
                                                                 Aspose.Email.MailMessage eml;
-                                                                eml = boxr.ReadNextMessage();
+                                                                eml = mboxReader.ReadNextMessage();
                                                                 // itemCounter restarts for each mbox file, so the
                                                                 // saved count and progress text are per file.
                                                                 // itemCount keeps counting toward the next size
@@ -1528,7 +1526,7 @@ namespace valbeRix
                                                                             Aspose.Email.Mapi.MapiMessage message = Aspose.Email.Mapi.MapiMessage.FromMailMessage(eml);
                                                                             if (message != null)
                                                                             {
-                                                                                RootNode.AddMessage(message);
+                                                                                CurrentPstFolder.AddMessage(message);
                                                                                 ExportStatus(itemCounter, totalMsgs, message.Subject);
                                                                             }
                                                                         }
@@ -1536,9 +1534,9 @@ namespace valbeRix
                                                                     catch { }
 
 
-                                                                    eml = boxr.ReadNextMessage();
+                                                                    eml = mboxReader.ReadNextMessage();
                                                                 }
-                                                                boxr.Dispose();
+                                                                mboxReader.Dispose();
                                                             }
 
                                                         }
@@ -1566,8 +1564,8 @@ namespace valbeRix
                                 {
                                     // One PDF creator is shared by all folders of this source
                                     // file, and it is given the temp path for its work files.
-                                    PDFCreator pdfCre = new PDFCreator();
-                                    pdfCre.tempPath = tempPath;
+                                    PDFCreator pdfCreator = new PDFCreator();
+                                    pdfCreator.tempPath = tempPath;
 
                                     // Migrate the items in the folderlist by starting the loop
                                     foreach (clsFolderList storeFolder in FolderList)
@@ -1596,12 +1594,12 @@ namespace valbeRix
                                                 // ExportFolder\DestinationStoreName\<display path
                                                 // without ':' and '/'>. Any '~' is removed
                                                 // afterwards.
-                                                string pfile = GetFolderpath(ExportFolder, DestinationStoreName);
-                                                pfile = GetFolderpath(pfile, CreateExportFileName(DisplaySourceFolderPath));
-                                                while (pfile.Contains("~"))
-                                                    pfile = pfile.Replace("~", "");
+                                                string outputFolder = GetFolderpath(ExportFolder, DestinationStoreName);
+                                                outputFolder = GetFolderpath(outputFolder, CreateExportFileName(DisplaySourceFolderPath));
+                                                while (outputFolder.Contains("~"))
+                                                    outputFolder = outputFolder.Replace("~", "");
 
-                                                System.IO.Directory.CreateDirectory(pfile);
+                                                System.IO.Directory.CreateDirectory(outputFolder);
 
                                                 if (storeFolder.MimeFileList != null)
                                                 {
@@ -1656,18 +1654,17 @@ namespace valbeRix
 
                                                                                 // The extension is the export type itself, so vCard
                                                                                 // output ends in ".vcard" and MSG output in ".msg".
-                                                                                FileName = Path.Combine(pfile, subject + "." + SelectedExportType);
+                                                                                FileName = Path.Combine(outputFolder, subject + "." + SelectedExportType);
 
                                                                                 if (SelectedExportType == "vcard")
                                                                                 {
                                                                                     try
                                                                                     {
                                                                                         LogProgress.saved_message_count = iItemCount;
-                                                                                        MapiContact vcard = new MapiContact();
                                                                                         // The cast throws for items that are not contacts.
                                                                                         // The catch then skips them, so only contacts
                                                                                         // produce vCard files.
-                                                                                        vcard = (MapiContact)message.ToMapiMessageItem();
+                                                                                        MapiContact vcard = (MapiContact)message.ToMapiMessageItem();
                                                                                         vcard.Save(FileName, ContactSaveFormat.VCard);
                                                                                     }
                                                                                     catch { }
@@ -1677,10 +1674,9 @@ namespace valbeRix
                                                                                     try
                                                                                     {
                                                                                         LogProgress.saved_message_count = iItemCount;
-                                                                                        MapiCalendar ics = new MapiCalendar();
                                                                                         // The cast throws for items that are not calendar
                                                                                         // items, so only appointments produce ICS files.
-                                                                                        ics = (MapiCalendar)message.ToMapiMessageItem();
+                                                                                        MapiCalendar ics = (MapiCalendar)message.ToMapiMessageItem();
                                                                                         ics.Save(FileName, AppointmentSaveFormat.Ics);
                                                                                     }
                                                                                     catch { }
@@ -1736,7 +1732,7 @@ namespace valbeRix
                                                                                     try
                                                                                     {
                                                                                         LogProgress.saved_message_count = iItemCount;
-                                                                                        pdfCre.CreatePDFFromHTMLFile(message, FileName);
+                                                                                        pdfCreator.CreatePDFFromHTMLFile(message, FileName);
                                                                                     }
                                                                                     catch { }
                                                                                 }
@@ -1794,21 +1790,21 @@ namespace valbeRix
                                                                     DisplaySourceFolderPath = srcfList.FileName;
                                                                 }
 
-                                                                var boxr = new MboxrdStorageReader(fl, true);
-                                                                iMsgCount = boxr.GetTotalItemsCount();
-                                                                pfile = GetFolderpath(ExportFolder, DestinationStoreName);
-                                                                pfile = GetFolderpath(pfile, CreateExportFileName(DisplaySourceFolderPath));
-                                                                while (pfile.Contains("~"))
-                                                                    pfile = pfile.Replace("~", "");
+                                                                var mboxReader = new MboxrdStorageReader(fl, true);
+                                                                iMsgCount = mboxReader.GetTotalItemsCount();
+                                                                outputFolder = GetFolderpath(ExportFolder, DestinationStoreName);
+                                                                outputFolder = GetFolderpath(outputFolder, CreateExportFileName(DisplaySourceFolderPath));
+                                                                while (outputFolder.Contains("~"))
+                                                                    outputFolder = outputFolder.Replace("~", "");
 
-                                                                if (!System.IO.Directory.Exists(pfile))
-                                                                    System.IO.Directory.CreateDirectory(pfile);
+                                                                if (!System.IO.Directory.Exists(outputFolder))
+                                                                    System.IO.Directory.CreateDirectory(outputFolder);
 
                                                                 DisplayStatus(DisplaySourceFolderPath, iMsgCount);
 
                                                                 Aspose.Email.MailMessage eml;
 
-                                                                eml = boxr.ReadNextMessage();
+                                                                eml = mboxReader.ReadNextMessage();
 
                                                                 iItemCount = 0;
 
@@ -1849,14 +1845,13 @@ namespace valbeRix
                                                                             subject = subject.Replace(@":", "");
                                                                             subject = subject.Replace(@"?", "");
 
-                                                                            FileName = Path.Combine(pfile, subject + "." + SelectedExportType);
+                                                                            FileName = Path.Combine(outputFolder, subject + "." + SelectedExportType);
                                                                             if (SelectedExportType == "vcard")
                                                                             {
                                                                                 try
                                                                                 {
                                                                                     LogProgress.saved_message_count = iItemCount;
-                                                                                    Aspose.Email.Mapi.MapiContact vcard = new Aspose.Email.Mapi.MapiContact();
-                                                                                    vcard = (Aspose.Email.Mapi.MapiContact)message.ToMapiMessageItem();
+                                                                                    Aspose.Email.Mapi.MapiContact vcard = (Aspose.Email.Mapi.MapiContact)message.ToMapiMessageItem();
                                                                                     vcard.Save(FileName, Aspose.Email.Mapi.ContactSaveFormat.VCard);
                                                                                 }
                                                                                 catch
@@ -1869,9 +1864,8 @@ namespace valbeRix
                                                                                 try
                                                                                 {
                                                                                     LogProgress.saved_message_count = iItemCount;
-                                                                                    Aspose.Email.Mapi.MapiCalendar vcard = new Aspose.Email.Mapi.MapiCalendar();
-                                                                                    vcard = (Aspose.Email.Mapi.MapiCalendar)message.ToMapiMessageItem();
-                                                                                    vcard.Save(FileName, AppointmentSaveFormat.Ics);
+                                                                                    Aspose.Email.Mapi.MapiCalendar ics = (Aspose.Email.Mapi.MapiCalendar)message.ToMapiMessageItem();
+                                                                                    ics.Save(FileName, AppointmentSaveFormat.Ics);
                                                                                 }
                                                                                 catch
                                                                                 {
@@ -1938,7 +1932,7 @@ namespace valbeRix
                                                                                 {
                                                                                     LogProgress.saved_message_count = iItemCount;
 
-                                                                                    pdfCre.CreatePDFFromHTMLFile(message, FileName);
+                                                                                    pdfCreator.CreatePDFFromHTMLFile(message, FileName);
                                                                                 }
                                                                                 catch
                                                                                 {
@@ -1968,9 +1962,9 @@ namespace valbeRix
                                                                     // per position.
                                                                     iItemCount++;
 
-                                                                    eml = boxr.ReadNextMessage();
+                                                                    eml = mboxReader.ReadNextMessage();
                                                                 }
-                                                                boxr.Dispose();
+                                                                mboxReader.Dispose();
                                                             }
                                                         }
                                                         catch
@@ -2025,9 +2019,7 @@ namespace valbeRix
 
                                                 try
                                                 {
-                                                    var MimeFileList = storeFolder.MimeFileList;
-
-                                                    iMsgCount = MimeFileList.Count;
+                                                    iMsgCount = storeFolder.MimeFileList.Count;
                                                 }
                                                 catch
                                                 {
@@ -2036,21 +2028,21 @@ namespace valbeRix
                                                 // Each folder gets its own directory under the
                                                 // destination name. '/' is then turned into '\' so
                                                 // the path is a valid Windows path.
-                                                string pfile = GetFolderpath(ExportFolder, DestinationStoreName + @"\" + CreateExportFileName(DisplaySourceFolderPath));
-                                                while (pfile.Contains("~"))
-                                                    pfile = pfile.Replace("~", "");
-                                                pfile = pfile.Replace("/", "\\");
+                                                string outputFolder = GetFolderpath(ExportFolder, DestinationStoreName + @"\" + CreateExportFileName(DisplaySourceFolderPath));
+                                                while (outputFolder.Contains("~"))
+                                                    outputFolder = outputFolder.Replace("~", "");
+                                                outputFolder = outputFolder.Replace("/", "\\");
 
-                                                if (!System.IO.Directory.Exists(pfile))
-                                                    System.IO.Directory.CreateDirectory(pfile);
+                                                if (!System.IO.Directory.Exists(outputFolder))
+                                                    System.IO.Directory.CreateDirectory(outputFolder);
 
                                                 if (storeFolder.MimeFileList != null)
                                                 {
-                                                    string newFolder;
+                                                    string mboxFilePath;
                                                     // All MIME items of a folder go into one .mbox file
                                                     // named after the last segment of the folder's full
                                                     // path.
-                                                    newFolder = pfile + @"\" + GetLastPathSegment(storeFolder.FullPath) + ".mbox";
+                                                    mboxFilePath = outputFolder + @"\" + GetLastPathSegment(storeFolder.FullPath) + ".mbox";
 
                                                     try
                                                     {
@@ -2061,7 +2053,7 @@ namespace valbeRix
                                                             // The writer is a field, so only one writer is open
                                                             // at a time. It is disposed after the loop to flush
                                                             // the file.
-                                                            mbox = new MboxrdStorageWriter(newFolder, true);
+                                                            mbox = new MboxrdStorageWriter(mboxFilePath, true);
 
                                                             DisplayStatus(DisplaySourceFolderPath, iMsgCount);
                                                             foreach (var fileName in storeFolder.MimeFileList)
@@ -2129,30 +2121,30 @@ namespace valbeRix
                                                         if (System.IO.File.Exists(fl))
                                                         {
 
-                                                            string subject = GetLastPathSegment(fl);
+                                                            string mboxName = GetLastPathSegment(fl);
 
 
-                                                            if (!string.IsNullOrEmpty(subject) && subject.Contains('.'))
+                                                            if (!string.IsNullOrEmpty(mboxName) && mboxName.Contains('.'))
                                                             {
                                                                 // The output name is the source file name up to its
                                                                 // first dot, for example "Inbox.old.mbox" becomes
                                                                 // "Inbox.mbox".
-                                                                subject = subject.Split(new char[] { '.' })[0];
+                                                                mboxName = mboxName.Split(new char[] { '.' })[0];
                                                             }
 
-                                                            string FileName = GetFolderpath(pfile, subject + ".mbox");
+                                                            string FileName = GetFolderpath(outputFolder, mboxName + ".mbox");
 
 
-                                                            if (!System.IO.Directory.Exists(pfile))
-                                                                System.IO.Directory.CreateDirectory(pfile);
+                                                            if (!System.IO.Directory.Exists(outputFolder))
+                                                                System.IO.Directory.CreateDirectory(outputFolder);
 
                                                             try
                                                             {
 
-                                                                var boxr = new MboxrdStorageReader(fl, true);
+                                                                var mboxReader = new MboxrdStorageReader(fl, true);
 
                                                                 Aspose.Email.MailMessage eml;
-                                                                iMsgCount = boxr.GetTotalItemsCount();
+                                                                iMsgCount = mboxReader.GetTotalItemsCount();
                                                                 DisplayStatus(DisplaySourceFolderPath, iMsgCount);
 
                                                                 // Empty sources produce no output file, because the
@@ -2162,7 +2154,7 @@ namespace valbeRix
                                                                 {
                                                                     mbox = new MboxrdStorageWriter(FileName, true);
 
-                                                                    eml = boxr.ReadNextMessage();
+                                                                    eml = mboxReader.ReadNextMessage();
                                                                     iItemCount = 0;
                                                                     while (eml != null)
                                                                     {
@@ -2201,13 +2193,13 @@ namespace valbeRix
 
                                                                         }
 
-                                                                        eml = boxr.ReadNextMessage();
+                                                                        eml = mboxReader.ReadNextMessage();
                                                                     }
 
 
                                                                     mbox.Dispose();
                                                                 }
-                                                                boxr.Dispose();
+                                                                mboxReader.Dispose();
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -2238,14 +2230,13 @@ namespace valbeRix
                                     // The CSV path first writes messages to a temp staging folder.
                                     // Any earlier staging folder is deleted first so old files do
                                     // not end up in the summary.
-                                    string sourcefolder = GetFolderpath(Path.GetTempPath(), DestinationStoreName);
+                                    string stagingFolder = GetFolderpath(Path.GetTempPath(), DestinationStoreName);
                                     //delete directory
                                     try
                                     {
-                                        DirectoryInfo tmpdi = new DirectoryInfo(sourcefolder);
-                                        RecursiveDelete(tmpdi);
+                                        RecursiveDelete(new DirectoryInfo(stagingFolder));
 
-                                        System.IO.Directory.CreateDirectory(sourcefolder);
+                                        System.IO.Directory.CreateDirectory(stagingFolder);
                                     }
                                     catch
                                     {
@@ -2279,12 +2270,12 @@ namespace valbeRix
 
                                                 int iMsgCount = 0;
 
-                                                string pfile = GetFolderpath(sourcefolder, CreateExportFileName(DisplaySourceFolderPath));
-                                                for (; pfile.Contains("~"); )
+                                                string outputFolder = GetFolderpath(stagingFolder, CreateExportFileName(DisplaySourceFolderPath));
+                                                for (; outputFolder.Contains("~"); )
                                                 {
-                                                    pfile = pfile.Replace("~", "");
+                                                    outputFolder = outputFolder.Replace("~", "");
                                                 }
-                                                System.IO.Directory.CreateDirectory(pfile);
+                                                System.IO.Directory.CreateDirectory(outputFolder);
 
 
 
@@ -2352,12 +2343,12 @@ namespace valbeRix
                                                                                     // the name is cut to its first 25 characters. A
                                                                                     // shorter subject would make Substring throw, and
                                                                                     // the item is then skipped by the catch.
-                                                                                    if (GetFileLen(pfile + @"\" + subject) > 250)
+                                                                                    if (GetFileLen(outputFolder + @"\" + subject) > 250)
                                                                                     {
                                                                                         subject = subject.Substring(0, 25);
                                                                                     }
 
-                                                                                    message.Save(pfile + @"\" + subject + ".msg", Aspose.Email.SaveOptions.DefaultEml);
+                                                                                    message.Save(outputFolder + @"\" + subject + ".msg", Aspose.Email.SaveOptions.DefaultEml);
                                                                                 }
 
                                                                                 ExportStatus(iItemCount, iMsgCount, message.Subject);
@@ -2405,22 +2396,22 @@ namespace valbeRix
                                                                     DisplaySourceFolderPath = srcfList.FileName;
                                                                 }
 
-                                                                var boxr = new MboxrdStorageReader(fl, true);
-                                                                iMsgCount = boxr.GetTotalItemsCount();
-                                                                pfile = GetFolderpath(sourcefolder, CreateExportFileName(DisplaySourceFolderPath));
-                                                                for (; pfile.Contains("~"); )
+                                                                var mboxReader = new MboxrdStorageReader(fl, true);
+                                                                iMsgCount = mboxReader.GetTotalItemsCount();
+                                                                outputFolder = GetFolderpath(stagingFolder, CreateExportFileName(DisplaySourceFolderPath));
+                                                                for (; outputFolder.Contains("~"); )
                                                                 {
-                                                                    pfile = pfile.Replace("~", "");
+                                                                    outputFolder = outputFolder.Replace("~", "");
                                                                 }
 
-                                                                if (!System.IO.Directory.Exists(pfile))
-                                                                    System.IO.Directory.CreateDirectory(pfile);
+                                                                if (!System.IO.Directory.Exists(outputFolder))
+                                                                    System.IO.Directory.CreateDirectory(outputFolder);
 
                                                                 DisplayStatus(DisplaySourceFolderPath, iMsgCount);
 
                                                                 Aspose.Email.MailMessage eml;
 
-                                                                eml = boxr.ReadNextMessage();
+                                                                eml = mboxReader.ReadNextMessage();
                                                                 iItemCount = 0;
                                                                 while (eml != null)
                                                                 {
@@ -2460,12 +2451,12 @@ namespace valbeRix
                                                                                     subject = subject.Replace(@"?", "");
 
                                                                                     subject = subject + iItemCount.ToString();
-                                                                                    if (GetFileLen(pfile + @"\" + subject) > 250)
+                                                                                    if (GetFileLen(outputFolder + @"\" + subject) > 250)
                                                                                     {
                                                                                         subject = subject.Substring(0, 25);
                                                                                     }
 
-                                                                                    message.Save(pfile + @"\" + subject + ".msg", Aspose.Email.SaveOptions.DefaultEml);
+                                                                                    message.Save(outputFolder + @"\" + subject + ".msg", Aspose.Email.SaveOptions.DefaultEml);
                                                                                 }
 
                                                                                 ExportStatus(iItemCount, iMsgCount, message.Subject);
@@ -2479,10 +2470,10 @@ namespace valbeRix
                                                                     }
                                                                     catch { }
 
-                                                                    eml = boxr.ReadNextMessage();
+                                                                    eml = mboxReader.ReadNextMessage();
 
                                                                 }
-                                                                boxr.Dispose();
+                                                                mboxReader.Dispose();
 
                                                             }
                                                         }
@@ -2522,17 +2513,17 @@ namespace valbeRix
                                         lblStatus.Text = "Generating CSV file...";
                                     }
                                     //start csv generation
-                                    string log = sourcefolder;
-                                    string pstExportPath = GetFolderpath(ExportFolder, DestinationStoreName + "_file_.csv");
+                                    string converterInput = stagingFolder;
+                                    string converterOutput = GetFolderpath(ExportFolder, DestinationStoreName + "_file_.csv");
                                     // The external converter is run from the application folder
                                     // and waited on, which keeps the steps in order. The first run
                                     // turns the staging folder into the CSV.
-                                    string filePath = System.Windows.Forms.Application.StartupPath + "//msgtocsv.exe";
+                                    string converterExe = System.Windows.Forms.Application.StartupPath + "//msgtocsv.exe";
                                     try
                                     {
                                         System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo();
-                                        start.FileName = filePath;
-                                        start.Arguments = "\"a\" \"" + pstExportPath + "\" \"" + log + "\"";
+                                        start.FileName = converterExe;
+                                        start.Arguments = "\"a\" \"" + converterOutput + "\" \"" + converterInput + "\"";
                                         start.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;//hide the window
                                         System.Diagnostics.Process process = System.Diagnostics.Process.Start(start);
                                         process.WaitForExit();
@@ -2559,17 +2550,17 @@ namespace valbeRix
                                     // remains.
                                     try
                                     {
-                                        log = pstExportPath;
-                                        if (File.Exists(log))
+                                        converterInput = converterOutput;
+                                        if (File.Exists(converterInput))
                                         {
-                                            pstExportPath = GetFolderpath(ExportFolder, DestinationStoreName + "_file.xlsx");
+                                            converterOutput = GetFolderpath(ExportFolder, DestinationStoreName + "_file.xlsx");
                                             System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo();
-                                            start.FileName = filePath;
-                                            start.Arguments = "\"a\" \"" + pstExportPath + "\" \"" + log + "\"";
+                                            start.FileName = converterExe;
+                                            start.Arguments = "\"a\" \"" + converterOutput + "\" \"" + converterInput + "\"";
                                             start.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;//hide the window
                                             System.Diagnostics.Process process = System.Diagnostics.Process.Start(start);
                                             process.WaitForExit();
-                                            File.Delete(log);
+                                            File.Delete(converterInput);
                                         }
                                     }
                                     catch { }
@@ -2592,8 +2583,7 @@ namespace valbeRix
                                     {
                                         // The staging folder is removed last, after both
                                         // conversions have read it.
-                                        DirectoryInfo tmpdi = new DirectoryInfo(sourcefolder);
-                                        RecursiveDelete(tmpdi);
+                                        RecursiveDelete(new DirectoryInfo(stagingFolder));
                                     }
                                     catch
                                     {
@@ -2622,7 +2612,7 @@ namespace valbeRix
                 {
                     // When the loop ends, including after a stop, the controls are unlocked and
                     // the export folder is opened in the shell.
-                    MethodInvoker setInvokeDelegateB = delegate
+                    MethodInvoker unlockControls = delegate
                     {
                         pbStatus.Value = 0;
                         btnCancel.Text = "Cancel";
@@ -2637,7 +2627,7 @@ namespace valbeRix
                         lblStatus.Text = "Export Finished, Click Cancel to exit";
                     };
 
-                    pbStatus.Invoke(setInvokeDelegateB);
+                    pbStatus.Invoke(unlockControls);
                 }
                 else
                 {
@@ -2659,12 +2649,12 @@ namespace valbeRix
             {
                 if (pbStatus.InvokeRequired)
                 {
-                    MethodInvoker setInvokeDelegateD = delegate
+                    MethodInvoker closeForm = delegate
                     {
                         this.Close();
                     };
 
-                    pbStatus.Invoke(setInvokeDelegateD);
+                    pbStatus.Invoke(closeForm);
                     return;
                 }
 
@@ -2759,7 +2749,7 @@ namespace valbeRix
         /// The split controls are enabled only while the split box is checked. Load calls this once
         /// with nulls to set the starting state.
         /// </summary>
-        private void OnDateCheck(object sender, EventArgs e)
+        private void OnAutoSplitCheckedChanged(object sender, EventArgs e)
         {
             if (chkAutoSplit.Checked == true)
             {
