@@ -88,8 +88,7 @@ namespace Microsoft.Exchange.WebServices.Data
             return found;
         }
 
-        // A folder id names its mailbox (or the credentials' user) and a path inside it. Well-known
-        // folders other than the root always exist on a server, so the stand-in makes them on first use.
+        // A folder id names its mailbox (or the credentials' user) and a path inside it.
         internal string AddressOf(FolderId id)
         {
             if (id.Mailbox != null)
@@ -99,6 +98,8 @@ namespace Microsoft.Exchange.WebServices.Data
             return Credentials == null ? null : Credentials.UserName;
         }
 
+        // Well-known folders other than the root always exist on a server, so the stand-in makes
+        // them on first use.
         internal string FolderDirectory(FolderId id)
         {
             string dir = Path.Combine(MailboxDirectory(AddressOf(id)), id.RelativePath);

@@ -15,7 +15,7 @@ using Xunit;
 namespace valbeRix.Tests
 {
     /// <summary>
-    /// Job 5: the export dialog as the main window opens it, one export type per test, on a
+    /// The export dialog as the main window opens it, one export type per test, on a
     /// folder made here: an mbox of 3 messages at its top and a subfolder "Sub" of .eml files.
     /// </summary>
     public class ExportTests : IDisposable

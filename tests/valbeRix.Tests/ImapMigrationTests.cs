@@ -42,9 +42,9 @@ namespace valbeRix.Tests
     public class ImapMigrationTests : IClassFixture<ImapMigrationTests.Dovecot>, IDisposable
     {
         /// <summary>
-        /// Debian's Dovecot on 127.0.0.1 with a configuration of the tests' own: one passwd-file user
-        /// (tester / secret), plain login allowed, maildir under a temp folder. A second user, full,
-        /// has a quota of one byte, so the server refuses every message appended for it.
+        /// Debian's Dovecot on 127.0.0.1 with a configuration of the tests' own: two passwd-file users,
+        /// tester and full (password secret), plain login allowed, maildir under a temp folder. The user
+        /// full has a quota of one byte, so the server refuses every message appended for it.
         /// </summary>
         public sealed class Dovecot : IDisposable
         {

@@ -10,7 +10,7 @@ namespace valbeRix.Tests
     {
         private const string Date = "Tue, 02 Jan 2024 10:00:00 +0000";
 
-        private static string Single(string subject, string type, string body)
+        private static string SinglePartMail(string subject, string type, string body)
         {
             return "From: Ann <ann@example.com>\r\nTo: Bob <bob@example.com>\r\nSubject: " + subject + "\r\nDate: " + Date +
                 "\r\nMIME-Version: 1.0\r\nContent-Type: " + type + "\r\n\r\n" + body + "\r\n";
@@ -53,8 +53,8 @@ namespace valbeRix.Tests
                     .Replace("Content-Type: text/plain\r\n\r\nText of Invoice", "Content-Type: text/html\r\n\r\n<html><body><p>Pay <b>now</b></p></body></html>");
                 valbeRix main = ListFolder(
                     "html.eml", html,
-                    "plain.eml", Single("Plain", "text/plain", "Use <b> & <i>\r\nnext line"),
-                    "rtf.eml", Single("Rich", "text/rtf", @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Rich {\b bold} text\par}"));
+                    "plain.eml", SinglePartMail("Plain", "text/plain", "Use <b> & <i>\r\nnext line"),
+                    "rtf.eml", SinglePartMail("Rich", "text/rtf", @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Rich {\b bold} text\par}"));
 
                 Assert.Contains("<p>Pay <b>now</b></p>", Preview(main, "Invoice"));
                 Assert.Equal("Ann  -  ann@example.com", Box(main, "fromTextBox"));
@@ -87,8 +87,8 @@ namespace valbeRix.Tests
             Ui.Run(() =>
             {
                 valbeRix main = ListFolder(
-                    "card.eml", Single("Card", "text/vcard", "BEGIN:VCARD\r\nVERSION:3.0\r\nFN:Jane Roe\r\nN:Roe;Jane;;;\r\nORG:Acme Ltd\r\nTEL;TYPE=WORK:+1 555 0100\r\nEND:VCARD"),
-                    "meet.eml", Single("Meeting", "text/calendar; method=REQUEST", "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nBEGIN:VEVENT\r\nUID:1\r\n" +
+                    "card.eml", SinglePartMail("Card", "text/vcard", "BEGIN:VCARD\r\nVERSION:3.0\r\nFN:Jane Roe\r\nN:Roe;Jane;;;\r\nORG:Acme Ltd\r\nTEL;TYPE=WORK:+1 555 0100\r\nEND:VCARD"),
+                    "meet.eml", SinglePartMail("Meeting", "text/calendar; method=REQUEST", "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nBEGIN:VEVENT\r\nUID:1\r\n" +
                         "DTSTART:20240305T090000\r\nDTEND:20240305T103000\r\nLOCATION:Room 4\r\nSUMMARY:Plan\r\nEND:VEVENT\r\nEND:VCALENDAR"));
                 string details = Path.Combine(Ui.Get<string>(main, "outputFolder"), "vcard_file.html");
 

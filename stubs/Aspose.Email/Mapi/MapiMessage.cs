@@ -1,4 +1,4 @@
-// Stand-in for Aspose.Email's MapiMessage (the paid library is not used): reads its fields, body, recipients, attachments and item class from a MimeKit MimeMessage; Save hands EML to MimeKit, MSG to MsgKit (MessageFiles), and contacts, appointments and tasks to VCardText and ICalendarText.
+// Stand-in for Aspose.Email's MapiMessage (the paid library is not used): reads its fields, body, recipients, attachments and item class from a MimeKit MimeMessage; Save hands EML and MHTML to MimeKit and EMLX, HTML and MSG to MessageFiles (MSG through MsgKit); ToMapiMessageItem reads contacts, appointments and tasks through VCardText and ICalendarText.
 using System;
 using System.Collections.Generic;
 using System.IO;
